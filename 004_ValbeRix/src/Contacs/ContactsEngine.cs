@@ -1,0 +1,928 @@
+using ValbeRix.Domino;
+using ValbeRix.Google.Service;
+using Google.Apis.Services;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Google.Apis.Calendar.v3;
+using Google.Contacts;
+using Google.GData.Client;
+using Google.GData.Contacts;
+using log4net;
+using ValbeRix.Contacs.Lotus;
+
+
+namespace ValbeRix.Contacs
+{
+    /// <summary>
+    /// Runs one contacts pass between a Notes database and a Google account. Each instance keeps
+    /// its own lookup tables, so a new instance is needed for every run.
+    /// </summary>
+    public class ContactsEngine
+    {
+        private readonly AldeMexMain _main;
+        private NotesDatabase _database;
+        private readonly BaseClientService.Initializer _initializer;
+
+        public readonly Settings _settings;
+        private readonly UpdateStatusFunc _updateStatus;
+        private readonly bool _isWholeSync;
+        private ContactsRequest _contactsRequest;
+        private ih _syncProcessor;
+        private fx _googleFeed;
+        private ic _relations;
+        internal fq cbz;
+        private readonly ProgressInfo _progressInfo;
+        internal bool ccf;
+        private ContactsIndex _index = new ContactsIndex();
+        /// <summary>
+        /// Holds the Google contacts picked as changed in this run, keyed by Google Id. A contact
+        /// added twice keeps its first entry.
+        /// </summary>
+        private readonly Dictionary<string, Contact> _googleContacts = new Dictionary<string, Contact>();
+        /// <summary>
+        /// Holds Google Ids and Notes UNIDs already handled in this run. Both ProcessGoogleContacts
+        /// and ProcessLotusDocuments skip entries found here, so each contact is applied at most
+        /// once.
+        /// </summary>
+        private readonly List<string> _processedIds = new List<string>();
+        /// <summary>
+        /// Maps the UNID of every document seen in the Notes view to its upper-cased LocalUserId,
+        /// or to null when there is none. A UNID that is present here but missing from the index
+        /// means the document still exists. A paired UNID that is missing here counts as removed
+        /// from Lotus.
+        /// </summary>
+        private readonly Dictionary<string, string> _lotusDocuments = new Dictionary<string, string>();
+        /// <summary>
+        /// Holds the Google Ids that the feed reports as deleted since the last sync start.
+        /// Duplicates are dropped.
+        /// </summary>
+        private readonly List<string> _deletedGoogleIds = new List<string>();
+        private static readonly ILog Log = LogManager.GetLogger(typeof(ContactsEngine));
+
+        public ContactsEngine(AldeMexMain aldeMexMain, BaseClientService.Initializer initiator, Settings settings,
+            UpdateStatusFunc updateFunc, ProgressInfo infoContacts, bool isWholeSync)
+        {
+            _main = aldeMexMain;
+            _initializer = initiator;
+            _settings = settings;
+            _updateStatus = updateFunc;
+            _progressInfo = infoContacts;
+            _isWholeSync = isWholeSync;
+        }
+
+        /// <summary>
+        /// Runs the whole pass and returns Ok, Cancelled or ErrorWhileSync. The sync times and the
+        /// index are saved after the work block even when it fails, with isSuccess passed so that
+        /// Save can tell a failed run apart. Progress moves through 0.1, 0.3, 0.6, 0.9 and 1.0.
+        /// </summary>
+        public AldeMexMain.Status Syncronize()
+        {
+            AldeMexMain.Status result = AldeMexMain.Status.Ok;
+            Log.InfoFormat(Lang.Log_ContEngStarted);
+            if (_updateStatus != null)
+            {
+                _updateStatus(OperationType.ContSyncContacts, 0.1f, null, _progressInfo, null, null);
+            }
+
+            AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "Sync_Info");
+            _contactsRequest = CreateContactRequest(_settings, _initializer);
+            debugger += "Google Request. ";
+            _database = LotusHelper.GetContactDatabase(_settings);
+            // The using block disposes the database only after the index and the times have been
+            // saved, because both calls still read from it.
+            using (var notesDatabase = _database)
+            {
+                Log.DebugFormat(Lang.Log_ContEngLnDb + ", " + _database.cgq(), string.IsNullOrEmpty(_database.Server) ? "Local" : _database.Server, _database.cgz());
+                // Checked once per run and stored in ccf so that other code can ask whether
+                // profile documents in this database carry $Revisions.
+                ccf = HasRevisions(_database);
+                LotusHelper.CheckDbAccess(_database, SyncType.Types.Contacts, _settings.ContSyncMode, true, out string accessMessage);
+                TimeZoneHelper.Init(_initializer, new CalendarService(_initializer), null, _settings, out DateTime infoTimesA);
+                debugger += "Init Calendar. ";
+                // The index is rebuilt only when a first-time overwrite has just run. In every
+                // other case the empty index from the field initializer is used.
+                if (InitializeFirstSync())
+                {
+                    _index = new ContactsIndex(_database, _settings, _isWholeSync, out string indexMessage);
+                }
+                dr.agz(_settings);
+                bool isSuccess = true;
+                DateTime dateTime = DateTime.Now;
+                // The local start time is taken before any changes are read and saved later as the
+                // Lotus sync start. Anything modified during the run is then at or after that
+                // start and gets picked up on the next run.
+                DateTime dateTime2 = dateTime.ToUniversalTime();
+                if (_updateStatus != null)
+                {
+                    _updateStatus(OperationType.ContSyncContacts, 0.3f, null, _progressInfo, null, null);
+                }
+
+                try
+                {
+                    cbz = new fq(_database, _lotusDocuments, _main, this, _index, _settings);
+                    debugger += "Prepare Indexes. ";
+                    // Google changes must be loaded first. FindLotusChanges reads
+                    // _deletedGoogleIds and _googleContacts, and this call also creates
+                    // _relations, _googleFeed and _syncProcessor.
+                    LoadGoogleChanges(out infoTimesA);
+                    debugger += "Find Changes. ";
+                    FindLotusChanges();
+                    debugger += "Match. ";
+                    if (_updateStatus != null)
+                    {
+                        _updateStatus(OperationType.ContSyncContacts, 0.6f, null, _progressInfo, null, null);
+                    }
+
+                    // Google contacts go first. Pairs already handled from the Lotus side are in
+                    // _processedIds by now, so they are skipped here.
+                    ProcessGoogleContacts();
+                    debugger += "Clean. ";
+                    ProcessLotusDocuments();
+                    debugger += "Save Noids. ";
+                    _googleFeed.aws();
+                    debugger += "Save Unprocessed. ";
+                    _relations.bnp();
+                    debugger += "Update NamesMap. ";
+                }
+                catch (Exception ex)
+                {
+                    isSuccess = false;
+                    if (ex is CancelException)
+                    {
+                        result = AldeMexMain.Status.Cancelled;
+                        Log.InfoFormat(ex.Message);
+                    }
+                    else
+                    {
+                        result = AldeMexMain.Status.ErrorWhileSync;
+                        Log.ErrorFormat(Lang.Log_AslCantSyncConts, ex.Message + ((ex.InnerException == null) ? string.Empty : (", " + ex.InnerException.Message)));
+                        Log.Debug(ex.ToString());
+                    }
+                }
+
+                if (_updateStatus != null)
+                {
+                    _updateStatus(OperationType.ContSyncContacts, 0.9f, null, _progressInfo, null, null);
+                }
+
+                // Reached on cancel and on error as well. If loading the feed failed, infoTimesA
+                // stays MinValue.
+                SaveSyncTimes(dateTime2, infoTimesA, _database);
+                _index.Save(_database, _settings, isSuccess);
+                Log.InfoFormat(Lang.Log_ContEngContacts, _progressInfo.GetSummary());
+                if (_googleFeed != null)
+                {
+                    _googleFeed.Dispose();
+                }
+            }
+            if (_updateStatus != null)
+            {
+                _updateStatus(OperationType.ContSyncContacts, 1f, null, _progressInfo, null, null);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reports whether a new, unsaved profile document already has a $Revisions item after the
+        /// call to cho.
+        /// </summary>
+        private static bool HasRevisions(NotesDatabase database)
+        {
+            bool result;
+            using (NotesDocument notesDocument = database.cgl())
+            {
+                notesDocument.ReplaceItemValue("Form", "Profile");
+                notesDocument.cho(false, false);
+                result = notesDocument.HasItem("$Revisions");
+            }
+
+            return result;
+        }
+
+        public static ContactsRequest CreateContactRequest(Settings settings, BaseClientService.Initializer initiator)
+        {
+            var contactsRequest = GoogleAuthHelper.GetContactsRequest(settings, initiator);
+            return contactsRequest;
+        }
+
+        /// <summary>
+        /// Returns true only on the very first run when one side overwrites the other, which
+        /// signals the caller to rebuild the index. ContInitialized is set before the overwrite is
+        /// done. If the overwrite throws, the next run will still treat the account as initialized.
+        /// </summary>
+        private bool InitializeFirstSync()
+        {
+            AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "Initialization");
+            if (_settings.ContInitialized)
+            {
+                return false;
+            }
+            _settings.ContInitialized = true;
+            if (_settings.ContFirstTimeMode == ContactsFirstTimeMode.Merge)
+            {
+                return false;
+            }
+            debugger += "Type. ";
+            if (_settings.ContFirstTimeMode == ContactsFirstTimeMode.LotusOverwrites)
+            {
+                debugger += "Google Request. ";
+                var feed = _contactsRequest.GetContacts();
+                debugger += "Google Request: Count. ";
+                Log.DebugFormat(Lang.Log_ContEngInitRemGoogleCont, feed.TotalResults);
+                // All entries are copied into a list before any are deleted, so the loop does not
+                // change the feed it is walking through.
+                var list = new List<Contact>();
+                foreach (Contact item in feed.Entries)
+                {
+                    list.Add(item);
+                }
+                debugger += "Google Total";
+                var num = 0;
+                foreach (Contact item2 in list)
+                {
+                    num++;
+                    SyncLogger.aks(item2);
+                    _contactsRequest.Delete(item2);
+                }
+                Log.DebugFormat(Lang.Log_ContEngInitRemovedGoogleCont, num);
+            }
+            else
+            {
+                // Any mode other than Merge, LotusOverwrites or GoogleOverwrites is rejected.
+                if (_settings.ContFirstTimeMode != ContactsFirstTimeMode.GoogleOverwrites)
+                {
+                    throw new AldemexException(string.Format(Lang.Log_ContEngUnexpFirstSyncMode, _settings.ContFirstTimeMode), "0B136A36E141360F");
+                }
+                debugger += "Notes Db. ";
+                var keyValuePair = cbz.aui();
+                var notesView = keyValuePair.Value;
+                if (notesView == null)
+                {
+                    throw new AldemexException(Lang.Log_ContEngWrongDbView, string.Empty);
+                }
+                debugger += "Notes View Update. ";
+                notesView.cjt();
+                debugger += "Notes View Entries. ";
+                Log.DebugFormat(Lang.Log_ContEngInitRemLotusCont, notesView.AllEntriesCount);
+                // Each document is logged before the bulk RemoveAllEntries call deletes the whole
+                // view.
+                for (NotesDocument notesDocument = notesView.cju(); notesDocument != null; notesDocument = notesView.cjv(notesDocument))
+                {
+                    SyncLogger.akt(notesDocument, cbz.aui().Key.cgq(), _index, _relations, _settings, cbz, this);
+                }
+                debugger += "Notes Delete. ";
+                int num2 = notesView.RemoveAllEntries();
+                Log.DebugFormat(Lang.Log_ContEngInitRemovedLotusCont, num2);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Goes through the index pairs whose Lotus document was not seen in the main view and not
+        /// handled yet. Only databases whose cgq matches the main database are included. The index
+        /// is copied first because _syncProcessor may change it during the loop.
+        /// </summary>
+        private void ProcessLotusDocuments()
+        {
+            var unprocessedLotus = new Dictionary<string, string>(_index);
+            foreach (var item in unprocessedLotus)
+            {
+                CheckStopped();
+                string value = item.Value;
+                NotesDatabase notesDatabase = cbz.aup(item.Key) ?? _database;
+                if (_lotusDocuments.ContainsKey(value) || _processedIds.Contains(value) || notesDatabase.cgq() != _database.cgq())
+                {
+                    continue;
+                }
+                NotesDocument notesDocument = notesDatabase.cgk(value, false);
+                if (notesDocument != null && notesDocument.IsValid && !notesDocument.IsDeleted && notesDocument.Items(true) != null)
+                {
+                    am am2 = new am(notesDocument, notesDatabase.cgq(), false, _index, _relations, _settings, cbz, this);
+                    _syncProcessor.bou(am2);
+                }
+            }
+        }
+
+        private void ProcessGoogleContacts()
+        {
+            foreach (var item in _googleContacts)
+            {
+                CheckStopped();
+                ProcessGoogleContact(item.Value);
+            }
+        }
+
+        /// <summary>
+        /// If the contact has no pair, it goes to bos. If it has a pair and the live Notes document
+        /// is found, it goes to bov. If the pair's document is gone, invalid or has no items, it
+        /// goes to bot.
+        /// </summary>
+        private void ProcessGoogleContact(Contact contact)
+        {
+            if (_processedIds.Contains(contact.Id))
+            {
+                return;
+            }
+            fi fi = new fi(contact, _index, _googleFeed, _relations, _database, _settings);
+            if (!_index.ContainsKey(contact.Id))
+            {
+                _syncProcessor.bos(fi);
+                return;
+            }
+            string text = _index[contact.Id];
+            string text2 = _index.LotusReplicaId.ContainsKey(contact.Id) ? _index.LotusReplicaId[contact.Id] : string.Empty;
+            NotesDocument notesDocument = null;
+            bool isOtherReplication = false;
+            // A document seen in the main view is opened from its paired replica when one is
+            // known, otherwise from the main database. A document in another replica is opened
+            // only when cbz.auo lists that replica.
+            if (_lotusDocuments.ContainsKey(text))
+            {
+                NotesDatabase notesDatabase = _database;
+                if (_index.LotusReplicaId.ContainsKey(contact.Id))
+                {
+                    notesDatabase = (cbz.aup(_index.LotusReplicaId[contact.Id]) ?? _database);
+                }
+                notesDocument = notesDatabase.cgk(text, false);
+            }
+            else if (!string.IsNullOrEmpty(text2) && cbz.auo().ContainsKey(text2))
+            {
+                notesDocument = cbz.auo()[text2].Key.cgk(text, false);
+                isOtherReplication = true;
+            }
+            if (notesDocument != null && (!notesDocument.IsValid || notesDocument.IsDeleted || notesDocument.Items(true) == null))
+            {
+                notesDocument = null;
+            }
+            if (notesDocument != null)
+            {
+                var am = new am(notesDocument, text2, isOtherReplication, _index, _relations, _settings, cbz, this);
+                _syncProcessor.bov(am, fi);
+            }
+            else
+            {
+                _syncProcessor.bot(fi);
+            }
+            if (notesDocument != null)
+            {
+                notesDocument.Dispose("0B03364C2C063353");
+            }
+        }
+
+        /// <summary>
+        /// Reads every Google contact changed since the last stored start, deleted ones included,
+        /// and returns the feed's Updated time in UTC. If the last sync is more than 25 days old,
+        /// the start falls back to MinValue, so the whole account is read again. This is most
+        /// likely because deletion markers expire on the server side.
+        /// </summary>
+        private void LoadGoogleChanges(out DateTime feedUpdated)
+        {
+            var dateTime = DateTime.MinValue;
+            var googleSyncEnd = DateTime.MinValue;
+            feedUpdated = DateTime.MinValue;
+            AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "Google_GetData");
+            // The 25-day limit is measured with local DateTime.Now against a stored time that
+            // SaveSyncTimes shifts by the server offset.
+            if (_index.SyncTimes.ContainsKey(DocType.Google) && (DateTime.Now - _index.SyncTimes[DocType.Google].Key).TotalDays <= 25.0)
+            {
+                dateTime = _index.SyncTimes[DocType.Google].Key;
+                googleSyncEnd = _index.SyncTimes[DocType.Google].Value;
+            }
+            var contactsQuery = new ContactsQuery(ContactsQuery.CreateContactsUri("default"))
+            {
+                StartDate = dateTime,
+                ShowDeleted = true,
+                NumberToRetrieve = 1000000,
+                OrderBy = "lastmodified",
+                SortOrder = "ascending"
+            };
+            Feed<Contact> feed = null;
+            debugger += "Get Data. ";
+            // Up to three attempts are made. Cancellation is checked before each one. After the
+            // third failure the raw response is logged and the exception is rethrown.
+            for (var num = 0; num < 3; num++)
+            {
+                if (_main.byt)
+                {
+                    throw new CancelException();
+                }
+                try
+                {
+                    feed = _contactsRequest.Get<Contact>(contactsQuery);
+                    Log.DebugFormat("Google: total unchanged: {0}", feed.TotalResults);
+                    feedUpdated = feed.AtomFeed.Updated.ToUniversalTime();
+                    break;
+                }
+                catch (Exception ex)
+                {
+                    Log.DebugFormat(Lang.Log_ContEngCantConnGoogle, num + 1, ex.Message + StringUtils.GetInnerException(ex));
+                    Log.DebugFormat("Query: " + contactsQuery.Uri.AbsolutePath);
+                    if (num >= 2)
+                    {
+                        LogQueryDetails(contactsQuery);
+                        throw;
+                    }
+                }
+            }
+            debugger += "Get FeedProc. ";
+            _relations = new ic(_main, _contactsRequest, _settings, _index, cbz);
+            _relations.bnj(_index, this);
+            debugger += "Get RelationShip. ";
+            _googleFeed = new fx(_main, feed.AtomFeed, _settings, _index, _processedIds, _contactsRequest, _relations, _database, cbz);
+            _syncProcessor = new ih(_index, _settings, _database, cbz, _relations, _googleFeed, _lotusDocuments, _processedIds, _relations, _progressInfo, this, _contactsRequest);
+            debugger += "Loop. ";
+            try
+            {
+                foreach (Contact item in feed.Entries)
+                {
+                    CheckStopped();
+                    if (item.Deleted)
+                    {
+                        if (!_deletedGoogleIds.Contains(item.Id))
+                        {
+                            _deletedGoogleIds.Add(item.Id);
+                        }
+                        continue;
+                    }
+                    string id = item.Id;
+                    DateTime dateTime3 = _index.GoogleSyncTimes.ContainsKey(id) ? _index.GoogleSyncTimes[id] : DateTime.MinValue;
+                    // A contact counts as changed in either of two cases. The first is when it was
+                    // updated more than 1 second after the last recorded end. The second is when
+                    // it falls inside the window and its time differs from the one stored for this
+                    // contact, using the ajb comparison. For example, with end 10:00:00, an update
+                    // at 10:00:01 counts as changed only through the per-contact check, while one
+                    // at 10:00:02 always counts.
+                    if (item.Updated > googleSyncEnd.AddSeconds(1.0) || (item.Updated >= dateTime && !StringUtils.ajb(item.Updated, dateTime3)))
+                    {
+                        ccn(item);
+                    }
+                }
+            }
+            catch (Exception ex2)
+            {
+                Log.DebugFormat(Lang.Log_ContEngCantRetrUnpCont, ex2.Message);
+                throw;
+            }
+            debugger += "End. ";
+        }
+
+        private void LogQueryDetails(ContactsQuery query)
+        {
+            try
+            {
+                var stream = _contactsRequest.Service.Query(query.Uri, query.ModifiedSince);
+                var streamReader = new System.IO.StreamReader(stream);
+                Log.Debug(streamReader.ReadToEnd());
+            }
+            catch (Exception ex)
+            {
+                Log.WarnFormat("Detailed Google Query: " + ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Queues a changed Google contact. If the contact has no pair yet, it tries to pair it
+        /// with an existing Notes document found by SyncLogger.akr. The first candidate that is
+        /// valid and not deleted wins, and the other candidates are not looked at.
+        /// </summary>
+        internal void ccn(Contact contact)
+        {
+            AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "GetGoogle_Reting");
+            try
+            {
+                if (!_googleContacts.ContainsKey(contact.Id))
+                {
+                    _googleContacts.Add(contact.Id, contact);
+                }
+                debugger += "Reats. ";
+                if (!_index.ContainsKey(contact.Id))
+                {
+                    fq lotusHelper = cbz;
+                    Dictionary<NotesDatabase, NotesView> notesDatabases = lotusHelper.aun();
+                    Dictionary<string, string> dictionary = SyncLogger.akr(contact, "Google unp contact", notesDatabases);
+                    debugger += "Update. ";
+                    foreach (KeyValuePair<string, string> item in dictionary)
+                    {
+                        debugger += ".";
+                        // An unknown database id falls back to the main database.
+                        NotesDatabase notesDatabase = _database;
+                        foreach (KeyValuePair<NotesDatabase, NotesView> item2 in notesDatabases)
+                        {
+                            if (item2.Key.cgq() == item.Key)
+                            {
+                                notesDatabase = item2.Key;
+                                break;
+                            }
+                        }
+                        debugger += "Docs. ";
+
+                        NotesDocument notesDocument = notesDatabase.cgk(item.Value, false);
+                        if (notesDocument != null && !notesDocument.IsDeleted && notesDocument.IsValid && notesDocument.Items(true) != null)
+                        {
+                            debugger += "Lib. ";
+                            List<string> list = LotusHelper.coo<string>(notesDocument, "LocalUserId", true);
+                            string notesUserId = list == null || list.Count <= 0 ? string.Empty : list[0];
+                            debugger += "Pair. ";
+                            _index.AddPair(contact.Id, item.Value, contact.Self, notesUserId, notesDatabase.cgq(), cbz.auv(notesUserId, true));
+                            break;
+                        }
+                        debugger += "Dispose. ";
+                        if (notesDocument != null)
+                        {
+                            notesDocument.Dispose("06073D0D271E0909");
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.WarnFormat(Lang.Log_ContEngErrInUpdateGoogleStr, ex.Message, debugger);
+                throw;
+            }
+        }
+
+        private void CheckStopped()
+        {
+            if (_main.IsStopped)
+            {
+                throw new CancelException();
+            }
+        }
+
+        /// <summary>
+        /// Walks the main view and fills _lotusDocuments. Documents paired with contacts deleted on
+        /// Google go to deletedOnGoogle. Documents changed inside the window go through ccs. Only
+        /// documents kept in a list stay undisposed, and the callers dispose them later.
+        /// </summary>
+        private void CollectLotusChanges(Dictionary<NotesDocument, string> deletedOnGoogle, DateTime syncStart, DateTime syncEnd)
+        {
+            AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "lotus_changos");
+            try
+            {
+                debugger += "Exec. ";
+                var changed = new List<KeyValuePair<NotesDocument, string>>();
+                NotesView notesView = cbz.aui().Value;
+                if (notesView == null)
+                {
+                    throw new AldemexException(Lang.Log_ContEngWrongDbView, string.Empty);
+                }
+                notesView.cjt();
+                var autoUpdate = notesView.AutoUpdate;
+                // AutoUpdate is switched off during the walk so the view does not refresh
+                // underneath the cursor. It is turned back on only if no exception is thrown.
+                notesView.AutoUpdate = false;
+                var list = new List<string>();
+                CheckStopped();
+                Log.DebugFormat(Lang.Log_ContEngLotusDocCntBefore, notesView.AllEntriesCount);
+                NotesDocument notesDocument2 = notesView.cju();
+                debugger += "Loop. ";
+                while (notesDocument2 != null)
+                {
+                    var flag = false;
+                    debugger += "Collect. ";
+                    CheckStopped();
+                    var current = notesDocument2;
+                    var universalID = notesDocument2.UniversalID;
+                    var list2 = LotusHelper.coo<string>(notesDocument2, "LocalUserId", true);
+                    var text = list2 == null || list2.Count <= 0 ? string.Empty : list2[0];
+                    debugger += "[][]. ";
+                    // UNIDs that are empty or already seen are skipped. This keeps the Add call
+                    // from throwing on a duplicate key.
+                    if (!string.IsNullOrEmpty(universalID) && !list.Contains(universalID))
+                    {
+                        debugger += "Add. ";
+                        _lotusDocuments.Add(universalID, string.IsNullOrEmpty(text) ? null : text.ToUpper());
+                        list.Add(universalID);
+                        debugger += "Mix. ";
+                        var flag2 = false;
+                        if (_index.ContainsValue(universalID))
+                        {
+                            debugger += "Pair. ";
+                            var text2 = _index.GetIdByUnid(universalID);
+                            if (!string.IsNullOrEmpty(text2) && _deletedGoogleIds.Contains(text2))
+                            {
+                                flag2 = true;
+                            }
+                        }
+                        debugger += "Pair. ";
+                        if (flag2)
+                        {
+                            deletedOnGoogle.Add(notesDocument2, cbz.aui().Key.cgq());
+                            flag = true;
+                        }
+                        else
+                        {
+                            debugger += "Get Time. ";
+                            var dateTime = _index.LotusSyncTimes.ContainsKey(universalID) ? _index.LotusSyncTimes[universalID] : DateTime.MinValue;
+                            debugger += "Time Data. ";
+                            // The effective change time is the later of the auu value and the
+                            // document's LastModified.
+                            var dateTime2 = cbz.auu(text, null, universalID);
+                            if (notesDocument2.LastModified > dateTime2)
+                            {
+                                dateTime2 = notesDocument2.LastModified;
+                            }
+                            if (dateTime2 > syncEnd.AddSeconds(1.0) || (dateTime2 >= syncStart && !StringUtils.ajb(dateTime2, dateTime)))
+                            {
+                                debugger += "Changed. ";
+                                changed.Add(new KeyValuePair<NotesDocument, string>(notesDocument2, cbz.aui().Key.cgq()));
+                                flag = true;
+                            }
+                        }
+                    }
+                    debugger += "View. ";
+                    // The next document is fetched before the current one is disposed, since cjv
+                    // needs the current document as its cursor.
+                    notesDocument2 = notesView.cjv(notesDocument2);
+                    if (!flag)
+                    {
+                        current.Dispose("0B031D123D143415");
+                    }
+                }
+                notesView.AutoUpdate = autoUpdate;
+                Log.DebugFormat("Lotus docs to process {0}", changed.Count);
+                debugger += "Cont";
+                // Documents are handled from the end of the list backward. Each one is disposed
+                // only when ccs reports it as handled.
+                for (var num = changed.Count - 1; num >= 0; num--)
+                {
+                    CheckStopped();
+                    NotesDocument notesDocument3 = changed[num].Key;
+                    if (notesDocument3 != null && notesDocument3.DisposeTime == DateTime.MinValue && notesDocument3.IsValid && !notesDocument3.IsDeleted)
+                    {
+                        if (ccs(notesDocument3, changed[num].Value, false))
+                        {
+                            notesDocument3.Dispose("ContactsEngine.CollectLotusChanges");
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.WarnFormat("Error collecting Lotus changes: {0}, {1}", ex.Message, debugger);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Finds pairs whose Lotus side is gone. Both deleted, the pair is dropped from the index.
+        /// Google contact still changed, it goes to bot. Neither, its Google Id goes to awm.
+        /// Contacts deleted on Google whose documents live in another replica are also added to
+        /// deletedOnGoogle.
+        /// </summary>
+        private void FindLotusRemovals(Dictionary<NotesDocument, string> deletedOnGoogle)
+        {
+            AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "Lotus_DetNlk");
+            try
+            {
+                debugger += "Prep. ";
+                var list = new List<string>();
+                var list2 = new List<Contact>();
+                var list3 = new List<string>(cbz.aug);
+                debugger += "Exec. ";
+                foreach (KeyValuePair<string, string> keyValuePair in _index)
+                {
+                    CheckStopped();
+                    string text;
+                    if (!_index.LotusReplicaId.ContainsKey(keyValuePair.Key))
+                    {
+                        text = null;
+                    }
+                    else
+                    {
+                        text = _index.LotusReplicaId[keyValuePair.Key];
+                    }
+                    if (cbz.aur(text))
+                    {
+                        if (!_lotusDocuments.ContainsKey(keyValuePair.Value))
+                        {
+                            debugger += "Remove. ";
+                            if (_deletedGoogleIds.Contains(keyValuePair.Key))
+                            {
+                                list.Add(keyValuePair.Key);
+                            }
+                            else if (_googleContacts.ContainsKey(keyValuePair.Key))
+                            {
+                                if (!list2.Contains(_googleContacts[keyValuePair.Key]))
+                                {
+                                    list2.Add(_googleContacts[keyValuePair.Key]);
+                                }
+                            }
+                            else if (!list3.Contains(keyValuePair.Key))
+                            {
+                                debugger += "Add. ";
+                                list3.Add(keyValuePair.Key);
+                            }
+                        }
+                    }
+                    else if (!string.IsNullOrEmpty(text) && cbz.auo().ContainsKey(text) && _deletedGoogleIds.Contains(keyValuePair.Key))
+                    {
+                        NotesDocument notesDocument = cbz.auo()[text].Key.cgk(keyValuePair.Value, false);
+                        if (notesDocument != null)
+                        {
+                            if (!notesDocument.IsValid || notesDocument.IsDeleted || notesDocument.Items(false) == null)
+                            {
+                                notesDocument.Dispose();
+                                notesDocument = null;
+                            }
+                        }
+                        if (notesDocument == null)
+                        {
+                            list.Add(keyValuePair.Key);
+                        }
+                        else
+                        {
+                            deletedOnGoogle.Add(notesDocument, text);
+                        }
+                    }
+                    if (!_lotusDocuments.ContainsKey(keyValuePair.Value) && cbz.aur(text))
+                    {
+                        debugger += "Remove. ";
+                        if (_deletedGoogleIds.Contains(keyValuePair.Key))
+                        {
+                            list.Add(keyValuePair.Key);
+                        }
+                        else if (_googleContacts.ContainsKey(keyValuePair.Key))
+                        {
+                            if (!list2.Contains(_googleContacts[keyValuePair.Key]))
+                            {
+                                list2.Add(_googleContacts[keyValuePair.Key]);
+                            }
+                        }
+                        else if (!list3.Contains(keyValuePair.Key))
+                        {
+                            debugger += "Add. ";
+                            list3.Add(keyValuePair.Key);
+                        }
+                    }
+                }
+                debugger += "Removed. ";
+                // Each contact is removed from _googleContacts so that ProcessGoogleContacts does
+                // not handle it a second time.
+                for (var num = list2.Count - 1; num >= 0; num--)
+                {
+                    CheckStopped();
+                    fi fi = new fi(list2[num], _index, _googleFeed, _relations, _database, _settings);
+                    if (this._googleContacts.ContainsKey((fi.blw())))
+                    {
+                        this._googleContacts.Remove((fi.blw()));
+                    }
+                    this._syncProcessor.bot(fi);
+                }
+                debugger += "Unproc. ";
+                foreach (string item in list)
+                {
+                    if (this._index.ContainsKey(item))
+                    {
+                        this._index.RemoveId(item);
+                    }
+                }
+                debugger += "Notes. ";
+                foreach (var item2 in deletedOnGoogle)
+                {
+                    CheckStopped();
+                    var am = new am(item2.Key, item2.Value, false, _index, _relations, _settings, cbz, this);
+                    this._syncProcessor.bou(am);
+                    if (item2.Key != null)
+                    {
+                        item2.Key.Dispose("0602222E5E080A1D");
+                    }
+                }
+                debugger += "Cleanup. ";
+                foreach (string item3 in list3)
+                {
+                    this._googleFeed.awm(null, item3);
+                }
+                debugger += "Save. ";
+                this._googleFeed.awn();
+            }
+            catch (Exception ex)
+            {
+                Log.WarnFormat(Lang.Log_ContEngErrFindLotusRem, ex.Message, debugger);
+                throw;
+            }
+        }
+
+        private void FindLotusChanges()
+        {
+            var dictionary = new Dictionary<NotesDocument, string>();
+            var dateTime = DateTime.MinValue;
+            var dateTime2 = DateTime.MinValue;
+            if (this._index.SyncTimes.ContainsKey(DocType.Lotus))
+            {
+                dateTime = this._index.SyncTimes[DocType.Lotus].Key;
+                dateTime2 = this._index.SyncTimes[DocType.Lotus].Value;
+            }
+            AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "Lotus_LotMod");
+            try
+            {
+                this.CollectLotusChanges(dictionary, dateTime, dateTime2);
+                debugger += "Proc. ";
+                this.cbz.aul(dateTime, dateTime2);
+                debugger += "Lot2Google. ";
+                this.FindLotusRemovals(dictionary);
+            }
+            catch (Exception ex)
+            {
+                Log.WarnFormat(Lang.Log_ContEngErrInFindLotusUnprContacts, ex.Message, debugger);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Queues one Notes document. It returns false when the document is already disposed,
+        /// invalid or deleted, or when it is paired with a contact that did not change in this run;
+        /// that contact is handed to awm instead. The pair is restored from the GoogleId item only
+        /// when its first value equals the UNID and both stored ids can be read.
+        /// </summary>
+        internal bool ccs(NotesDocument document, string lotusNotesId, bool isOtherReplication)
+        {
+            var unid = document.UniversalID;
+            if (this._processedIds.Contains(unid))
+            {
+                return true;
+            }
+            if (document.DisposeTime != DateTime.MinValue)
+            {
+                Log.WarnFormat("Notes document is disposed: {0}, {1}, {2}, {3}", new object[]
+                {
+                unid,
+                document.DisposeTime.ToString("hh:mm:ss zzz") + " != " + document.DisposeTime.ToString("dd.MM.yyyy"),
+                document.DisposeStack,
+                document.DisposeTrack
+                });
+                return false;
+            }
+            if (!document.IsValid || document.IsDeleted)
+            {
+                Log.WarnFormat("Notes document is invalid or deleted: {0}. Skipped.", new object[]
+                {
+                unid
+                });
+                return false;
+            }
+            if (!this._index.ContainsValue(unid))
+            {
+                var list = LotusHelper.coo<string>(document, "GoogleId", false) ?? new List<string>();
+                if (list.Count > 0 && list[0] == document.UniversalID)
+                {
+                    var text = LotusHelper.cpr(this._settings, document, "GoogleIdNoid");
+                    var text2 = LotusHelper.cpr(this._settings, document, "GoogleId");
+                    if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2))
+                    {
+                        var contact = this._googleFeed.axa(text2);
+                        if (contact != null && !contact.Deleted)
+                        {
+                            var list2 = LotusHelper.coo<string>(document, "LocalUserId", true);
+                            var text3 = list2 == null || list2.Count <= 0 ? string.Empty : list2[0];
+                            this._index.AddPair(contact.Id, unid, contact.Self, text3, lotusNotesId, this.cbz.auv(text3, true));
+                        }
+                    }
+                }
+            }
+            var fa = new am(document, lotusNotesId, isOtherReplication, this._index, this._relations, this._settings, this.cbz, this);
+            if (this._index.ContainsValue(document.UniversalID))
+            {
+                var text4 = this._index.GetIdByUnid(document.UniversalID);
+                if (this._googleContacts.ContainsKey(text4))
+                {
+                    this._syncProcessor.bov(fa, new fi(this._googleContacts[text4], this._index, this._googleFeed, this._relations, this._database, this._settings));
+                }
+                else
+                {
+                    this._googleFeed.awm(fa, text4);
+                    return false;
+                }
+            }
+            else
+            {
+                this._syncProcessor.bor(fa);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Stores the sync window for the next run. The Lotus start is shifted by the server clock
+        /// minus the local UTC time. For example, with the server 30 s ahead, a start of 09:00:00
+        /// is stored as 09:00:30 and the end as the server time. The Google end adds the gap
+        /// between the server time and the shifted start to the feed time.
+        /// </summary>
+        private void SaveSyncTimes(DateTime lotusSyncTime, DateTime googleFeedUpdated, NotesDatabase notesDataBase)
+        {
+            var utcNow = DateTime.UtcNow;
+            DateTime serverTime;
+            using (var notesDocument = notesDataBase.cgl())
+            {
+                serverTime = notesDocument.chv().ToUniversalTime();
+            }
+            lotusSyncTime += serverTime - utcNow;
+            var googleSyncEnd = googleFeedUpdated + (serverTime - lotusSyncTime);
+            // The times are cleared first, so each run holds exactly one Lotus entry and one
+            // Google entry.
+            this._index.SyncTimes.Clear();
+            this._index.SyncTimes.Add(DocType.Lotus, new KeyValuePair<DateTime, DateTime>(lotusSyncTime, serverTime));
+            this._index.SyncTimes.Add(DocType.Google, new KeyValuePair<DateTime, DateTime>(googleFeedUpdated, googleSyncEnd));
+        }
+    }
+}
