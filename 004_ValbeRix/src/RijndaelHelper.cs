@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace ValbeRix
+{
+    /// <summary>
+    /// Encrypts texts that the logs must not show in plain (addresses, folder names).
+    /// </summary>
+    public static class RijndaelHelper
+    {
+        private static readonly byte[] _key = Encoding.ASCII.GetBytes("V4lb3R1x-L0g-K3y-32-bytes-long!!");
+        private static readonly byte[] _iv = Encoding.ASCII.GetBytes("V4lb3R1x-L0g-IV!");
+
+        public static string Encrypt(string text)
+        {
+            using (var rijndael = Rijndael.Create())
+            using (var output = new MemoryStream())
+            {
+                using (var crypto = new CryptoStream(output, rijndael.CreateEncryptor(_key, _iv), CryptoStreamMode.Write))
+                {
+                    var bytes = Encoding.UTF8.GetBytes(text ?? "");
+                    crypto.Write(bytes, 0, bytes.Length);
+                }
+                return Convert.ToBase64String(output.ToArray());
+            }
+        }
+    }
+}
