@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using log4net;
+using ValbeRix.Domino;
 
 namespace ValbeRix
 {
@@ -111,6 +112,7 @@ namespace ValbeRix
         {
             _infoCalendar = _infoContacts = _infoTasks = _infoNotebook = null;
             _ranTypes = SyncType.Types.Disable;
+            NotesSession.CloseCurrent();
         }
     }
 }

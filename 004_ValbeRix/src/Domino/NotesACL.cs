@@ -54,13 +54,13 @@ namespace ValbeRix.Domino
 
             if (null != _acl8)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_acl8);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_acl8)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_acl8);
                 _acl8 = null;
             }
 
             if (null != _acl6)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_acl6);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_acl6)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_acl6);
                 _acl6 = null;
             }
         }

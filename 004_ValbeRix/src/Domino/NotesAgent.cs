@@ -34,10 +34,10 @@ namespace ValbeRix.Domino
         {
             // Fields are cleared even when null so repeated Dispose is harmless.
             if (null != _agent6)
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_agent6);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_agent6)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_agent6);
             _agent6 = null;
             if (null != _agent8)
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_agent8);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_agent8)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_agent8);
             _agent8 = null;
 
         }

@@ -32,10 +32,10 @@ namespace ValbeRix.Domino
         public void Dispose()
         {
             if (null != nn6)
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(nn6);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(nn6)) System.Runtime.InteropServices.Marshal.ReleaseComObject(nn6);
             nn6 = null;
             if (null != nn8)
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(nn8);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(nn8)) System.Runtime.InteropServices.Marshal.ReleaseComObject(nn8);
             nn8 = null;
 
         }

@@ -119,9 +119,9 @@ namespace ValbeRix.Domino
             // Both references are released before the fields are cleared, so Dispose may be called
             // again.
             if (null != _ncoll8)
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_ncoll8);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_ncoll8)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_ncoll8);
             if (null != _ncoll6)
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_ncoll6);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(_ncoll6)) System.Runtime.InteropServices.Marshal.ReleaseComObject(_ncoll6);
             _ncoll6 = null;
             _ncoll8 = null;
         }

@@ -158,8 +158,8 @@ namespace ValbeRix.Notebook
 
                 using (NotesDatabase agentDb = NotesSession.Current.GetDatabase("", tmpPath, false))
                 {
-                    if (!agentDb.IsOpen) agentDb.Open();
-                    if (!agentDb.IsOpen) throw new AldemexException("Can't open database with agent", "");
+                    if (!agentDb.IsOpen()) agentDb.Open();
+                    if (!agentDb.IsOpen()) throw new AldemexException("Can't open database with agent", "");
 
                     using (NotesNoteCollection coll = agentDb.CreateNoteCollection(false))
                     {

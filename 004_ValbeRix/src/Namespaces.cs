@@ -1,0 +1,46 @@
+// Namespaces that some files only name in a `using` line (from other versions of the code). A
+// namespace exists only when a type is declared in it, so each gets one empty placeholder type;
+// ValbeRix.Lotus also carries the LotusHelper that Notebook/NotebookEngine.cs calls as
+// `Lotus.LotusHelper` (the namespace ValbeRix.Lotus then wins over ValbeRix.LotusHelper there).
+using System.Collections.Generic;
+using ValbeRix.Domino;
+
+namespace ValbeRix.Lotus
+{
+    internal static class LotusHelper
+    {
+        internal static List<T> GetItemValue<T>(NotesDocument doc, string item, bool notNull = true)
+        {
+            return global::ValbeRix.LotusHelper.GetItemValue<T>(doc, item, notNull);
+        }
+    }
+}
+
+namespace ValbeRix.Lotus.Interface
+{
+    internal static class LotusInterfaceNamespace
+    {
+    }
+}
+
+namespace ValbeRix.Lotus.Notes.Run
+{
+    internal static class LotusNotesRunNamespace
+    {
+    }
+}
+
+namespace ValbeRix.Calendar.Domino.Grouping
+{
+    internal static class CalendarDominoGroupingNamespace
+    {
+    }
+}
+
+namespace LotusUtils
+{
+    // Public: the WinForms program (another assembly) names this namespace.
+    public static class LotusUtilsNamespace
+    {
+    }
+}
