@@ -5,15 +5,11 @@ using Google.Apis.Http;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
 using ValbeRix.Utils;
-using ValbeRix.Repository;
 using System.Threading.Tasks;
-using AldeMex.Properties;
 using System.Linq;
 using System.Threading;
 using log4net;
-using ValbeRix.Store;
 using System.Security.Cryptography.X509Certificates;
-using ValbeRix.Cache;
 
 namespace AldeMex
 {

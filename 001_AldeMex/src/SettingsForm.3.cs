@@ -1,16 +1,10 @@
-using AldeMex.Properties;
 using System.Globalization;
 using System.Windows.Forms;
 using log4net;
 using System.Net.Mail;
 using System.Security;
 using ValbeRix;
-using ValbeRix.Connectors;
-using ValbeRix.Connectors.Contacts;
 using ValbeRix.Utils;
-using ValbeRix.Connectors.Notes;
-using ValbeRix.Connectors.Calendar;
-using ValbeRix.Connectors.Tasks;
 
 
 namespace AldeMex

@@ -152,7 +152,7 @@ namespace AldeMex
 				case ProxyGoogleSettings.ProxyTypes.None:
 					rbProxyTypeNone.Checked = true;
 					break;
-				case ProxyGoogleSettings.ProxyTypes.UseIE:
+				case ProxyGoogleSettings.ProxyTypes.SystemDefault:
 					rbProxyTypeIE.Checked = true;
 					break;
 				case ProxyGoogleSettings.ProxyTypes.Manual:
@@ -296,13 +296,13 @@ namespace AldeMex
 
 			switch (_settings.ActionWhenCalRemoved)
 			{
-				case ActionWhenGoogleCalRemoved.NotRemove:
+				case ActionWhenGoogleCalRemoved.DoNothing:
 					rbActionNotRemove.Checked = true;
 					break;
-				case ActionWhenGoogleCalRemoved.MoveToCalendar:
+				case ActionWhenGoogleCalRemoved.MoveToOtherCalendar:
 					rbActionMoveToOther.Checked = true;
 					break;
-				case ActionWhenGoogleCalRemoved.RemoveEvents:
+				case ActionWhenGoogleCalRemoved.Remove:
 					rbActionRemove.Checked = true;
 					break;
 			}
@@ -317,17 +317,17 @@ namespace AldeMex
 
             // Each privacy checkbox is enabled only where the policy allows that direction. Rooms
             // and resources follow the Location policy, like the location field itself.
-            SetPrivacy(cbPrivLnSubject, _settings.SyncLnSubject, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Subject));
+            SetPrivacy(cbPrivLnSubject, _settings.SyncLnSubject, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Subj));
             SetPrivacy(cbPrivLnBody, _settings.SyncLnBody, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Body));
-            SetPrivacy(cbPrivLnParticipants, _settings.SyncLnParticipants, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Participants));
-            SetPrivacy(cbPrivLnLocation, _settings.SyncLnLocation, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Location));
-            SetPrivacy(cbPrivLnRooms, _settings.SyncLnRooms, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Location));
-            SetPrivacy(cbPrivLnResources, _settings.SyncLnResources, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Location));
+            SetPrivacy(cbPrivLnParticipants, _settings.SyncLnParticipants, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Users));
+            SetPrivacy(cbPrivLnLocation, _settings.SyncLnLocation, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Where));
+            SetPrivacy(cbPrivLnRooms, _settings.SyncLnRooms, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Where));
+            SetPrivacy(cbPrivLnResources, _settings.SyncLnResources, _settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Where));
 
-		    SetPrivacy(cbPrivGcSubject, _settings.SyncGoogleSubject, _settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Subject));
+		    SetPrivacy(cbPrivGcSubject, _settings.SyncGoogleSubject, _settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Subj));
 		    SetPrivacy(cbPrivGcBody, _settings.SyncGoogleBody, _settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Body));
-		    SetPrivacy(cbPrivGcParticipants, _settings.SyncGoogleParticipants, _settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Participants));
-		    SetPrivacy(cbPrivGcWhere, _settings.SyncGoogleWhere, _settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Location));
+		    SetPrivacy(cbPrivGcParticipants, _settings.SyncGoogleParticipants, _settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Users));
+		    SetPrivacy(cbPrivGcWhere, _settings.SyncGoogleWhere, _settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Where));
 
 		    cbPrivGdefPrivate.Checked = _settings.SyncPrivGdefPrivate;
 		    cbPrivGdefDefaultVis.Checked = _settings.SyncPrivGdefDefaultVis;
@@ -584,17 +584,17 @@ namespace AldeMex
 
 		    // Stored privacy choices change only where the policy allows them. A disabled,
 		    // forced-unchecked box therefore never overwrites the user's saved value with false.
-		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Subject)) settings.SyncLnSubject = cbPrivLnSubject.Checked;
+		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Subj)) settings.SyncLnSubject = cbPrivLnSubject.Checked;
 		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Body)) settings.SyncLnBody = cbPrivLnBody.Checked;
-		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Participants)) settings.SyncLnParticipants = cbPrivLnParticipants.Checked;
-		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Location)) settings.SyncLnLocation = cbPrivLnLocation.Checked;
-		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Location)) settings.SyncLnRooms = cbPrivLnRooms.Checked;
-		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Location)) settings.SyncLnResources = cbPrivLnResources.Checked;
+		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Users)) settings.SyncLnParticipants = cbPrivLnParticipants.Checked;
+		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Where)) settings.SyncLnLocation = cbPrivLnLocation.Checked;
+		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Where)) settings.SyncLnRooms = cbPrivLnRooms.Checked;
+		    if (_settings.Policy.EnabledToGoogle(SettingsPolicy.PrivType.Where)) settings.SyncLnResources = cbPrivLnResources.Checked;
 
-		    if (_settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Subject)) settings.SyncGoogleSubject = cbPrivGcSubject.Checked;
+		    if (_settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Subj)) settings.SyncGoogleSubject = cbPrivGcSubject.Checked;
 		    if (_settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Body)) settings.SyncGoogleBody = cbPrivGcBody.Checked;
-		    if (_settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Participants)) settings.SyncGoogleParticipants = cbPrivGcParticipants.Checked;
-		    if (_settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Location)) settings.SyncGoogleWhere = cbPrivGcWhere.Checked;
+		    if (_settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Users)) settings.SyncGoogleParticipants = cbPrivGcParticipants.Checked;
+		    if (_settings.Policy.EnabledToLotus(SettingsPolicy.PrivType.Where)) settings.SyncGoogleWhere = cbPrivGcWhere.Checked;
 
 		    settings.SyncPrivGdefPrivate = cbPrivGdefPrivate.Checked;
             settings.SyncPrivGdefDefaultVis = cbPrivGdefDefaultVis.Checked;

@@ -93,8 +93,8 @@ namespace AldeMex
 					_settings.DateLimitedTo = StringUtils.ParseInt(tbLimitTo.Text);
 					_settings.DateLimitedToYes = _settings.DateLimitedTo > 0;
 				}
-				if(rbActionNotRemove.Checked) _settings.ActionWhenCalRemoved = ActionWhenGoogleCalRemoved.DontRemove;
-				else if(rbActionMoveToOther.Checked) _settings.ActionWhenCalRemoved = ActionWhenGoogleCalRemoved.MoveToAlternative;
+				if(rbActionNotRemove.Checked) _settings.ActionWhenCalRemoved = ActionWhenGoogleCalRemoved.DoNothing;
+				else if(rbActionMoveToOther.Checked) _settings.ActionWhenCalRemoved = ActionWhenGoogleCalRemoved.MoveToOtherCalendar;
 				else if(rbActionRemove.Checked) _settings.ActionWhenCalRemoved = ActionWhenGoogleCalRemoved.Remove;
 				// Stored even when another action is selected; with no match in the known
 				// calendars this becomes an empty string.
@@ -125,7 +125,7 @@ namespace AldeMex
 		private bool CheckProxy(Settings settings)
 		{
 			if(rbProxyTypeNone.Checked) settings.Proxy.ProxyType = ProxyGoogleSettings.ProxyTypes.None;
-			else if(rbProxyTypeIE.Checked) settings.Proxy.ProxyType = ProxyGoogleSettings.ProxyTypes.IE;
+			else if(rbProxyTypeIE.Checked) settings.Proxy.ProxyType = ProxyGoogleSettings.ProxyTypes.SystemDefault;
 			else if(rbProxyTypeManual.Checked) settings.Proxy.ProxyType = ProxyGoogleSettings.ProxyTypes.Manual;
 			else
 			{
@@ -249,9 +249,9 @@ namespace AldeMex
 		private void rbOneWay_CheckedChanged(object sender, EventArgs e)
 		{
 			if (rbOneWay.Checked)
-				UpdateCalendSyncMode(SyncMode.GoogleToLn);
+				UpdateCalendSyncMode(SyncMode.OneWayGoogleToLotus);
 			else
-				UpdateCalendSyncMode(SyncMode.LnToGoogle);
+				UpdateCalendSyncMode(SyncMode.TwoWayLotusToGoogle);
 		}
 
 		private void rbMode_CheckedChanged(object sender, EventArgs e)

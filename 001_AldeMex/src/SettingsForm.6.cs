@@ -9,10 +9,8 @@ using Google.Apis.Calendar.v3.Data;
 using Google.Apis.Http;
 using Google.Apis.Logging;
 using Google.Apis.Services;
-using ValbeRix.Enums;
 using ValbeRix.Google;
 using ValbeRix.Google.Service;
-using ValbeRix.Hardware;
 #endif
 using LotusUtils;
 using System.ComponentModel;
@@ -22,11 +20,10 @@ using System.Collections.Generic;
 using ValbeRix.Utils;
 using System.Threading.Tasks;
 using System.Threading;
-using AldeMex.Lib;
 using Google.Apis.Util;
-using ValbeRix.Signatures;
 using ValbeRix.Tasks.API;
-using ValbeRix.Contacts;
+using ValbeRix.Contacs;
+using ValbeRix.Tasks;
 
 namespace AldeMex
 {
@@ -41,16 +38,16 @@ namespace AldeMex
                 mode = GetContactSelectedSyncMode();
             }
 
-            DisplaySyncDirectionFields(_settings, SyncType.Types.Contact, rbContTwoWay, rbContOneWay, rbContOneWayLotus2Google,
+            DisplaySyncDirectionFields(_settings, SyncType.Types.Contacts, rbContTwoWay, rbContOneWay, rbContOneWayLotus2Google,
                     rbContOneWayGoogle2Lotus);
 
             // One way or two way?
             switch (mode)
             {
-                case SyncMode.GoogleToLotusIfOlder:
-                case SyncMode.GoogleToLotus:
-                case SyncMode.LotusToGoogle:
-                case SyncMode.LotusToGoogleIfOlder:
+                case SyncMode.OneWayGoogleToLotusIfOlder:
+                case SyncMode.OneWayGoogleToLotus:
+                case SyncMode.OneWayLotusToGoogle:
+                case SyncMode.OneWayLotusToGoogleIfOlder:
                     rbContOneWay.Checked = true;
                     pnlContOneWay.Visible = true;
                     pnlContTwoWay.Visible = false;
@@ -65,34 +62,34 @@ namespace AldeMex
             }
 
             bool updateDirection = true;
-            if (!setExactly ) updateDirection = ((mode == SyncMode.GoogleToLotus || mode == SyncMode.GoogleToLotusIfOlder || mode == SyncMode.LotusToGoogle || mode == SyncMode.LotusToGoogleIfOlder) != (rbContOneWayGoogle2Lotus.Checked || rbContOneWayGoogle2Lotus.Checked || rbContOneWayLotus2Google.Checked || rbContOneWayLotus2Google.Checked));
+            if (!setExactly ) updateDirection = ((mode == SyncMode.OneWayGoogleToLotus || mode == SyncMode.OneWayGoogleToLotusIfOlder || mode == SyncMode.OneWayLotusToGoogle || mode == SyncMode.OneWayLotusToGoogleIfOlder) != (rbContOneWayGoogle2Lotus.Checked || rbContOneWayGoogle2Lotus.Checked || rbContOneWayLotus2Google.Checked || rbContOneWayLotus2Google.Checked));
 
             if (updateDirection)
                 switch (mode)
                 {
-                    case SyncMode.GoogleToLotus:
+                    case SyncMode.OneWayGoogleToLotus:
                         rbContOneWayGoogle2Lotus.Checked = true;
                         rbContOneWayConflictAlways.Checked = true;
                         break;
-                    case SyncMode.GoogleToLotusIfOlder:
+                    case SyncMode.OneWayGoogleToLotusIfOlder:
                         rbContOneWayGoogle2Lotus.Checked = true;
                         rbContOneWayConflictIfOlder.Checked = true;
                         break;
-                    case SyncMode.LotusToGoogle:
+                    case SyncMode.OneWayLotusToGoogle:
                         rbContOneWayLotus2Google.Checked = true;
                         rbContOneWayConflictAlways.Checked = true;
                         break;
-                    case SyncMode.LotusToGoogleIfOlder:
+                    case SyncMode.OneWayLotusToGoogleIfOlder:
                         rbContOneWayLotus2Google.Checked = true;
                         rbContOneWayConflictIfOlder.Checked = true;
                         break;
-                    case SyncMode.GoogleWins:
+                    case SyncMode.TwoWayGoogleToLotus:
                         rbContTwoWayConflictGoogle.Checked = true;
                         break;
-                    case SyncMode.LotusWins:
+                    case SyncMode.TwoWayLotusToGoogle:
                         rbContTwoWayConflictLotus.Checked = true;
                         break;
-                    case SyncMode.Newer:
+                    case SyncMode.TwoWaySelectNewer:
                         rbContTwoWayConflictNewer.Checked = true;
                         break;
                 }
@@ -136,45 +133,45 @@ namespace AldeMex
             {
                 if (rbContOneWayLotus2Google.Checked)
                 {
-                    if (rbContOneWayConflictAlways.Checked) return SyncMode.LotusToGoogle;
-                    else return SyncMode.LotusToGoogleIfOlder;
+                    if (rbContOneWayConflictAlways.Checked) return SyncMode.OneWayLotusToGoogle;
+                    else return SyncMode.OneWayLotusToGoogleIfOlder;
                 }
                 else
                 {
-                    if (rbContOneWayConflictAlways.Checked) return SyncMode.GoogleToLotus;
-                    else return SyncMode.GoogleToLotusIfOlder;
+                    if (rbContOneWayConflictAlways.Checked) return SyncMode.OneWayGoogleToLotus;
+                    else return SyncMode.OneWayGoogleToLotusIfOlder;
                 }
             }
             else
             {
-                if (rbContTwoWayConflictGoogle.Checked) return SyncMode.GoogleWins;
-                else if (rbContTwoWayConflictLotus.Checked) return SyncMode.LotusWins;
-                else return SyncMode.Newer;
+                if (rbContTwoWayConflictGoogle.Checked) return SyncMode.TwoWayGoogleToLotus;
+                else if (rbContTwoWayConflictLotus.Checked) return SyncMode.TwoWayLotusToGoogle;
+                else return SyncMode.TwoWaySelectNewer;
             }
         } 
         private void UpdateContactSyncModeDesc () {
             string desc = "";
             // Short Description
             switch (GetContactSelectedSyncMode()) {
-                case SyncMode.Newer:
+                case SyncMode.TwoWaySelectNewer:
                     desc = Lang.F4_Sett_3Cont1_syncTwoWaySelectNewerDesc;
                     break;
-                case SyncMode.LotusWins:
+                case SyncMode.TwoWayLotusToGoogle:
                     desc = Lang.F4_Sett_3Cont1_syncTwoWayLotusToGoogleDesc;
                     break;
-                case SyncMode.GoogleWins:
+                case SyncMode.TwoWayGoogleToLotus:
                     desc = Lang.F4_Sett_3Cont1_syncTwoWayGoogleToLotusDesc;
                     break;
-                case SyncMode.LotusToGoogle:
+                case SyncMode.OneWayLotusToGoogle:
                     desc = Lang.F4_Sett_3Cont1_syncOneWayLotusToGoogleDesc;
                     break;
-                case SyncMode.GoogleToLotus:
+                case SyncMode.OneWayGoogleToLotus:
                     desc = Lang.F4_Sett_3Cont1_syncOneWayGoogleToLotusDesc;
                     break;
-                case SyncMode.GoogleToLotusIfOlder:
+                case SyncMode.OneWayGoogleToLotusIfOlder:
                     desc = Lang.F4_Sett_3Cont1_syncOneWayGoogleToLotusIfOlderDesc;
                     break;
-                case SyncMode.LotusToGoogleIfOlder:
+                case SyncMode.OneWayLotusToGoogleIfOlder:
                     desc = Lang.F4_Sett_3Cont1_syncOneWayLotusToGoogleIfOlderDesc;
                     break;
             }
@@ -186,13 +183,13 @@ namespace AldeMex
             cbContEnabled.Checked = _settings.ContEnabledComp;
             cbContOneWayRestore.Checked = _settings.ContOneWayRestore;
             rbContactsMerge.Checked = _settings.ContFirstTimeMode == ContactsFirstTimeMode.Merge;
-            rbContactsLotusOverwrites.Checked = _settings.ContFirstTimeMode == ContactsFirstTimeMode.LotusWins;
-            rbContactsGoogleOverwrites.Checked = _settings.ContFirstTimeMode == ContactsFirstTimeMode.GoogleWins;
+            rbContactsLotusOverwrites.Checked = _settings.ContFirstTimeMode == ContactsFirstTimeMode.LotusOverwrites;
+            rbContactsGoogleOverwrites.Checked = _settings.ContFirstTimeMode == ContactsFirstTimeMode.GoogleOverwrites;
             cbContSyncRemovedCont.Checked = _settings.ContSyncRemovedEvents;
             cbContSkipEmpty.Checked = _settings.ContSkipEmpty;
             switch (_settings.ContGroupType)
             {
-                case ContactsGroupType.GroupsOnly: rbContGrpTypeGroups.Checked = true; break;
+                case ContactsGroupType.Groups: rbContGrpTypeGroups.Checked = true; break;
                 case ContactsGroupType.Both: rbContGrpTypeBoth.Checked = true; break;
                 default: rbContGrpTypeCat.Checked = true; break;
             }
@@ -208,8 +205,8 @@ namespace AldeMex
         private void ShowContactsLotus() {
             switch (_settings.ConLotusDbType)
             {
-                case AddrBookType.MailDb: rbContLotMailDb.Checked = true; break;
-                case AddrBookType.ManualDb: rbContLotManualDb.Checked = true ; break;
+                case AddrBookType.MailDatabase: rbContLotMailDb.Checked = true; break;
+                case AddrBookType.ManualDatabase: rbContLotManualDb.Checked = true ; break;
                 default: rbContLotMainPribAb.Checked = true; break;
             }
             rbContServer.Checked = !_settings.ContLotusIsLocalDb;
@@ -226,12 +223,12 @@ namespace AldeMex
             settings.ContSkipEmpty= cbContSkipEmpty.Checked;
             settings.ContSyncRemovedEvents = cbContSyncRemovedCont.Checked;
             
-            settings.ContGroupType = ContactsGroupType.CategoriesOnly;
+            settings.ContGroupType = ContactsGroupType.Categories;
             
-            settings.ContFirstTimeMode = rbContactsGoogleOverwrites.Checked ? ContactsFirstTimeMode.GoogleWins : rbContactsLotusOverwrites.Checked ? ContactsFirstTimeMode.LotusWins : ContactsFirstTimeMode.Merge;
-            if (rbContLotMailDb.Checked) settings.ConLotusDbType = AddrBookType.MailDb;
-            else if (rbContLotManualDb.Checked) settings.ConLotusDbType = AddrBookType.ManualDb;
-            else settings.ConLotusDbType = AddrBookType.MainAndPrivateAddressBooks;
+            settings.ContFirstTimeMode = rbContactsGoogleOverwrites.Checked ? ContactsFirstTimeMode.GoogleOverwrites : rbContactsLotusOverwrites.Checked ? ContactsFirstTimeMode.LotusOverwrites : ContactsFirstTimeMode.Merge;
+            if (rbContLotMailDb.Checked) settings.ConLotusDbType = AddrBookType.MailDatabase;
+            else if (rbContLotManualDb.Checked) settings.ConLotusDbType = AddrBookType.ManualDatabase;
+            else settings.ConLotusDbType = AddrBookType.LocalMainAddressBook;
             settings.ContLotusIsLocalDb = rbContLocal.Checked;
             settings.ContLotusServer = txtContLotusServer.Text;
             settings.ContLotusDatabase = txtContLotusDatabase.Text;
@@ -289,8 +286,8 @@ namespace AldeMex
 
             switch (_settings.TskActGroupRemoved)
             {
-                case ActionWhenGoogleCalRemoved.DoNotRemove: rbTskActGrpNotRemove.Checked = true; break;
-                case ActionWhenGoogleCalRemoved.MoveToOther: rbTskActGrpMoveToOther.Checked = true; break;
+                case ActionWhenGoogleCalRemoved.DoNothing: rbTskActGrpNotRemove.Checked = true; break;
+                case ActionWhenGoogleCalRemoved.MoveToOtherCalendar: rbTskActGrpMoveToOther.Checked = true; break;
                 case ActionWhenGoogleCalRemoved.Remove: rbTskActGrpRemove.Checked = true; break;
             }
         }
@@ -326,8 +323,8 @@ namespace AldeMex
                     }
                 if (combDefTasksGroup.Text == kvGrp.Value.GroupName) settings.TskGoogleGroupDef2 = kvGrp.Key;
             }
-            if (rbTskActGrpNotRemove.Checked) settings.TskActGroupRemoved = ActionWhenGoogleCalRemoved.DoNotRemove;
-            else if (rbTskActGrpMoveToOther.Checked) settings.TskActGroupRemoved = ActionWhenGoogleCalRemoved.MoveToOther;
+            if (rbTskActGrpNotRemove.Checked) settings.TskActGroupRemoved = ActionWhenGoogleCalRemoved.DoNothing;
+            else if (rbTskActGrpMoveToOther.Checked) settings.TskActGroupRemoved = ActionWhenGoogleCalRemoved.MoveToOtherCalendar;
             else if (rbTskActGrpRemove.Checked) settings.TskActGroupRemoved = ActionWhenGoogleCalRemoved.Remove;
             settings.TskActGroupToCal2 = GetSelectedTaskGroup(cbActGrpToTasks);
         }
@@ -343,7 +340,7 @@ namespace AldeMex
         {
             switch (_settings.NbLotusDbType)
             {
-                case AddrBookType.ManualDb: rbNbLotManualDb.Checked = true; break;
+                case AddrBookType.ManualDatabase: rbNbLotManualDb.Checked = true; break;
                 default: rbNbLotMailDb.Checked = true; break;
             }
             rbNbServer.Checked = !_settings.NbLotusIsLocalDb;
@@ -360,8 +357,8 @@ namespace AldeMex
             settings.NbEnabledComp = cbNbEnabled.Checked;
             settings.NbSyncMode = GetNbSelectedSyncMode();
             settings.NbOneWayRestore = cbNbOneWayRestore.Checked;
-            if (rbNbLotManualDb.Checked) settings.NbLotusDbType = AddrBookType.ManualDb;
-            else settings.NbLotusDbType = AddrBookType.MailDb;
+            if (rbNbLotManualDb.Checked) settings.NbLotusDbType = AddrBookType.ManualDatabase;
+            else settings.NbLotusDbType = AddrBookType.MailDatabase;
             settings.NbLotusIsLocalDb = rbNbLocal.Checked;
             settings.NbLotusServer = txtNbLotusServer.Text;
             settings.NbLotusDatabase = txtNbLotusDatabase.Text;
@@ -377,20 +374,20 @@ namespace AldeMex
             {
                 if (rbNbOneWayLotus2Google.Checked)
                 {
-                    if (rbNbOneWayConflictAlways.Checked) return SyncMode.LotusToGoogle;
-                    else return SyncMode.LotusToGoogleIfOlder;
+                    if (rbNbOneWayConflictAlways.Checked) return SyncMode.OneWayLotusToGoogle;
+                    else return SyncMode.OneWayLotusToGoogleIfOlder;
                 }
                 else
                 {
-                    if (rbNbOneWayConflictAlways.Checked) return SyncMode.GoogleToLotus;
-                    else return SyncMode.GoogleToLotusIfOlder;
+                    if (rbNbOneWayConflictAlways.Checked) return SyncMode.OneWayGoogleToLotus;
+                    else return SyncMode.OneWayGoogleToLotusIfOlder;
                 }
             }
             else
             {
-                if (rbNbTwoWayConflictGoogle.Checked) return SyncMode.GoogleWins;
-                else if (rbNbTwoWayConflictLotus.Checked) return SyncMode.LotusWins;
-                else return SyncMode.Newer;
+                if (rbNbTwoWayConflictGoogle.Checked) return SyncMode.TwoWayGoogleToLotus;
+                else if (rbNbTwoWayConflictLotus.Checked) return SyncMode.TwoWayLotusToGoogle;
+                else return SyncMode.TwoWaySelectNewer;
             }
         }
 
@@ -415,7 +412,6 @@ namespace AldeMex
         {
             rbCont_CheckedChanged(null,null);
         }
-        private delegate void SetButtonLabelDelegate(Button button, String label);
         private void SetButtonLabel(Button button, String label)
         {
             button.Text = label;
@@ -529,7 +525,6 @@ namespace AldeMex
         }
 
         #region FocusWidow
-        internal delegate void FocusWindowDelegate(Form form);
         internal static void FocusWindow(Form form)
         {
             form.TopMost = true;

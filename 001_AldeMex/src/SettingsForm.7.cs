@@ -1,5 +1,5 @@
 using ValbeRix;
-using ValbeRix.Contacts;
+using ValbeRix.Contacs;
 using ValbeRix.Google.Service;
 using ValbeRix.Tasks;
 using ValbeRix.Tasks.API;
@@ -186,9 +186,9 @@ namespace AldeMex {
                 if (rbTskActGrpNotRemove.Checked)
                     _settings.TskActGroupRemoved = ActionWhenGoogleCalRemoved.DoNothing;
                 else if (rbTskActGrpMoveToOther.Checked)
-                    _settings.TskActGroupRemoved = ActionWhenGoogleCalRemoved.MoveEntryToOtherGroup;
+                    _settings.TskActGroupRemoved = ActionWhenGoogleCalRemoved.MoveToOtherCalendar;
                 else if (rbTskActGrpRemove.Checked)
-                    _settings.TskActGroupRemoved = ActionWhenGoogleCalRemoved.DeleteEntry;
+                    _settings.TskActGroupRemoved = ActionWhenGoogleCalRemoved.Remove;
                 // This is resolved after the dictionary rebuild, so a group that no longer exists
                 // yields "".
                 _settings.TskActGroupToCal2 = GetSelectedTaskGroup(cbActGrpToTasks);
@@ -276,19 +276,19 @@ namespace AldeMex {
             // Runs before the switch, so the layout below is applied after it.
             DisplaySyncDirectionFields(_settings, SyncType.Types.Tasks, rbTasksTwoWay, rbTasksOneWay, rbTasksOneWayLotus2Google, rbTasksOneWayGoogle2Lotus);
             switch (mode) {
-                case SyncMode.override_twoWaySelectNewer:
-                case SyncMode.override_twoWaySelectGoogle:
-                case SyncMode.override_twoWaySelectLotus:
+                case SyncMode.TwoWaySelectNewer:
+                case SyncMode.TwoWayGoogleToLotus:
+                case SyncMode.TwoWayLotusToGoogle:
                     rbTasksTwoWay.Checked = true;
                     pnlTasksOneWay.Visible = false;
                     pnlTasksTwoWay.Visible = true;
                     cbTasksOneWayRestore.Visible = false;
                     break;
 
-                case SyncMode.override_oneWayLotToGoog:
-                case SyncMode.override_oneWayGoogToLot:
-                case SyncMode.override_oneWayLotToGoogIfOlder:
-                case SyncMode.override_oneWayGoogToLotIfOlder:
+                case SyncMode.OneWayLotusToGoogle:
+                case SyncMode.OneWayGoogleToLotus:
+                case SyncMode.OneWayLotusToGoogleIfOlder:
+                case SyncMode.OneWayGoogleToLotusIfOlder:
                     rbTasksOneWay.Checked = true;
                     pnlTasksOneWay.Visible = true;
                     pnlTasksTwoWay.Visible = false;
@@ -309,36 +309,36 @@ namespace AldeMex {
             // choice.
             bool mapOneWayOpposite = true;
             if (!setExactly) {
-                bool modeOneWay = mode == SyncMode.override_oneWayGoogToLot || mode == SyncMode.override_oneWayGoogToLotIfOlder || mode == SyncMode.override_oneWayLotToGoog || mode == SyncMode.override_oneWayLotToGoogIfOlder;
+                bool modeOneWay = mode == SyncMode.OneWayGoogleToLotus || mode == SyncMode.OneWayGoogleToLotusIfOlder || mode == SyncMode.OneWayLotusToGoogle || mode == SyncMode.OneWayLotusToGoogleIfOlder;
                 bool rbOneWay = rbTasksOneWayGoogle2Lotus.Checked || rbTasksOneWayLotus2Google.Checked;
                 mapOneWayOpposite = modeOneWay != rbOneWay;
             }
 
             if (mapOneWayOpposite) {
                 switch (mode) {
-                    case SyncMode.override_oneWayGoogToLot:
+                    case SyncMode.OneWayGoogleToLotus:
                         rbTasksOneWayGoogle2Lotus.Checked = true;
                         rbTasksOneWayConflictAlways.Checked = true;
                         break;
-                    case SyncMode.override_oneWayGoogToLotIfOlder:
+                    case SyncMode.OneWayGoogleToLotusIfOlder:
                         rbTasksOneWayGoogle2Lotus.Checked = true;
                         rbTasksOneWayConflictIfOlder.Checked = true;
                         break;
-                    case SyncMode.override_oneWayLotToGoog:
+                    case SyncMode.OneWayLotusToGoogle:
                         rbTasksOneWayLotus2Google.Checked = true;
                         rbTasksOneWayConflictAlways.Checked = true;
                         break;
-                    case SyncMode.override_oneWayLotToGoogIfOlder:
+                    case SyncMode.OneWayLotusToGoogleIfOlder:
                         rbTasksOneWayLotus2Google.Checked = true;
                         rbTasksOneWayConflictIfOlder.Checked = true;
                         break;
-                    case SyncMode.override_twoWaySelectGoogle:
+                    case SyncMode.TwoWayGoogleToLotus:
                         rbTasksTwoWayConflictGoogle.Checked = true;
                         break;
-                    case SyncMode.override_twoWaySelectLotus:
+                    case SyncMode.TwoWayLotusToGoogle:
                         rbTasksTwoWayConflictLotus.Checked = true;
                         break;
-                    case SyncMode.override_twoWaySelectNewer:
+                    case SyncMode.TwoWaySelectNewer:
                         rbTasksTwoWayConflictNewer.Checked = true;
                         break;
                 }
@@ -379,19 +379,19 @@ namespace AldeMex {
         private void UpdateTasksSyncModeDesc() {
             string desc = "";
             switch (GetTasksSelectedSyncMode()) {
-                case SyncMode.override_twoWaySelectNewer: desc = Lang.F4_Sett_4Tsk1_syncTwoWaySelectNewerDesc;
+                case SyncMode.TwoWaySelectNewer: desc = Lang.F4_Sett_4Tsk1_syncTwoWaySelectNewerDesc;
                     break;
-                case SyncMode.override_twoWaySelectLotus: desc = Lang.F4_Sett_4Tsk1_syncTwoWayLotusToGoogleDesc;
+                case SyncMode.TwoWayLotusToGoogle: desc = Lang.F4_Sett_4Tsk1_syncTwoWayLotusToGoogleDesc;
                     break;
-                case SyncMode.override_twoWaySelectGoogle: desc = Lang.F4_Sett_4Tsk1_syncTwoWayGoogleToLotusDesc;
+                case SyncMode.TwoWayGoogleToLotus: desc = Lang.F4_Sett_4Tsk1_syncTwoWayGoogleToLotusDesc;
                     break;
-                case SyncMode.override_oneWayLotToGoog: desc = Lang.F4_Sett_4Tsk1_syncOneWayLotusToGoogleDesc;
+                case SyncMode.OneWayLotusToGoogle: desc = Lang.F4_Sett_4Tsk1_syncOneWayLotusToGoogleDesc;
                     break;
-                case SyncMode.override_oneWayGoogToLot: desc = Lang.F4_Sett_4Tsk1_syncOneWayGoogleToLotusDesc;
+                case SyncMode.OneWayGoogleToLotus: desc = Lang.F4_Sett_4Tsk1_syncOneWayGoogleToLotusDesc;
                     break;
-                case SyncMode.override_oneWayGoogToLotIfOlder: desc = Lang.F4_Sett_4Tsk1_syncOneWayGoogleToLotusIfOlderDesc;
+                case SyncMode.OneWayGoogleToLotusIfOlder: desc = Lang.F4_Sett_4Tsk1_syncOneWayGoogleToLotusIfOlderDesc;
                     break;
-                case SyncMode.override_oneWayLotToGoogIfOlder: desc = Lang.F4_Sett_4Tsk1_syncOneWayLotusToGoogleIfOlderDesc;
+                case SyncMode.OneWayLotusToGoogleIfOlder: desc = Lang.F4_Sett_4Tsk1_syncOneWayLotusToGoogleIfOlderDesc;
                     break;
             }
             lblTasksSyncModeDesc.Text = desc;
@@ -406,24 +406,24 @@ namespace AldeMex {
             if (rbTasksOneWay.Checked) {
                 if (rbTasksOneWayLotus2Google.Checked) {
                     if (rbTasksOneWayConflictAlways.Checked)
-                        return SyncMode.override_oneWayLotToGoog;
+                        return SyncMode.OneWayLotusToGoogle;
                     else
-                        return SyncMode.override_oneWayLotToGoogIfOlder;
+                        return SyncMode.OneWayLotusToGoogleIfOlder;
                 }
                 else {
                     if (rbTasksOneWayConflictAlways.Checked)
-                        return SyncMode.override_oneWayGoogToLot;
+                        return SyncMode.OneWayGoogleToLotus;
                     else
-                        return SyncMode.override_oneWayGoogToLotIfOlder;
+                        return SyncMode.OneWayGoogleToLotusIfOlder;
                 }
             }
             else {
                 if (rbTasksTwoWayConflictGoogle.Checked)
-                    return SyncMode.override_twoWaySelectGoogle;
+                    return SyncMode.TwoWayGoogleToLotus;
                 else if (rbTasksTwoWayConflictLotus.Checked)
-                    return SyncMode.override_twoWaySelectLotus;
+                    return SyncMode.TwoWayLotusToGoogle;
                 else
-                    return SyncMode.override_twoWaySelectNewer;
+                    return SyncMode.TwoWaySelectNewer;
             }
         }
 
@@ -441,19 +441,19 @@ namespace AldeMex {
 
             DisplaySyncDirectionFields(_settings, SyncType.Types.Notebook, rbNbTwoWay, rbNbOneWay, rbNbOneWayLotus2Google, rbNbOneWayGoogle2Lotus);
             switch (mode) {
-                case SyncMode.override_twoWaySelectNewer:
-                case SyncMode.override_twoWaySelectGoogle:
-                case SyncMode.override_twoWaySelectLotus:
+                case SyncMode.TwoWaySelectNewer:
+                case SyncMode.TwoWayGoogleToLotus:
+                case SyncMode.TwoWayLotusToGoogle:
                     rbNbTwoWay.Checked = true;
                     pnlNbOneWay.Visible = false;
                     pnlNbTwoWay.Visible = true;
                     cbNbOneWayRestore.Visible = false;
                     break;
 
-                case SyncMode.override_oneWayLotToGoog:
-                case SyncMode.override_oneWayGoogToLot:
-                case SyncMode.override_oneWayLotToGoogIfOlder:
-                case SyncMode.override_oneWayGoogToLotIfOlder:
+                case SyncMode.OneWayLotusToGoogle:
+                case SyncMode.OneWayGoogleToLotus:
+                case SyncMode.OneWayLotusToGoogleIfOlder:
+                case SyncMode.OneWayGoogleToLotusIfOlder:
                     rbNbOneWay.Checked = true;
                     pnlNbOneWay.Visible = true;
                     pnlNbTwoWay.Visible = false;
@@ -471,36 +471,36 @@ namespace AldeMex {
             if (!setExactly) {
                 // Same one-way test as for tasks: the detail radio buttons are rewritten only on a
                 // mismatch.
-                bool modeOneWay = mode == SyncMode.override_oneWayGoogToLot || mode == SyncMode.override_oneWayGoogToLotIfOlder || mode == SyncMode.override_oneWayLotToGoog || mode == SyncMode.override_oneWayLotToGoogIfOlder;
+                bool modeOneWay = mode == SyncMode.OneWayGoogleToLotus || mode == SyncMode.OneWayGoogleToLotusIfOlder || mode == SyncMode.OneWayLotusToGoogle || mode == SyncMode.OneWayLotusToGoogleIfOlder;
                 bool rbOneWay = rbNbOneWayGoogle2Lotus.Checked || rbNbOneWayLotus2Google.Checked;
                 mapOneWayOpposite = modeOneWay != rbOneWay;
             }
 
             if (mapOneWayOpposite) {
                 switch (mode) {
-                    case SyncMode.override_oneWayGoogToLot:
+                    case SyncMode.OneWayGoogleToLotus:
                         rbNbOneWayGoogle2Lotus.Checked = true;
                         rbNbOneWayConflictAlways.Checked = true;
                         break;
-                    case SyncMode.override_oneWayGoogToLotIfOlder:
+                    case SyncMode.OneWayGoogleToLotusIfOlder:
                         rbNbOneWayGoogle2Lotus.Checked = true;
                         rbNbOneWayConflictIfOlder.Checked = true;
                         break;
-                    case SyncMode.override_oneWayLotToGoog:
+                    case SyncMode.OneWayLotusToGoogle:
                         rbNbOneWayLotus2Google.Checked = true;
                         rbNbOneWayConflictAlways.Checked = true;
                         break;
-                    case SyncMode.override_oneWayLotToGoogIfOlder:
+                    case SyncMode.OneWayLotusToGoogleIfOlder:
                         rbNbOneWayLotus2Google.Checked = true;
                         rbNbOneWayConflictIfOlder.Checked = true;
                         break;
-                    case SyncMode.override_twoWaySelectGoogle:
+                    case SyncMode.TwoWayGoogleToLotus:
                         rbNbTwoWayConflictGoogle.Checked = true;
                         break;
-                    case SyncMode.override_twoWaySelectLotus:
+                    case SyncMode.TwoWayLotusToGoogle:
                         rbNbTwoWayConflictLotus.Checked = true;
                         break;
-                    case SyncMode.override_twoWaySelectNewer:
+                    case SyncMode.TwoWaySelectNewer:
                         rbNbTwoWayConflictNewer.Checked = true;
                         break;
                 }
@@ -530,19 +530,19 @@ namespace AldeMex {
         private void UpdateNbSyncModeDesc() {
             string desc = "";
             switch (GetNbSelectedSyncMode()) {
-                case SyncMode.override_twoWaySelectNewer: desc = Lang.F4_Sett_5Nb1_syncTwoWaySelectNewerDesc;
+                case SyncMode.TwoWaySelectNewer: desc = Lang.F4_Sett_5Nb1_syncTwoWaySelectNewerDesc;
                     break;
-                case SyncMode.override_twoWaySelectLotus: desc = Lang.F4_Sett_5Nb1_syncTwoWayLotusToGoogleDesc;
+                case SyncMode.TwoWayLotusToGoogle: desc = Lang.F4_Sett_5Nb1_syncTwoWayLotusToGoogleDesc;
                     break;
-                case SyncMode.override_twoWaySelectGoogle: desc = Lang.F4_Sett_5Nb1_syncTwoWayGoogleToLotusDesc;
+                case SyncMode.TwoWayGoogleToLotus: desc = Lang.F4_Sett_5Nb1_syncTwoWayGoogleToLotusDesc;
                     break;
-                case SyncMode.override_oneWayLotToGoog: desc = Lang.F4_Sett_5Nb1_syncOneWayLotusToGoogleDesc;
+                case SyncMode.OneWayLotusToGoogle: desc = Lang.F4_Sett_5Nb1_syncOneWayLotusToGoogleDesc;
                     break;
-                case SyncMode.override_oneWayGoogToLot: desc = Lang.F4_Sett_5Nb1_syncOneWayGoogleToLotusDesc;
+                case SyncMode.OneWayGoogleToLotus: desc = Lang.F4_Sett_5Nb1_syncOneWayGoogleToLotusDesc;
                     break;
-                case SyncMode.override_oneWayGoogToLotIfOlder: desc = Lang.F4_Sett_5Nb1_syncOneWayGoogleToLotusIfOlderDesc;
+                case SyncMode.OneWayGoogleToLotusIfOlder: desc = Lang.F4_Sett_5Nb1_syncOneWayGoogleToLotusIfOlderDesc;
                     break;
-                case SyncMode.override_oneWayLotToGoogIfOlder: desc = Lang.F4_Sett_5Nb1_syncOneWayLotusToGoogleIfOlderDesc;
+                case SyncMode.OneWayLotusToGoogleIfOlder: desc = Lang.F4_Sett_5Nb1_syncOneWayLotusToGoogleIfOlderDesc;
                     break;
             }
             lblNbSyncModeDesc.Text = desc;

@@ -5,8 +5,6 @@ using System.IO;
 using System.Security.Principal;
 using System.Windows.Forms;
 using ValbeRix;
-using ValbeRix.Config;
-using ValbeRix.IMAP;
 using log4net;
 using Microsoft.Win32;
 using Google.Apis.Calendar.v3;
@@ -480,7 +478,9 @@ namespace AldeMex
             // 
             // imgList
             // 
-            this.imgList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imgList.ImageStream")));
+            // The list's image stream can't be produced here (Mono can't write an ImageListStreamer):
+            // 15 blank placeholders stand in for its images, so the keys below have images to name.
+            for (int i = 0; i < 15; i++) this.imgList.Images.Add(new System.Drawing.Bitmap(16, 16));
             this.imgList.TransparentColor = System.Drawing.Color.Transparent;
             this.imgList.Images.SetKeyName(0, "general");
             this.imgList.Images.SetKeyName(1, "lotus");

@@ -472,14 +472,14 @@ namespace AldeMex
             // Runs before the radios are set: two-way, Lotus-to-Google and Google-to-Lotus are
             // enabled only as far as the policy allows for calendars. The mode below is still
             // checked even when its radio has just been disabled.
-            DisplaySyncDirectionFields(_settings, SyncType.Types.SYNC_CALENDAR, rbTwoWay, rbOneWay, rbOneWayLotus2Google, rbOneWayGoogle2Lotus);
+            DisplaySyncDirectionFields(_settings, SyncType.Types.Events, rbTwoWay, rbOneWay, rbOneWayLotus2Google, rbOneWayGoogle2Lotus);
 
             switch (mode)
             {
-                case SyncMode.SYNC_ONE_WAY_GOOGLE_TO_LOTUS_WITH_NO_CONFLICTS:
-                case SyncMode.SYNC_ONE_WAY_GOOGLE_TO_LOTUS_CONFLICT_IS_OLDER:
-                case SyncMode.SYNC_ONE_WAY_LOTUS_TO_GOOGLE_WITH_NO_CONFLICTS:
-                case SyncMode.SYNC_ONE_WAY_LOTUS_TO_GOOGLE_CONFLICT_IS_OLDER:
+                case SyncMode.OneWayGoogleToLotus:
+                case SyncMode.OneWayGoogleToLotusIfOlder:
+                case SyncMode.OneWayLotusToGoogle:
+                case SyncMode.OneWayLotusToGoogleIfOlder:
                     rbOneWay.Checked = true;
                     pnlOneWay.Visible = true;
                     pnlTwoWay.Visible = false;
@@ -498,29 +498,29 @@ namespace AldeMex
             // two-way branch above is then showing whatever conflict choice was checked before.
             switch (mode)
             {
-                case SyncMode.SYNC_ONE_WAY_GOOGLE_TO_LOTUS_WITH_NO_CONFLICTS:
+                case SyncMode.OneWayGoogleToLotus:
                     rbOneWayGoogle2Lotus.Checked = true;
                     rbOneWayConflictAlways.Checked = true;
                     break;
-                case SyncMode.SYNC_ONE_WAY_GOOGLE_TO_LOTUS_CONFLICT_IS_OLDER:
+                case SyncMode.OneWayGoogleToLotusIfOlder:
                     rbOneWayGoogle2Lotus.Checked = true;
                     rbOneWayConflictIfOlder.Checked = true;
                     break;
-                case SyncMode.SYNC_ONE_WAY_LOTUS_TO_GOOGLE_WITH_NO_CONFLICTS:
+                case SyncMode.OneWayLotusToGoogle:
                     rbOneWayLotus2Google.Checked = true;
                     rbOneWayConflictAlways.Checked = true;
                     break;
-                case SyncMode.SYNC_ONE_WAY_LOTUS_TO_GOOGLE_CONFLICT_IS_OLDER:
+                case SyncMode.OneWayLotusToGoogleIfOlder:
                     rbOneWayLotus2Google.Checked = true;
                     rbOneWayConflictIfOlder.Checked = true;
                     break;
-                case SyncMode.SYNC_TWO_WAYS_CONFLICT_USE_GOOGLE_VERSION:
+                case SyncMode.TwoWayGoogleToLotus:
                     rbTwoWayConflictGoogle.Checked = true;
                     break;
-                case SyncMode.SYNC_TWO_WAYS_CONFLICT_USE_LOTUS_VERSION:
+                case SyncMode.TwoWayLotusToGoogle:
                     rbTwoWayConflictLotus.Checked = true;
                     break;
-                case SyncMode.SYNC_TWO_WAYS_CONFLICT_USE_NEWER_VERSION:
+                case SyncMode.TwoWaySelectNewer:
                     rbTwoWayConflictNewer.Checked = true;
                     break;
             }
@@ -540,16 +540,16 @@ namespace AldeMex
                 if (rbOneWayLotus2Google.Checked)
                 {
                     if (rbOneWayConflictAlways.Checked)
-                        return SyncMode.SYNC_ONE_WAY_LOTUS_TO_GOOGLE_WITH_NO_CONFLICTS;
+                        return SyncMode.OneWayLotusToGoogle;
                     else
-                        return SyncMode.SYNC_ONE_WAY_LOTUS_TO_GOOGLE_CONFLICT_IS_OLDER;
+                        return SyncMode.OneWayLotusToGoogleIfOlder;
                 }
                 else
                 {
                     if (rbOneWayConflictAlways.Checked)
-                        return SyncMode.SYNC_ONE_WAY_GOOGLE_TO_LOTUS_WITH_NO_CONFLICTS;
+                        return SyncMode.OneWayGoogleToLotus;
                     else
-                        return SyncMode.SYNC_ONE_WAY_GOOGLE_TO_LOTUS_CONFLICT_IS_OLDER;
+                        return SyncMode.OneWayGoogleToLotusIfOlder;
                 }
             }
             //Two ways
@@ -558,11 +558,11 @@ namespace AldeMex
                 // In two-way mode, when neither the Google nor the Lotus conflict radio is
                 // checked, the result is "use newer version", so newer is the fallback.
                 if (rbTwoWayConflictGoogle.Checked)
-                    return SyncMode.SYNC_TWO_WAYS_CONFLICT_USE_GOOGLE_VERSION;
+                    return SyncMode.TwoWayGoogleToLotus;
                 else if (rbTwoWayConflictLotus.Checked)
-                    return SyncMode.SYNC_TWO_WAYS_CONFLICT_USE_LOTUS_VERSION;
+                    return SyncMode.TwoWayLotusToGoogle;
                 else
-                    return SyncMode.SYNC_TWO_WAYS_CONFLICT_USE_NEWER_VERSION;
+                    return SyncMode.TwoWaySelectNewer;
             }
         }
         /// <summary>
@@ -574,25 +574,25 @@ namespace AldeMex
             string desc = "";
             switch (GetCalendSelectedSyncMode())
             {
-                case SyncMode.SYNC_TWO_WAYS_CONFLICT_USE_NEWER_VERSION:
+                case SyncMode.TwoWaySelectNewer:
                     desc = Lang.F4_Sett_2Cal1_syncTwoWaySelectNewerDesc;
                     break;
-                case SyncMode.SYNC_TWO_WAYS_CONFLICT_USE_LOTUS_VERSION:
+                case SyncMode.TwoWayLotusToGoogle:
                     desc = Lang.F4_Sett_2Cal1_syncTwoWayLotusToGoogleDesc;
                     break;
-                case SyncMode.SYNC_TWO_WAYS_CONFLICT_USE_GOOGLE_VERSION:
+                case SyncMode.TwoWayGoogleToLotus:
                     desc = Lang.F4_Sett_2Cal1_syncTwoWayGoogleToLotusDesc;
                     break;
-                case SyncMode.SYNC_ONE_WAY_LOTUS_TO_GOOGLE_WITH_NO_CONFLICTS:
+                case SyncMode.OneWayLotusToGoogle:
                     desc = Lang.F4_Sett_2Cal1_syncOneWayLotusToGoogleDesc;
                     break;
-                case SyncMode.SYNC_ONE_WAY_GOOGLE_TO_LOTUS_WITH_NO_CONFLICTS:
+                case SyncMode.OneWayGoogleToLotus:
                     desc = Lang.F4_Sett_2Cal1_syncOneWayGoogleToLotusDesc;
                     break;
-                case SyncMode.SYNC_ONE_WAY_GOOGLE_TO_LOTUS_CONFLICT_IS_OLDER:
+                case SyncMode.OneWayGoogleToLotusIfOlder:
                     desc = Lang.F4_Sett_2Cal1_syncOneWayGoogleToLotusIfOlderDesc;
                     break;
-                case SyncMode.SYNC_ONE_WAY_LOTUS_TO_GOOGLE_CONFLICT_IS_OLDER:
+                case SyncMode.OneWayLotusToGoogleIfOlder:
                     desc = Lang.F4_Sett_2Cal1_syncOneWayLotusToGoogleIfOlderDesc;
                     break;
             }

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using ValbeRix;
 using ValbeRix.Domino;
 using ValbeRix.Google.Service;
+using ValbeRix.Tasks;
 using ValbeRix.Tasks.API;
 using ValbeRix.Utils;
 using Google.Apis.Services;
@@ -476,9 +477,9 @@ namespace AldeMex
 			if (radios.Length != 3)
 				throw new ArgumentException("Parameter should contain 3 fields.", "radios");
 
-			radios[0].Checked = syncMode == SyncMode.TwoWay;
-			radios[1].Checked = syncMode == SyncMode.OneWayLotus || syncMode == SyncMode.OneWayToLotus;
-			radios[2].Checked = syncMode == SyncMode.OneWayGoogle || syncMode == SyncMode.OneWayToGoogle;
+			radios[0].Checked = syncMode == SyncMode.TwoWaySelectNewer;
+			radios[1].Checked = syncMode == SyncMode.OneWayLotusToGoogle || syncMode == SyncMode.OneWayLotusToGoogleIfOlder;
+			radios[2].Checked = syncMode == SyncMode.OneWayGoogleToLotus || syncMode == SyncMode.OneWayGoogleToLotusIfOlder;
 
 			bool isTwoWay = IsTwoWay(settings, syncType);
 			foreach (RadioButton radio in radios)
@@ -497,14 +498,14 @@ namespace AldeMex
 				{
 					string iniFile = _settings.LotusIniFile;
 					string server, db, idFile; server = db = idFile = "";
-					string csc1; bool sc;
+					string csc1 = null; bool sc;
 
 					bool canUseSharedId = false;
 					try
 					{
-						// csc1 receives two out values that are not used.
-						LotusHelper.GetLotusData(ref iniFile, out server, out db, out idFile,
-                                                             out csc1, out csc1, out canUseSharedId);
+						// csc1 receives two values that are not used (language and user name).
+						LotusHelper.GetLotusData(ref iniFile, ref csc1, ref csc1, ref idFile,
+                                                             ref server, ref db, ref canUseSharedId);
 						_settings.LotusIdFile = idFile;
 						_settings.LotusIniFile = iniFile;
 						_settings.LotusDatabase = db;
@@ -706,7 +707,7 @@ namespace AldeMex
                 {
                     // Access is checked for the calendar sync type with the current event mode.
                     // The database is disposed by the using block either way.
-                    if (!LotusHelper.CheckDbAccess(db, SyncType.Types.Calendar, _settings.SyncMode, false, out reason))
+                    if (!LotusHelper.CheckDbAccess(db, SyncType.Types.Events, _settings.SyncMode, false, out reason))
                     {
                         _log.DebugFormat("{0}: {1}!!{2}", Lang.F7_Wizz_10LnDb_MsgInsuffAccess, _settings.LotusServer, _settings.LotusDatabase);
                         MessageBox.Show(this, string.Format("{0}...", Lang.F7_Wizz_10LnDb_MsgInsuffAccess), Lang.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1040,7 +1041,7 @@ namespace AldeMex
 			_stepsByKey["mode"].ValidateAnyway = true;
 			cbCalendarEnabled.Checked = _settings.CalendarEnabledComp;
 			cbCalendarEnabled_CheckedChanged(null, null);
-			DisplaySyncWayFields(_settings, SyncType.Types.Calendar, 
+			DisplaySyncWayFields(_settings, SyncType.Types.Events, 
 				new[] {rbTwoWay, rbOneWayLotus, rbOneWayGoogle}, _settings.SyncMode);
 		}
 
@@ -1054,8 +1055,8 @@ namespace AldeMex
 			}
 			// When no radio is checked, which is allowed only while events are disabled, the mode
 			// falls through to OneWayGoogle.
-			_settings.SyncMode = rbTwoWay.Checked ? SyncMode.TwoWay : 
-				(rbOneWayLotus.Checked ? SyncMode.OneWayLotus : SyncMode.OneWayGoogle);
+			_settings.SyncMode = rbTwoWay.Checked ? SyncMode.TwoWaySelectNewer : 
+				(rbOneWayLotus.Checked ? SyncMode.OneWayLotusToGoogle : SyncMode.OneWayGoogleToLotus);
 			_stepsByKey["mode"].Validated = false;
 			_stepsByKey["googlecal"].NeedSkip = !_settings.CalendarEnabledComp;
             //lightweight database is required by Contacs and Tasls, don't skip
@@ -1077,18 +1078,18 @@ namespace AldeMex
 			_stepsByKey["contactsFirstRun"].ValidateAnyway = true;
 
 			rbContactsMerge.Checked = (_settings.ContFirstTimeMode == ContactsFirstTimeMode.Merge);
-			rbContactsLotusOverwrites.Checked = (_settings.ContFirstTimeMode == ContactsFirstTimeMode.Notes);
-			rbContactsGoogleOverwrites.Checked = (_settings.ContFirstTimeMode == ContactsFirstTimeMode.Google);
+			rbContactsLotusOverwrites.Checked = (_settings.ContFirstTimeMode == ContactsFirstTimeMode.LotusOverwrites);
+			rbContactsGoogleOverwrites.Checked = (_settings.ContFirstTimeMode == ContactsFirstTimeMode.GoogleOverwrites);
 			rbContactsLotusOverwrites.Enabled = rbContactsGoogleOverwrites.Enabled = true;
 			// In one-way modes only the overwrite option on the allowed side stays enabled. If the
 			// disabled option was checked, the selection moves to the other overwrite option.
-			bool isTwoWay = (_settings.ContSyncMode == SyncMode.TwoWay ||
-                _settings.ContSyncMode == SyncMode.TwoWayLotusWins ||
-                _settings.ContSyncMode == SyncMode.TwoWayGoogleWins);
+			bool isTwoWay = (_settings.ContSyncMode == SyncMode.TwoWaySelectNewer ||
+                _settings.ContSyncMode == SyncMode.TwoWayLotusToGoogle ||
+                _settings.ContSyncMode == SyncMode.TwoWayGoogleToLotus);
 			if (!isTwoWay)
 			{
-				bool toLotus = (_settings.ContSyncMode == SyncMode.OneWayToLotus || 
-                    _settings.ContSyncMode == SyncMode.OneWayLotus);
+				bool toLotus = (_settings.ContSyncMode == SyncMode.OneWayLotusToGoogleIfOlder || 
+                    _settings.ContSyncMode == SyncMode.OneWayLotusToGoogle);
 				if (toLotus)
 				{
 					rbContactsGoogleOverwrites.Enabled = false;
@@ -1109,8 +1110,8 @@ namespace AldeMex
 			_settings.ContEnabledComp = cbContEnabled.Checked;
 			// The mode is stored before the check below, so a disabled contacts sync still saves a
 			// mode.
-			_settings.ContSyncMode = rbContTwoWay.Checked ? SyncMode.TwoWay : 
-				(rbContOneWayLotus.Checked ? SyncMode.OneWayLotus : SyncMode.OneWayGoogle);
+			_settings.ContSyncMode = rbContTwoWay.Checked ? SyncMode.TwoWaySelectNewer : 
+				(rbContOneWayLotus.Checked ? SyncMode.OneWayLotusToGoogle : SyncMode.OneWayGoogleToLotus);
 			if (_settings.ContEnabledComp && !rbContTwoWay.Checked && !rbContOneWayLotus.Checked && !rbContOneWayGoogle.Checked)
 			{
 				MessageBox.Show(this, Lang.F7_Wizz_05ContMd_MsgSelectContSyncMode, Lang.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1122,8 +1123,8 @@ namespace AldeMex
 
 		private bool ValidateContactsFirstRun()
 		{
-			_settings.ContFirstTimeMode = rbContactsGoogleOverwrites.Checked ? ContactsFirstTimeMode.Google : 
-				(rbContactsLotusOverwrites.Checked ? ContactsFirstTimeMode.Notes : ContactsFirstTimeMode.Merge);
+			_settings.ContFirstTimeMode = rbContactsGoogleOverwrites.Checked ? ContactsFirstTimeMode.GoogleOverwrites : 
+				(rbContactsLotusOverwrites.Checked ? ContactsFirstTimeMode.LotusOverwrites : ContactsFirstTimeMode.Merge);
 			// Any overwrite choice needs explicit confirmation. Any answer other than Yes keeps
 			// the user on this page.
 			if (ContactsFirstTimeMode.Merge != _settings.ContFirstTimeMode)
@@ -1143,7 +1144,7 @@ namespace AldeMex
 		/// </summary>
 		private void cbCalendarEnabled_CheckedChanged(object sender, EventArgs e)
 		{
-			if (IsTwoWay(_settings, SyncType.Types.Calendar))
+			if (IsTwoWay(_settings, SyncType.Types.Events))
 			{
 				rbTwoWay.Enabled = rbOneWayLotus.Enabled = rbOneWayGoogle.Enabled = cbCalendarEnabled.Checked;
 			}
@@ -1340,8 +1341,8 @@ namespace AldeMex
 		private bool ValidateTasks()
 		{
 			_settings.TskEnabledComp = cbTskEnabled.Checked;
-			_settings.TskSyncMode = rbTskTwoWay.Checked ? SyncMode.TwoWay : 
-				(rbTskOneWayLotus.Checked ? SyncMode.OneWayLotus : SyncMode.OneWayGoogle);
+			_settings.TskSyncMode = rbTskTwoWay.Checked ? SyncMode.TwoWaySelectNewer : 
+				(rbTskOneWayLotus.Checked ? SyncMode.OneWayLotusToGoogle : SyncMode.OneWayGoogleToLotus);
 			if (_settings.TskEnabledComp && !rbTskTwoWay.Checked && !rbTskOneWayLotus.Checked && !rbTskOneWayGoogle.Checked) {
 				MessageBox.Show(this, Lang.F7_Wizz_07TskMd_MsgSelectTasksSyncMode, Lang.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return false;
@@ -1506,8 +1507,8 @@ namespace AldeMex
 	    private bool ValidateNotebook()
 	    {
 	        _settings.NbEnabledComp = cbNbEnabled.Checked;
-	        _settings.NbSyncMode = rbNbTwoWay.Checked ? SyncMode.TwoWay :
-	                               (rbNbOneWayLotus.Checked ? SyncMode.OneWayLotus : SyncMode.OneWayGoogle);
+	        _settings.NbSyncMode = rbNbTwoWay.Checked ? SyncMode.TwoWaySelectNewer :
+	                               (rbNbOneWayLotus.Checked ? SyncMode.OneWayLotusToGoogle : SyncMode.OneWayGoogleToLotus);
 	        if (_settings.NbEnabledComp && !rbNbTwoWay.Checked && !rbNbOneWayLotus.Checked && !rbNbOneWayGoogle.Checked)
 	        {
 	            MessageBox.Show(this, Lang.F7_Wizz_13NbMd_MsgSelectNbSyncMode, Lang.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1520,8 +1521,8 @@ namespace AldeMex
 	    private void ShowNotebookLotus()
 	    {
 	        rbNbTypeMailDb.Checked = rbNbTypeManual.Checked = false;
-	        rbNbTypeMailDb.Checked = (_settings.NbLotusDbType == AddrBookType.MailFile);
-	        rbNbTypeManual.Checked = (_settings.NbLotusDbType == AddrBookType.Notebook);
+	        rbNbTypeMailDb.Checked = (_settings.NbLotusDbType == AddrBookType.MailDatabase);
+	        rbNbTypeManual.Checked = (_settings.NbLotusDbType == AddrBookType.ManualDatabase);
 	        if (_settings.NbLotusIsLocalDb && !rbNbDbLocal.Checked) rbNbDbLocal.Checked = true;
 	        else if (!_settings.NbLotusIsLocalDb && !rbNbDbServer.Checked) rbNbDbServer.Checked = true;
 	        tbNbServer.Text = _settings.NbLotusServer;
@@ -1534,11 +1535,11 @@ namespace AldeMex
 
 	    private bool ValidateNotebookLotus()
 	    {
-	        _settings.NbLotusDbType = rbNbTypeMailDb.Checked ? AddrBookType.MailFile : AddrBookType.Notebook;
+	        _settings.NbLotusDbType = rbNbTypeMailDb.Checked ? AddrBookType.MailDatabase : AddrBookType.ManualDatabase;
 
             // Only a manually defined notebook database is opened and checked here. The
             // mail-database type is not checked on this step.
-            if (_settings.NbLotusDbType == AddrBookType.Notebook)
+            if (_settings.NbLotusDbType == AddrBookType.ManualDatabase)
             {
 		        _settings.NbLotusIsLocalDb = rbNbDbLocal.Checked;
 		        _settings.NbLotusServer = tbNbServer.Text;
@@ -1608,11 +1609,11 @@ namespace AldeMex
         private void rbNbTypeMailDb_CheckedChanged(object sender, EventArgs e)
         {
             _stepsByKey["nbLotusDb"].Validated = false;
-            _settings.NbLotusDbType = rbNbTypeMailDb.Checked ? AddrBookType.MailFile : AddrBookType.Notebook;
+            _settings.NbLotusDbType = rbNbTypeMailDb.Checked ? AddrBookType.MailDatabase : AddrBookType.ManualDatabase;
 
             // The location fields apply only to a manually defined notebook database.
             tbNbLotusDb.Enabled = lbNbDbPath.Enabled = lblNbServerLocal.Enabled = tbNbServer.Enabled =
-                    lbNbDominoServer.Enabled = grpNbDbLocation.Enabled = _settings.NbLotusDbType == AddrBookType.Notebook;
+                    lbNbDominoServer.Enabled = grpNbDbLocation.Enabled = _settings.NbLotusDbType == AddrBookType.ManualDatabase;
         }
 
 		private void ShowFinish()

@@ -22,5 +22,27 @@ namespace ValbeRix
                 + "&serial=" + Uri.EscapeDataString(settings.SerialKey ?? "")
                 + "&code=" + Uri.EscapeDataString(settings.ActivationCode ?? "");
         }
+
+        /// <summary>
+        /// Manual activation with a licence key the user pasted: the key is verified for
+        /// <paramref name="notesUser"/> the way a key from the licence server is (License);
+        /// <paramref name="licKey"/> is emptied when it does not verify.
+        /// </summary>
+        public static void CheckActivation(Settings settings, string notesUser, string serial, ref string licKey)
+        {
+            var probe = new Settings(settings) { NotesUser = notesUser, SerialKey = serial };
+            bool valid;
+            try
+            {
+                valid = License.VerifyLicKey(probe, licKey);
+            }
+            catch (Exception)
+            {
+                // A key that can't even be read (not base64, ...) is not valid.
+                valid = false;
+            }
+            if (!valid)
+                licKey = "";
+        }
     }
 }

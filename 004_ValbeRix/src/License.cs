@@ -97,7 +97,7 @@ namespace ValbeRix
             }
         }
 
-        private static bool VerifyLicKey(Settings settings, string licenseKey)
+        internal static bool VerifyLicKey(Settings settings, string licenseKey)
         {
             AldemexDebugger t = new AldemexDebugger();
             bool IsVendor = false;
