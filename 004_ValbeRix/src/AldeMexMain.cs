@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Threading;
 using log4net;
 using ValbeRix.Domino;
+using ValbeRix.Google.Service;
 
 namespace ValbeRix
 {
@@ -64,6 +66,18 @@ namespace ValbeRix
 
             var status = Status.Ok;
             _log.DebugFormat("Process {0} (whole: {1})", syncType.Type, syncType.IsWholeSync);
+            // Signed in once for all parts of the run; without a Google account nothing is signed in.
+            var initializer = Settings.GoogleAccount.Length == 0 ? null
+                : GoogleAuthHelper.CreateServiceInitiator(Settings, false, false, CancellationToken.None, null, null, null);
+
+            if ((syncType.Type & SyncType.Types.Contacts) != 0)
+            {
+                var contactsStatus = new Contacs.ContactsSynchronize(this, Settings, _infoContacts, initializer, updateFunc)
+                    .SyncContacts(isStartedManually, resetLockedIndex, syncType.IsWholeSync);
+                _ranTypes |= SyncType.Types.Contacts;
+                if (status == Status.Ok)
+                    status = contactsStatus;
+            }
             return status;
         }
 

@@ -740,19 +740,19 @@ namespace ValbeRix
         }
 
         /// <summary>
-        /// The names abbreviated, joined by ", ".
+        /// Each name abbreviated; empty names are left out.
         /// </summary>
-        public static string GetAbbreviated(List<string> names)
+        public static List<string> GetAbbreviated(List<string> names)
         {
             if (null == names)
-                return string.Empty;
+                return new List<string>();
             List<string> abbreviated = new List<string>();
             foreach (string name in names)
             {
                 if (!string.IsNullOrEmpty(name) && name.Trim().Length > 0)
                     abbreviated.Add(GetAbbreviated(name.Trim()));
             }
-            return string.Join(", ", abbreviated.ToArray());
+            return abbreviated;
         }
 
         /// <summary>

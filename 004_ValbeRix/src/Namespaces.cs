@@ -30,6 +30,13 @@ namespace ValbeRix.Lotus.Notes.Run
     }
 }
 
+namespace ValbeRix.Synchronzr
+{
+    internal static class SynchronzrNamespace
+    {
+    }
+}
+
 namespace ValbeRix.Calendar.Domino.Grouping
 {
     internal static class CalendarDominoGroupingNamespace

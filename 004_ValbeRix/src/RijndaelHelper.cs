@@ -26,5 +26,19 @@ namespace ValbeRix
                 return Convert.ToBase64String(output.ToArray());
             }
         }
+
+        /// <summary>
+        /// Writes the bytes encrypted to the stream (the contact backups: gzip, then this). The
+        /// stream is left open.
+        /// </summary>
+        public static void EncryptBytesToStream(byte[] data, Stream output)
+        {
+            using (var rijndael = Rijndael.Create())
+            using (var encryptor = rijndael.CreateEncryptor(_key, _iv))
+            {
+                byte[] encrypted = encryptor.TransformFinalBlock(data ?? new byte[0], 0, data == null ? 0 : data.Length);
+                output.Write(encrypted, 0, encrypted.Length);
+            }
+        }
     }
 }

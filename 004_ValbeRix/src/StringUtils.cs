@@ -51,6 +51,21 @@ namespace ValbeRix
         }
 
         /// <summary>
+        /// Each text fixed as FixStringBeforeGoogle(string) does; texts left empty are dropped.
+        /// </summary>
+        public static List<string> FixStringBeforeGoogle(List<string> texts)
+        {
+            var fixedTexts = new List<string>();
+            foreach (var text in texts ?? new List<string>())
+            {
+                var fixedText = FixStringBeforeGoogle(text);
+                if (!string.IsNullOrEmpty(fixedText))
+                    fixedTexts.Add(fixedText);
+            }
+            return fixedTexts;
+        }
+
+        /// <summary>
         /// Trims the text and, when asked, folds runs of white space into one blank.
         /// </summary>
         public static string FullTrim(string text, bool collapseSpaces)

@@ -7,6 +7,7 @@ using ValbeRix.Contacs.Google;
 using ValbeRix.Domino;
 using Google.Contacts;
 using Google.GData.Client;
+using Google.GData.Contacts;
 using Google.GData.Extensions;
 using log4net;
 
@@ -660,7 +661,7 @@ namespace ValbeRix.Contacs
                 // The queued stream is disposed after the upload, so it must not be reused.
                 if (_photos[unid] != null)
                 {
-                    newEtag = GoogleHelper.SavePhotoToContact(contact, _contReq, _photos[unid], _settings);
+                    newEtag = Google.GoogleHelper.SavePhotoToContact(contact, _contReq, _photos[unid], _settings);
                     _photos[unid].Dispose();
                     _index.SetKeepGooglePhoto(contact.Id, false);
                 }
@@ -722,7 +723,7 @@ string.IsNullOrEmpty(contact.Id) || !_batchContactsType.ContainsKey(contact.Id) 
                 // delete without batch
                 if (string.IsNullOrEmpty(id) && _index.ContainsValue(unid))
                     id = _index.GetIdByUnid(unid);
-                GoogleHelper.SaveContactToXml(contact);
+                Google.GoogleHelper.SaveContactToXml(contact);
                 _contReq.Delete(contact);
 
                 if (!string.IsNullOrEmpty(id) && _index.ContainsKey(id))

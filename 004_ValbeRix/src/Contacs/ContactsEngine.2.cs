@@ -467,7 +467,7 @@ namespace ValbeRix.Contacs
 			// allgroups can be empty (for instance if group came from google shared contacts)
 			if (fullName != null && fullName.Count >= 1 && !string.IsNullOrEmpty(fullName[0]))
 				_lotusGroupsEngine.UpdateGroupMembers(fullName[0], "", groups, out allgroups, false);
-			if (_contactsEngine._settings.ContGroupType == ContactsGroupType.Group || _contactsEngine._settings.ContGroupType == ContactsGroupType.Both)
+			if (_contactsEngine._settings.ContGroupType == ContactsGroupType.Categories || _contactsEngine._settings.ContGroupType == ContactsGroupType.Both)
 			{
 				var oldCat = new List<string>();
 				var newCat = new List<string>();
@@ -697,7 +697,7 @@ namespace ValbeRix.Contacs
 				fromContact = lotusCont;
 			}
 
-			if (fromContact is LotusContact && toContact is LotusContact)
+			if (fromContact is LotusContact && toContact is GoogleContact)
 				_googleGroupsEngine.NeedChangeLotusGroups((LotusContact)fromContact, (GoogleContact)toContact);
 
 			SyncMain(fromContact, toContact, true);
@@ -810,7 +810,7 @@ namespace ValbeRix.Contacs
 				toContact = googleCont;
 			}
 
-			if(fromContact is LotusContact && toContact is LotusContact)
+			if(fromContact is LotusContact && toContact is GoogleContact)
 			_googleGroupsEngine.NeedChangeLotusGroups((LotusContact)fromContact, (GoogleContact)toContact);
 
 			SyncMain(fromContact, toContact, true);

@@ -28,12 +28,12 @@ namespace ValbeRix.Contacs
         private readonly UpdateStatusFunc _updateStatus;
         private readonly bool _isWholeSync;
         private ContactsRequest _contactsRequest;
-        private ih _syncProcessor;
-        private fx _googleFeed;
-        private ic _relations;
-        internal fq cbz;
+        private ContactsSynchronizer _syncProcessor;
+        private BatchProcessor _googleFeed;
+        private GoogleGroupsEngine _relations;
+        internal LotusGroupsEngine LotusGroupsEngine;
         private readonly ProgressInfo _progressInfo;
-        internal bool ccf;
+        internal bool _isLotusR8Design;
         private ContactsIndex _index = new ContactsIndex();
         /// <summary>
         /// Holds the Google contacts picked as changed in this run, keyed by Google Id. A contact
@@ -88,25 +88,25 @@ namespace ValbeRix.Contacs
             AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "Sync_Info");
             _contactsRequest = CreateContactRequest(_settings, _initializer);
             debugger += "Google Request. ";
-            _database = LotusHelper.GetContactDatabase(_settings);
+            _database = Lotus.LotusHelper.GetContactDatabase(_settings);
             // The using block disposes the database only after the index and the times have been
             // saved, because both calls still read from it.
             using (var notesDatabase = _database)
             {
-                Log.DebugFormat(Lang.Log_ContEngLnDb + ", " + _database.cgq(), string.IsNullOrEmpty(_database.Server) ? "Local" : _database.Server, _database.cgz());
-                // Checked once per run and stored in ccf so that other code can ask whether
+                Log.DebugFormat(Lang.Log_ContEngLnDb + ", " + _database.ReplicaID, string.IsNullOrEmpty(_database.Server) ? "Local" : _database.Server, _database.FilePath);
+                // Checked once per run and stored in _isLotusR8Design so that other code can ask whether
                 // profile documents in this database carry $Revisions.
-                ccf = HasRevisions(_database);
+                _isLotusR8Design = HasRevisions(_database);
                 LotusHelper.CheckDbAccess(_database, SyncType.Types.Contacts, _settings.ContSyncMode, true, out string accessMessage);
                 TimeZoneHelper.Init(_initializer, new CalendarService(_initializer), null, _settings, out DateTime infoTimesA);
                 debugger += "Init Calendar. ";
-                // The index is rebuilt only when a first-time overwrite has just run. In every
-                // other case the empty index from the field initializer is used.
-                if (InitializeFirstSync())
+                // The stored index is loaded on every run but the one whose first-time overwrite
+                // has just emptied a side; that run starts from the empty index of the field.
+                if (!InitializeFirstSync())
                 {
                     _index = new ContactsIndex(_database, _settings, _isWholeSync, out string indexMessage);
                 }
-                dr.agz(_settings);
+                Trial.Check(_settings);
                 bool isSuccess = true;
                 DateTime dateTime = DateTime.Now;
                 // The local start time is taken before any changes are read and saved later as the
@@ -120,7 +120,7 @@ namespace ValbeRix.Contacs
 
                 try
                 {
-                    cbz = new fq(_database, _lotusDocuments, _main, this, _index, _settings);
+                    LotusGroupsEngine = new LotusGroupsEngine(_database, _lotusDocuments, _main, this, _index, _settings);
                     debugger += "Prepare Indexes. ";
                     // Google changes must be loaded first. FindLotusChanges reads
                     // _deletedGoogleIds and _googleContacts, and this call also creates
@@ -140,9 +140,9 @@ namespace ValbeRix.Contacs
                     debugger += "Clean. ";
                     ProcessLotusDocuments();
                     debugger += "Save Noids. ";
-                    _googleFeed.aws();
+                    _googleFeed.ProcessBatch();
                     debugger += "Save Unprocessed. ";
-                    _relations.bnp();
+                    _relations.DeleteEmptyGroups();
                     debugger += "Update NamesMap. ";
                 }
                 catch (Exception ex)
@@ -185,15 +185,15 @@ namespace ValbeRix.Contacs
 
         /// <summary>
         /// Reports whether a new, unsaved profile document already has a $Revisions item after the
-        /// call to cho.
+        /// call to ComputeWithForm.
         /// </summary>
         private static bool HasRevisions(NotesDatabase database)
         {
             bool result;
-            using (NotesDocument notesDocument = database.cgl())
+            using (NotesDocument notesDocument = database.CreateDocument())
             {
                 notesDocument.ReplaceItemValue("Form", "Profile");
-                notesDocument.cho(false, false);
+                notesDocument.ComputeWithForm(false, false);
                 result = notesDocument.HasItem("$Revisions");
             }
 
@@ -242,7 +242,7 @@ namespace ValbeRix.Contacs
                 foreach (Contact item2 in list)
                 {
                     num++;
-                    SyncLogger.aks(item2);
+                    Google.GoogleHelper.SaveContactToXml(item2);
                     _contactsRequest.Delete(item2);
                 }
                 Log.DebugFormat(Lang.Log_ContEngInitRemovedGoogleCont, num);
@@ -255,21 +255,23 @@ namespace ValbeRix.Contacs
                     throw new AldemexException(string.Format(Lang.Log_ContEngUnexpFirstSyncMode, _settings.ContFirstTimeMode), "0B136A36E141360F");
                 }
                 debugger += "Notes Db. ";
-                var keyValuePair = cbz.aui();
+                // The groups engine of the run is made later; the overwrite needs it now.
+                LotusGroupsEngine = new LotusGroupsEngine(_database, _lotusDocuments, _main, this, _index, _settings);
+                var keyValuePair = LotusGroupsEngine.LocalContDb;
                 var notesView = keyValuePair.Value;
                 if (notesView == null)
                 {
                     throw new AldemexException(Lang.Log_ContEngWrongDbView, string.Empty);
                 }
                 debugger += "Notes View Update. ";
-                notesView.cjt();
+                notesView.Refresh();
                 debugger += "Notes View Entries. ";
                 Log.DebugFormat(Lang.Log_ContEngInitRemLotusCont, notesView.AllEntriesCount);
                 // Each document is logged before the bulk RemoveAllEntries call deletes the whole
                 // view.
-                for (NotesDocument notesDocument = notesView.cju(); notesDocument != null; notesDocument = notesView.cjv(notesDocument))
+                for (NotesDocument notesDocument = notesView.GetFirstDocument(); notesDocument != null; notesDocument = notesView.GetNextDocument(notesDocument))
                 {
-                    SyncLogger.akt(notesDocument, cbz.aui().Key.cgq(), _index, _relations, _settings, cbz, this);
+                    Google.GoogleHelper.SaveContactToXml(notesDocument, LotusGroupsEngine.LocalContDb.Key.ReplicaID, _index, _relations, _settings, LotusGroupsEngine, this);
                 }
                 debugger += "Notes Delete. ";
                 int num2 = notesView.RemoveAllEntries();
@@ -280,7 +282,7 @@ namespace ValbeRix.Contacs
 
         /// <summary>
         /// Goes through the index pairs whose Lotus document was not seen in the main view and not
-        /// handled yet. Only databases whose cgq matches the main database are included. The index
+        /// handled yet. Only databases whose ReplicaID matches the main database are included. The index
         /// is copied first because _syncProcessor may change it during the loop.
         /// </summary>
         private void ProcessLotusDocuments()
@@ -290,16 +292,16 @@ namespace ValbeRix.Contacs
             {
                 CheckStopped();
                 string value = item.Value;
-                NotesDatabase notesDatabase = cbz.aup(item.Key) ?? _database;
-                if (_lotusDocuments.ContainsKey(value) || _processedIds.Contains(value) || notesDatabase.cgq() != _database.cgq())
+                NotesDatabase notesDatabase = LotusGroupsEngine.GetDbByGoogleContactId(item.Key) ?? _database;
+                if (_lotusDocuments.ContainsKey(value) || _processedIds.Contains(value) || notesDatabase.ReplicaID != _database.ReplicaID)
                 {
                     continue;
                 }
-                NotesDocument notesDocument = notesDatabase.cgk(value, false);
+                NotesDocument notesDocument = notesDatabase.GetDocumentByUNID(value, false);
                 if (notesDocument != null && notesDocument.IsValid && !notesDocument.IsDeleted && notesDocument.Items(true) != null)
                 {
-                    am am2 = new am(notesDocument, notesDatabase.cgq(), false, _index, _relations, _settings, cbz, this);
-                    _syncProcessor.bou(am2);
+                    LotusContact am2 = new LotusContact(notesDocument, notesDatabase.ReplicaID, false, _index, _relations, _settings, LotusGroupsEngine, this);
+                    _syncProcessor.RemoveLotusDoc(am2);
                 }
             }
         }
@@ -314,9 +316,9 @@ namespace ValbeRix.Contacs
         }
 
         /// <summary>
-        /// If the contact has no pair, it goes to bos. If it has a pair and the live Notes document
-        /// is found, it goes to bov. If the pair's document is gone, invalid or has no items, it
-        /// goes to bot.
+        /// If the contact has no pair, it goes to CreateNewLotusDoc. If it has a pair and the live Notes document
+        /// is found, it goes to SyncLotusAndGoogle. If the pair's document is gone, invalid or has no items, it
+        /// goes to RemoveGoogleDoc.
         /// </summary>
         private void ProcessGoogleContact(Contact contact)
         {
@@ -324,10 +326,10 @@ namespace ValbeRix.Contacs
             {
                 return;
             }
-            fi fi = new fi(contact, _index, _googleFeed, _relations, _database, _settings);
+            GoogleContact fi = new GoogleContact(contact, _index, _googleFeed, _relations, _database, _settings);
             if (!_index.ContainsKey(contact.Id))
             {
-                _syncProcessor.bos(fi);
+                _syncProcessor.CreateNewLotusDoc(fi);
                 return;
             }
             string text = _index[contact.Id];
@@ -336,19 +338,19 @@ namespace ValbeRix.Contacs
             bool isOtherReplication = false;
             // A document seen in the main view is opened from its paired replica when one is
             // known, otherwise from the main database. A document in another replica is opened
-            // only when cbz.auo lists that replica.
+            // only when LotusGroupsEngine.AllContactDbViews lists that replica.
             if (_lotusDocuments.ContainsKey(text))
             {
                 NotesDatabase notesDatabase = _database;
                 if (_index.LotusReplicaId.ContainsKey(contact.Id))
                 {
-                    notesDatabase = (cbz.aup(_index.LotusReplicaId[contact.Id]) ?? _database);
+                    notesDatabase = (LotusGroupsEngine.GetDbByGoogleContactId(_index.LotusReplicaId[contact.Id]) ?? _database);
                 }
-                notesDocument = notesDatabase.cgk(text, false);
+                notesDocument = notesDatabase.GetDocumentByUNID(text, false);
             }
-            else if (!string.IsNullOrEmpty(text2) && cbz.auo().ContainsKey(text2))
+            else if (!string.IsNullOrEmpty(text2) && LotusGroupsEngine.AllContactDbViews.ContainsKey(text2))
             {
-                notesDocument = cbz.auo()[text2].Key.cgk(text, false);
+                notesDocument = LotusGroupsEngine.AllContactDbViews[text2].Key.GetDocumentByUNID(text, false);
                 isOtherReplication = true;
             }
             if (notesDocument != null && (!notesDocument.IsValid || notesDocument.IsDeleted || notesDocument.Items(true) == null))
@@ -357,12 +359,12 @@ namespace ValbeRix.Contacs
             }
             if (notesDocument != null)
             {
-                var am = new am(notesDocument, text2, isOtherReplication, _index, _relations, _settings, cbz, this);
-                _syncProcessor.bov(am, fi);
+                var am = new LotusContact(notesDocument, text2, isOtherReplication, _index, _relations, _settings, LotusGroupsEngine, this);
+                _syncProcessor.SyncLotusAndGoogle(am, fi);
             }
             else
             {
-                _syncProcessor.bot(fi);
+                _syncProcessor.RemoveGoogleDoc(fi);
             }
             if (notesDocument != null)
             {
@@ -426,11 +428,11 @@ namespace ValbeRix.Contacs
                 }
             }
             debugger += "Get FeedProc. ";
-            _relations = new ic(_main, _contactsRequest, _settings, _index, cbz);
-            _relations.bnj(_index, this);
+            _relations = new GoogleGroupsEngine(_main, _contactsRequest, _settings, _index, LotusGroupsEngine);
+            _relations.FindUnprocessedContacts(_index, this);
             debugger += "Get RelationShip. ";
-            _googleFeed = new fx(_main, feed.AtomFeed, _settings, _index, _processedIds, _contactsRequest, _relations, _database, cbz);
-            _syncProcessor = new ih(_index, _settings, _database, cbz, _relations, _googleFeed, _lotusDocuments, _processedIds, _relations, _progressInfo, this, _contactsRequest);
+            _googleFeed = new BatchProcessor(_main, feed.AtomFeed, _settings, _index, _processedIds, _contactsRequest, _relations, _database, LotusGroupsEngine);
+            _syncProcessor = new ContactsSynchronizer(_index, _settings, _database, LotusGroupsEngine, _relations, _googleFeed, _lotusDocuments, _processedIds, _relations, _progressInfo, this, _contactsRequest);
             debugger += "Loop. ";
             try
             {
@@ -455,7 +457,7 @@ namespace ValbeRix.Contacs
                     // at 10:00:02 always counts.
                     if (item.Updated > googleSyncEnd.AddSeconds(1.0) || (item.Updated >= dateTime && !StringUtils.ajb(item.Updated, dateTime3)))
                     {
-                        ccn(item);
+                        AddUnprocessedContact(item);
                     }
                 }
             }
@@ -483,10 +485,10 @@ namespace ValbeRix.Contacs
 
         /// <summary>
         /// Queues a changed Google contact. If the contact has no pair yet, it tries to pair it
-        /// with an existing Notes document found by SyncLogger.akr. The first candidate that is
+        /// with an existing Notes document found by GoogleHelper.GetLotusUnids. The first candidate that is
         /// valid and not deleted wins, and the other candidates are not looked at.
         /// </summary>
-        internal void ccn(Contact contact)
+        internal void AddUnprocessedContact(Contact contact)
         {
             AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "GetGoogle_Reting");
             try
@@ -498,9 +500,9 @@ namespace ValbeRix.Contacs
                 debugger += "Reats. ";
                 if (!_index.ContainsKey(contact.Id))
                 {
-                    fq lotusHelper = cbz;
-                    Dictionary<NotesDatabase, NotesView> notesDatabases = lotusHelper.aun();
-                    Dictionary<string, string> dictionary = SyncLogger.akr(contact, "Google unp contact", notesDatabases);
+                    LotusGroupsEngine lotusHelper = LotusGroupsEngine;
+                    Dictionary<NotesDatabase, NotesView> notesDatabases = lotusHelper.GetContactAllViews();
+                    Dictionary<string, string> dictionary = Google.GoogleHelper.GetLotusUnids(contact, "LotusContactUnid", notesDatabases);
                     debugger += "Update. ";
                     foreach (KeyValuePair<string, string> item in dictionary)
                     {
@@ -509,7 +511,7 @@ namespace ValbeRix.Contacs
                         NotesDatabase notesDatabase = _database;
                         foreach (KeyValuePair<NotesDatabase, NotesView> item2 in notesDatabases)
                         {
-                            if (item2.Key.cgq() == item.Key)
+                            if (item2.Key.ReplicaID == item.Key)
                             {
                                 notesDatabase = item2.Key;
                                 break;
@@ -517,14 +519,14 @@ namespace ValbeRix.Contacs
                         }
                         debugger += "Docs. ";
 
-                        NotesDocument notesDocument = notesDatabase.cgk(item.Value, false);
+                        NotesDocument notesDocument = notesDatabase.GetDocumentByUNID(item.Value, false);
                         if (notesDocument != null && !notesDocument.IsDeleted && notesDocument.IsValid && notesDocument.Items(true) != null)
                         {
                             debugger += "Lib. ";
-                            List<string> list = LotusHelper.coo<string>(notesDocument, "LocalUserId", true);
+                            List<string> list = LotusHelper.GetItemValue<string>(notesDocument, "LocalUserId", true);
                             string notesUserId = list == null || list.Count <= 0 ? string.Empty : list[0];
                             debugger += "Pair. ";
-                            _index.AddPair(contact.Id, item.Value, contact.Self, notesUserId, notesDatabase.cgq(), cbz.auv(notesUserId, true));
+                            _index.AddPair(contact.Id, item.Value, contact.Self, notesUserId, notesDatabase.ReplicaID, LotusGroupsEngine.GetLotusGroups(notesUserId, true));
                             break;
                         }
                         debugger += "Dispose. ";
@@ -552,7 +554,7 @@ namespace ValbeRix.Contacs
 
         /// <summary>
         /// Walks the main view and fills _lotusDocuments. Documents paired with contacts deleted on
-        /// Google go to deletedOnGoogle. Documents changed inside the window go through ccs. Only
+        /// Google go to deletedOnGoogle. Documents changed inside the window go through SyncLotusContact. Only
         /// documents kept in a list stay undisposed, and the callers dispose them later.
         /// </summary>
         private void CollectLotusChanges(Dictionary<NotesDocument, string> deletedOnGoogle, DateTime syncStart, DateTime syncEnd)
@@ -562,12 +564,12 @@ namespace ValbeRix.Contacs
             {
                 debugger += "Exec. ";
                 var changed = new List<KeyValuePair<NotesDocument, string>>();
-                NotesView notesView = cbz.aui().Value;
+                NotesView notesView = LotusGroupsEngine.LocalContDb.Value;
                 if (notesView == null)
                 {
                     throw new AldemexException(Lang.Log_ContEngWrongDbView, string.Empty);
                 }
-                notesView.cjt();
+                notesView.Refresh();
                 var autoUpdate = notesView.AutoUpdate;
                 // AutoUpdate is switched off during the walk so the view does not refresh
                 // underneath the cursor. It is turned back on only if no exception is thrown.
@@ -575,7 +577,7 @@ namespace ValbeRix.Contacs
                 var list = new List<string>();
                 CheckStopped();
                 Log.DebugFormat(Lang.Log_ContEngLotusDocCntBefore, notesView.AllEntriesCount);
-                NotesDocument notesDocument2 = notesView.cju();
+                NotesDocument notesDocument2 = notesView.GetFirstDocument();
                 debugger += "Loop. ";
                 while (notesDocument2 != null)
                 {
@@ -584,7 +586,7 @@ namespace ValbeRix.Contacs
                     CheckStopped();
                     var current = notesDocument2;
                     var universalID = notesDocument2.UniversalID;
-                    var list2 = LotusHelper.coo<string>(notesDocument2, "LocalUserId", true);
+                    var list2 = LotusHelper.GetItemValue<string>(notesDocument2, "LocalUserId", true);
                     var text = list2 == null || list2.Count <= 0 ? string.Empty : list2[0];
                     debugger += "[][]. ";
                     // UNIDs that are empty or already seen are skipped. This keeps the Add call
@@ -608,7 +610,7 @@ namespace ValbeRix.Contacs
                         debugger += "Pair. ";
                         if (flag2)
                         {
-                            deletedOnGoogle.Add(notesDocument2, cbz.aui().Key.cgq());
+                            deletedOnGoogle.Add(notesDocument2, LotusGroupsEngine.LocalContDb.Key.ReplicaID);
                             flag = true;
                         }
                         else
@@ -616,9 +618,9 @@ namespace ValbeRix.Contacs
                             debugger += "Get Time. ";
                             var dateTime = _index.LotusSyncTimes.ContainsKey(universalID) ? _index.LotusSyncTimes[universalID] : DateTime.MinValue;
                             debugger += "Time Data. ";
-                            // The effective change time is the later of the auu value and the
+                            // The effective change time is the later of the GetUserLastModified value and the
                             // document's LastModified.
-                            var dateTime2 = cbz.auu(text, null, universalID);
+                            var dateTime2 = LotusGroupsEngine.GetUserLastModified(text, null, universalID);
                             if (notesDocument2.LastModified > dateTime2)
                             {
                                 dateTime2 = notesDocument2.LastModified;
@@ -626,15 +628,15 @@ namespace ValbeRix.Contacs
                             if (dateTime2 > syncEnd.AddSeconds(1.0) || (dateTime2 >= syncStart && !StringUtils.ajb(dateTime2, dateTime)))
                             {
                                 debugger += "Changed. ";
-                                changed.Add(new KeyValuePair<NotesDocument, string>(notesDocument2, cbz.aui().Key.cgq()));
+                                changed.Add(new KeyValuePair<NotesDocument, string>(notesDocument2, LotusGroupsEngine.LocalContDb.Key.ReplicaID));
                                 flag = true;
                             }
                         }
                     }
                     debugger += "View. ";
-                    // The next document is fetched before the current one is disposed, since cjv
+                    // The next document is fetched before the current one is disposed, since GetNextDocument
                     // needs the current document as its cursor.
-                    notesDocument2 = notesView.cjv(notesDocument2);
+                    notesDocument2 = notesView.GetNextDocument(notesDocument2);
                     if (!flag)
                     {
                         current.Dispose("0B031D123D143415");
@@ -644,14 +646,14 @@ namespace ValbeRix.Contacs
                 Log.DebugFormat("Lotus docs to process {0}", changed.Count);
                 debugger += "Cont";
                 // Documents are handled from the end of the list backward. Each one is disposed
-                // only when ccs reports it as handled.
+                // only when SyncLotusContact reports it as handled.
                 for (var num = changed.Count - 1; num >= 0; num--)
                 {
                     CheckStopped();
                     NotesDocument notesDocument3 = changed[num].Key;
                     if (notesDocument3 != null && notesDocument3.DisposeTime == DateTime.MinValue && notesDocument3.IsValid && !notesDocument3.IsDeleted)
                     {
-                        if (ccs(notesDocument3, changed[num].Value, false))
+                        if (SyncLotusContact(notesDocument3, changed[num].Value, false))
                         {
                             notesDocument3.Dispose("ContactsEngine.CollectLotusChanges");
                         }
@@ -667,7 +669,7 @@ namespace ValbeRix.Contacs
 
         /// <summary>
         /// Finds pairs whose Lotus side is gone. Both deleted, the pair is dropped from the index.
-        /// Google contact still changed, it goes to bot. Neither, its Google Id goes to awm.
+        /// Google contact still changed, it goes to RemoveGoogleDoc. Neither, its Google Id goes to AddInfoToRetrieve.
         /// Contacts deleted on Google whose documents live in another replica are also added to
         /// deletedOnGoogle.
         /// </summary>
@@ -679,7 +681,7 @@ namespace ValbeRix.Contacs
                 debugger += "Prep. ";
                 var list = new List<string>();
                 var list2 = new List<Contact>();
-                var list3 = new List<string>(cbz.aug);
+                var list3 = new List<string>(LotusGroupsEngine.ContactIdsToDelete);
                 debugger += "Exec. ";
                 foreach (KeyValuePair<string, string> keyValuePair in _index)
                 {
@@ -693,7 +695,7 @@ namespace ValbeRix.Contacs
                     {
                         text = _index.LotusReplicaId[keyValuePair.Key];
                     }
-                    if (cbz.aur(text))
+                    if (LotusGroupsEngine.IsDbMain(text))
                     {
                         if (!_lotusDocuments.ContainsKey(keyValuePair.Value))
                         {
@@ -716,9 +718,9 @@ namespace ValbeRix.Contacs
                             }
                         }
                     }
-                    else if (!string.IsNullOrEmpty(text) && cbz.auo().ContainsKey(text) && _deletedGoogleIds.Contains(keyValuePair.Key))
+                    else if (!string.IsNullOrEmpty(text) && LotusGroupsEngine.AllContactDbViews.ContainsKey(text) && _deletedGoogleIds.Contains(keyValuePair.Key))
                     {
-                        NotesDocument notesDocument = cbz.auo()[text].Key.cgk(keyValuePair.Value, false);
+                        NotesDocument notesDocument = LotusGroupsEngine.AllContactDbViews[text].Key.GetDocumentByUNID(keyValuePair.Value, false);
                         if (notesDocument != null)
                         {
                             if (!notesDocument.IsValid || notesDocument.IsDeleted || notesDocument.Items(false) == null)
@@ -736,7 +738,7 @@ namespace ValbeRix.Contacs
                             deletedOnGoogle.Add(notesDocument, text);
                         }
                     }
-                    if (!_lotusDocuments.ContainsKey(keyValuePair.Value) && cbz.aur(text))
+                    if (!_lotusDocuments.ContainsKey(keyValuePair.Value) && LotusGroupsEngine.IsDbMain(text))
                     {
                         debugger += "Remove. ";
                         if (_deletedGoogleIds.Contains(keyValuePair.Key))
@@ -763,12 +765,12 @@ namespace ValbeRix.Contacs
                 for (var num = list2.Count - 1; num >= 0; num--)
                 {
                     CheckStopped();
-                    fi fi = new fi(list2[num], _index, _googleFeed, _relations, _database, _settings);
-                    if (this._googleContacts.ContainsKey((fi.blw())))
+                    GoogleContact fi = new GoogleContact(list2[num], _index, _googleFeed, _relations, _database, _settings);
+                    if (this._googleContacts.ContainsKey((fi.Id)))
                     {
-                        this._googleContacts.Remove((fi.blw()));
+                        this._googleContacts.Remove((fi.Id));
                     }
-                    this._syncProcessor.bot(fi);
+                    this._syncProcessor.RemoveGoogleDoc(fi);
                 }
                 debugger += "Unproc. ";
                 foreach (string item in list)
@@ -782,8 +784,8 @@ namespace ValbeRix.Contacs
                 foreach (var item2 in deletedOnGoogle)
                 {
                     CheckStopped();
-                    var am = new am(item2.Key, item2.Value, false, _index, _relations, _settings, cbz, this);
-                    this._syncProcessor.bou(am);
+                    var am = new LotusContact(item2.Key, item2.Value, false, _index, _relations, _settings, LotusGroupsEngine, this);
+                    this._syncProcessor.RemoveLotusDoc(am);
                     if (item2.Key != null)
                     {
                         item2.Key.Dispose("0602222E5E080A1D");
@@ -792,10 +794,10 @@ namespace ValbeRix.Contacs
                 debugger += "Cleanup. ";
                 foreach (string item3 in list3)
                 {
-                    this._googleFeed.awm(null, item3);
+                    this._googleFeed.AddInfoToRetrieve(null, item3);
                 }
                 debugger += "Save. ";
-                this._googleFeed.awn();
+                this._googleFeed.ProcessRetrieve();
             }
             catch (Exception ex)
             {
@@ -819,7 +821,7 @@ namespace ValbeRix.Contacs
             {
                 this.CollectLotusChanges(dictionary, dateTime, dateTime2);
                 debugger += "Proc. ";
-                this.cbz.aul(dateTime, dateTime2);
+                this.LotusGroupsEngine.SyncLotusExtraContacts(dateTime, dateTime2);
                 debugger += "Lot2Google. ";
                 this.FindLotusRemovals(dictionary);
             }
@@ -833,10 +835,10 @@ namespace ValbeRix.Contacs
         /// <summary>
         /// Queues one Notes document. It returns false when the document is already disposed,
         /// invalid or deleted, or when it is paired with a contact that did not change in this run;
-        /// that contact is handed to awm instead. The pair is restored from the GoogleId item only
+        /// that contact is handed to AddInfoToRetrieve instead. The pair is restored from the GoogleId item only
         /// when its first value equals the UNID and both stored ids can be read.
         /// </summary>
-        internal bool ccs(NotesDocument document, string lotusNotesId, bool isOtherReplication)
+        internal bool SyncLotusContact(NotesDocument document, string lotusNotesId, bool isOtherReplication)
         {
             var unid = document.UniversalID;
             if (this._processedIds.Contains(unid))
@@ -864,40 +866,40 @@ namespace ValbeRix.Contacs
             }
             if (!this._index.ContainsValue(unid))
             {
-                var list = LotusHelper.coo<string>(document, "GoogleId", false) ?? new List<string>();
+                var list = LotusHelper.GetItemValue<string>(document, "GoogleId", false) ?? new List<string>();
                 if (list.Count > 0 && list[0] == document.UniversalID)
                 {
                     var text = LotusHelper.cpr(this._settings, document, "GoogleIdNoid");
                     var text2 = LotusHelper.cpr(this._settings, document, "GoogleId");
                     if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2))
                     {
-                        var contact = this._googleFeed.axa(text2);
+                        var contact = this._googleFeed.GetContact(text2);
                         if (contact != null && !contact.Deleted)
                         {
-                            var list2 = LotusHelper.coo<string>(document, "LocalUserId", true);
+                            var list2 = LotusHelper.GetItemValue<string>(document, "LocalUserId", true);
                             var text3 = list2 == null || list2.Count <= 0 ? string.Empty : list2[0];
-                            this._index.AddPair(contact.Id, unid, contact.Self, text3, lotusNotesId, this.cbz.auv(text3, true));
+                            this._index.AddPair(contact.Id, unid, contact.Self, text3, lotusNotesId, this.LotusGroupsEngine.GetLotusGroups(text3, true));
                         }
                     }
                 }
             }
-            var fa = new am(document, lotusNotesId, isOtherReplication, this._index, this._relations, this._settings, this.cbz, this);
+            var fa = new LotusContact(document, lotusNotesId, isOtherReplication, this._index, this._relations, this._settings, this.LotusGroupsEngine, this);
             if (this._index.ContainsValue(document.UniversalID))
             {
                 var text4 = this._index.GetIdByUnid(document.UniversalID);
                 if (this._googleContacts.ContainsKey(text4))
                 {
-                    this._syncProcessor.bov(fa, new fi(this._googleContacts[text4], this._index, this._googleFeed, this._relations, this._database, this._settings));
+                    this._syncProcessor.SyncLotusAndGoogle(fa, new GoogleContact(this._googleContacts[text4], this._index, this._googleFeed, this._relations, this._database, this._settings));
                 }
                 else
                 {
-                    this._googleFeed.awm(fa, text4);
+                    this._googleFeed.AddInfoToRetrieve(fa, text4);
                     return false;
                 }
             }
             else
             {
-                this._syncProcessor.bor(fa);
+                this._syncProcessor.CreateNewGoogleDoc(fa);
             }
             return true;
         }
@@ -912,9 +914,9 @@ namespace ValbeRix.Contacs
         {
             var utcNow = DateTime.UtcNow;
             DateTime serverTime;
-            using (var notesDocument = notesDataBase.cgl())
+            using (var notesDocument = notesDataBase.CreateDocument())
             {
-                serverTime = notesDocument.chv().ToUniversalTime();
+                serverTime = notesDocument.Created.ToUniversalTime();
             }
             lotusSyncTime += serverTime - utcNow;
             var googleSyncEnd = googleFeedUpdated + (serverTime - lotusSyncTime);

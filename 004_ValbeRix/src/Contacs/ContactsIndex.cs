@@ -367,7 +367,7 @@ namespace ValbeRix.Contacs
             return null;
          }
 
-         idx = lDb.cgo(Names.IndexForm, settings.GoogleAccount);
+         idx = lDb.GetProfileDocument(Names.IndexForm, settings.GoogleAccount);
 
          try
          {
@@ -407,7 +407,7 @@ namespace ValbeRix.Contacs
 
             if (idx.HasItem(Names.IndexDate))
             {
-               var savedDate = LotusHelper.cot(idx, Names.IndexDate, false);
+               var savedDate = LotusHelper.GetDatesField(idx, Names.IndexDate, false);
                if (savedDate != null)
                {
                   // Only the first value of a multi-value date item counts.
@@ -427,7 +427,7 @@ namespace ValbeRix.Contacs
             // MinValue, so the list always holds exactly four entries when this loop finishes.
             foreach (var fieldName in lotusFields)
             {
-               var importDates = LotusHelper.coo<string>(idx, fieldName, false);
+               var importDates = LotusHelper.GetItemValue<string>(idx, fieldName, false);
 
                indexTimes.Add(
                   importDates != null && importDates.Count > 0 && !string.IsNullOrEmpty(importDates[0])
@@ -441,10 +441,10 @@ namespace ValbeRix.Contacs
 
             try
             {
-               settings.TrialStartedAtLNContacts = LotusHelper.coo<DateTime>(
+               settings.TrialStartedAtLNContacts = LotusHelper.GetItemValue<DateTime>(
                   idx,
                   Names.TrialStartedAtLNContacts,
-                  true)[0];
+                  false)[0];
             }
             catch
             {
@@ -705,7 +705,7 @@ namespace ValbeRix.Contacs
 
          try
          {
-            idx = lotusDb.cgo(Names.IndexForm, settings.GoogleAccount);
+            idx = lotusDb.GetProfileDocument(Names.IndexForm, settings.GoogleAccount);
 
             try
             {
@@ -746,11 +746,11 @@ namespace ValbeRix.Contacs
                ContactsSerializer<ContactsIndex>.Serialize(this, tempWriter);
 
                // The old index item is cleared before the new text is written through the stream.
-               idx.chp(Names.IndexText);
+               idx.RemoveItem(Names.IndexText);
 
-               using (var sw = idx.chr(Names.IndexText))
+               using (var sw = idx.CreateRichTextItem(Names.IndexText))
                {
-                  LotusHelper.cov(tempWriter.ToString(), sw);
+                  LotusHelper.WriteStringToRtf(tempWriter.ToString(), sw);
                }
 
                // This local time is what the constructor compares against the cache file's write
@@ -869,7 +869,7 @@ namespace ValbeRix.Contacs
       {
          // The file name depends on the Google account and the database, so each pairing gets its
          // own cache file.
-         return Path.Combine(Settings.GetDataFolder(), Names.ContactsIndexFile + StringUtils.czg(settings.GoogleAccount + db.cgq(), true) + Names.ContactsIndexFileExt);
+         return Path.Combine(Settings.GetDataFolder(), Names.ContactsIndexFile + StringUtils.czg(settings.GoogleAccount + db.ReplicaID, true) + Names.ContactsIndexFileExt);
       }
 
       /// <summary>

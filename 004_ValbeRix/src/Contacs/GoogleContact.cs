@@ -124,7 +124,7 @@ namespace ValbeRix.Contacs
         public override bool Remove()
         {
             // The contact is written out to XML before the delete is queued.
-            GoogleHelper.SaveContactToXml(GoogleDoc);
+            Google.GoogleHelper.SaveContactToXml(GoogleDoc);
 
             // Only queues the delete; nothing is sent until the batch runs, so true means queued,
             // not done.
@@ -137,7 +137,7 @@ namespace ValbeRix.Contacs
         {
             // Writes the Lotus replica and UNID into the Google entry before the creator copies
             // fields over it.
-            GoogleHelper.SetLotusUnid(GoogleDoc, "LotusContactUnid", _localNamesDb.ReplicaID, _unid);
+            Google.GoogleHelper.SetLotusUnid(GoogleDoc, "LotusContactUnid", _localNamesDb.ReplicaID, _unid);
 
             var googleConCreator = new GoogleContactCreator(GoogleDoc, false, _batch, _unid, _groups, _settings);
             Accept(googleConCreator);

@@ -124,7 +124,7 @@ namespace ValbeRix.Contacs
                 // databases only group membership is removed.
                 if (isDbMain)
                 {
-                    GoogleHelper.SaveContactToXml(_lotusDoc, _replicaID, _index, _groups, _settings, _lotusGroups, _contactsEngine);
+                    Google.GoogleHelper.SaveContactToXml(_lotusDoc, _replicaID, _index, _groups, _settings, _lotusGroups, _contactsEngine);
 
                     // Guards against a document already removed or invalid, which would make
                     // Remove fail.

@@ -10,7 +10,7 @@ namespace ValbeRix.Contacs.Lotus
 		/// Does nothing unless photo sync is enabled; any write or removal here clears the
 		/// keep-Google-photo flag so the Lotus photo is treated as the current one.
 		/// </summary>
-		internal static void SetNameSmilePhoto(NotesDocument doc, Stream photo, string itemName, string photoName, string googleId, ContactsIndex pairs, Settings settings)
+		internal static void SavePhoto(NotesDocument doc, Stream photo, string itemName, string photoName, string googleId, ContactsIndex pairs, Settings settings)
 		{
 			if (!settings.ContNeedSyncPhotos) 
 				return;
