@@ -23,7 +23,7 @@ namespace AldeMex
         HttpWebResponse response = null;
         XmlTextReader reader = null;
 
-        const string uri = "http://updates.example/version.xml";
+        string uri = settings.UpdateUrl;
         settings.Proxy.SetDefaultProxy();
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
         request.Timeout = 5000;

@@ -249,6 +249,9 @@ namespace AldeMex
             bool showBalloon = true;
             try
             {
+                // Signed in to Notes first: a wrong password is then told as such (the parts only
+                // report that they failed).
+                LotusHelper.ConnectLotusNotes(_settings);
                 var result = _aldeMex.Process(UpdateStatus, syncType, isStartedManually, false);
                 if (result == AldeMexMain.Status.Ok)
                 {
