@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.Threading;
+using Google.Apis.Services;
 using log4net;
 using ValbeRix.Domino;
+using ValbeRix.Google.Service;
 
 namespace ValbeRix
 {
@@ -64,6 +67,20 @@ namespace ValbeRix
 
             var status = Status.Ok;
             _log.DebugFormat("Process {0} (whole: {1})", syncType.Type, syncType.IsWholeSync);
+            // Google sign-in, once for the parts that run: only when one asked for is enabled
+            BaseClientService.Initializer initiator = null;
+            if ((syncType.Type & SyncType.Types.Tasks) != 0 && Settings.TskEnabledComp)
+                initiator = GoogleAuthHelper.CreateServiceInitiator(Settings, false, false, CancellationToken.None, null, null, null);
+
+            // Tasks (TasksSynchronize itself skips them when TskEnabledComp is off)
+            if ((syncType.Type & SyncType.Types.Tasks) != 0)
+            {
+                var tasksStatus = new Tasks.TasksSynchronize(this, Settings, _infoTasks, initiator, updateFunc).SyncTasks(isStartedManually, resetLockedIndex, syncType.IsWholeSync);
+                if (Settings.TskEnabledComp)
+                    _ranTypes |= SyncType.Types.Tasks;
+                if (status == Status.Ok)
+                    status = tasksStatus;
+            }
             return status;
         }
 

@@ -717,7 +717,8 @@ namespace ValbeRix
         /// <summary>
         /// Makes TskGoogleGroups2 the fetched task lists: new lists are added, names of known ones
         /// updated, lists no longer present dropped. With <paramref name="keepTimes"/> the known
-        /// lists keep their sync times; otherwise the fetched objects are taken as they are.
+        /// lists keep their sync times; otherwise the fetched objects are taken as they are. Throws
+        /// DefaultTaskIsNotFound when a default list is set and is not among them.
         /// </summary>
         public void TskActualizeGroups(List<GoogleTasksGroup> groups, bool keepTimes)
         {
@@ -740,6 +741,8 @@ namespace ValbeRix
             foreach (var group in actual)
                 _tskGoogleGroups2.Add(group.GroupId, group);
             TskRefreshGroupsXml();
+            if (!string.IsNullOrEmpty(TskGoogleGroupDef2) && !_tskGoogleGroups2.ContainsKey(TskGoogleGroupDef2))
+                throw new DefaultTaskIsNotFound(TskGoogleGroupDef2);
         }
 
         /// <summary>Rewrites TskGoogleGroupsXml2 from TskGoogleGroups2.</summary>

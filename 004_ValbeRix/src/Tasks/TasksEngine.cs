@@ -321,8 +321,7 @@ namespace ValbeRix.Tasks
 
         /// <summary>
         /// Two documents count as tied when they are the same document, when one is the other's
-        /// parent, or when they share a parent. Two top-level documents both have an empty parent
-        /// after the null-to-empty step, so consecutive top-level documents also compare as tied.
+        /// parent, or when they share a parent; two top-level documents are not tied.
         /// </summary>
         private static bool AreDocsTied(NotesDocument doc1, NotesDocument doc2)
         {
@@ -341,7 +340,7 @@ namespace ValbeRix.Tasks
             if (doc1.UniversalID == par2 || doc2.UniversalID == par1)
                 return true;
 
-            return par1 == par2;
+            return par1 == par2 && par1 != "";
         }
 
 
