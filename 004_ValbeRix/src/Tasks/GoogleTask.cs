@@ -94,8 +94,10 @@ namespace ValbeRix.Tasks
                 var creator = new GoogleTasksCreator(gTask, DateAt(_times.StartDates, i), DateAt(_times.DueDates, i), _settings);
                 base.Accept(creator);
                 gTask.Update();
-                _index.AddEntry(DocType.Google, _mainUnid, _unid, new List<string> { gTask.Id }, new List<DateTime> { instDate },
-                    new List<string> { TasksEngine.ComputeTaskHash(gTask) }, _groupId, gTask.Modified);
+                // The index may have moved the task to a Notes task cut from its first one.
+                _index.AddEntry(DocType.Google, _index.GetMainUnidByTaskId(gTask.Id) ?? _mainUnid, _index.GetUnidByTaskId(gTask.Id) ?? _unid,
+                    new List<string> { gTask.Id }, new List<DateTime> { instDate }, new List<string> { TasksEngine.ComputeTaskHash(gTask) },
+                    _groupId, gTask.Modified);
             }
         }
 
