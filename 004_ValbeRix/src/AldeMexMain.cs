@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading;
-using Google.Apis.Services;
 using log4net;
 using ValbeRix.Domino;
 using ValbeRix.Google.Service;
@@ -67,15 +66,24 @@ namespace ValbeRix
 
             var status = Status.Ok;
             _log.DebugFormat("Process {0} (whole: {1})", syncType.Type, syncType.IsWholeSync);
-            // Google sign-in, once for the parts that run: only when one asked for is enabled
-            BaseClientService.Initializer initiator = null;
-            if ((syncType.Type & SyncType.Types.Tasks) != 0 && Settings.TskEnabledComp)
-                initiator = GoogleAuthHelper.CreateServiceInitiator(Settings, false, false, CancellationToken.None, null, null, null);
+            // Signed in once for all parts of the run; without a Google account nothing is signed in.
+            var initializer = Settings.GoogleAccount.Length == 0 ? null
+                : GoogleAuthHelper.CreateServiceInitiator(Settings, false, false, CancellationToken.None, null, null, null);
+
+            if ((syncType.Type & SyncType.Types.Contacts) != 0)
+            {
+                var contactsStatus = new Contacs.ContactsSynchronize(this, Settings, _infoContacts, initializer, updateFunc)
+                    .SyncContacts(isStartedManually, resetLockedIndex, syncType.IsWholeSync);
+                _ranTypes |= SyncType.Types.Contacts;
+                if (status == Status.Ok)
+                    status = contactsStatus;
+            }
 
             // Tasks (TasksSynchronize itself skips them when TskEnabledComp is off)
             if ((syncType.Type & SyncType.Types.Tasks) != 0)
             {
-                var tasksStatus = new Tasks.TasksSynchronize(this, Settings, _infoTasks, initiator, updateFunc).SyncTasks(isStartedManually, resetLockedIndex, syncType.IsWholeSync);
+                var tasksStatus = new Tasks.TasksSynchronize(this, Settings, _infoTasks, initializer, updateFunc)
+                    .SyncTasks(isStartedManually, resetLockedIndex, syncType.IsWholeSync);
                 if (Settings.TskEnabledComp)
                     _ranTypes |= SyncType.Types.Tasks;
                 if (status == Status.Ok)
