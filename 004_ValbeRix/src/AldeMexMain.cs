@@ -78,6 +78,17 @@ namespace ValbeRix
                 if (status == Status.Ok)
                     status = contactsStatus;
             }
+
+            // Tasks (TasksSynchronize itself skips them when TskEnabledComp is off)
+            if ((syncType.Type & SyncType.Types.Tasks) != 0)
+            {
+                var tasksStatus = new Tasks.TasksSynchronize(this, Settings, _infoTasks, initializer, updateFunc)
+                    .SyncTasks(isStartedManually, resetLockedIndex, syncType.IsWholeSync);
+                if (Settings.TskEnabledComp)
+                    _ranTypes |= SyncType.Types.Tasks;
+                if (status == Status.Ok)
+                    status = tasksStatus;
+            }
             return status;
         }
 
