@@ -30,6 +30,13 @@ namespace ValbeRix.Lotus.Notes.Run
     }
 }
 
+namespace ValbeRix.Google.GCal
+{
+    internal static class GoogleGCalNamespace
+    {
+    }
+}
+
 namespace ValbeRix.Calendar.Domino.Grouping
 {
     internal static class CalendarDominoGroupingNamespace

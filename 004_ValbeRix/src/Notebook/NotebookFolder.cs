@@ -12,7 +12,7 @@ namespace ValbeRix.Notebook
     {
         #region Properties
 
-        public Google.Apis.Drive.v2.Data.File Folder
+        public global::Google.Apis.Drive.v2.Data.File Folder
         {
             get { return _folder; }
         }
@@ -52,7 +52,7 @@ namespace ValbeRix.Notebook
         private readonly Settings _settings;
         #endregion
 
-        public NotebookFolder(Google.Apis.Drive.v2.Data.File folder, FoldersEngine foldersEngine, DriveService driveService, Settings settings)
+        public NotebookFolder(global::Google.Apis.Drive.v2.Data.File folder, FoldersEngine foldersEngine, DriveService driveService, Settings settings)
         {
             _settings = settings;
             _driveService = driveService;

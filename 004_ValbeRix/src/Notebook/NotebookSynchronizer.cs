@@ -144,7 +144,7 @@ namespace ValbeRix.Notebook
             if (_oneWayRestore && _lotusManager is EmptyNbAddRemMgr)
             {
                 if (_index.ContainsValue(lotusNbEntry.Unid))
-                    _index.RemoveUnid(lotusNbEntry.Id);
+                    _index.RemoveUnid(lotusNbEntry.Unid);
                 CreateNewGoogleDoc(lotusNbEntry);
             }
             else if (_settings.NbSyncRemovedDocs)

@@ -26,7 +26,7 @@ namespace ValbeRix.Google.Service
     /// Signs the configured Google account in (OAuth 2.0 for installed applications) and hands out
     /// the initializer every Google service of the program is built from.
     /// </summary>
-    public static class GoogleAuthHelper
+    public static partial class GoogleAuthHelper
     {
         private static readonly ILog _log = LogManager.GetLogger(typeof(GoogleAuthHelper));
 
