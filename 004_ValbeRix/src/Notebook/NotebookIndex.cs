@@ -46,10 +46,14 @@ namespace ValbeRix.Notebook
 
         /// <summary>
         /// Loads the index of the account and the database. A whole sync starts without the last
-        /// run's windows, so every paired entry is compared again.
+        /// run's windows, so every paired entry is compared again; resetLockedIndex first drops the
+        /// index lock whoever holds it.
         /// </summary>
         public NotebookIndex(NotesDatabase db, Settings settings, bool isWholeSync, bool isStartedManually, bool resetLockedIndex)
         {
+            if (resetLockedIndex)
+                ResetIndexLock(db, settings, false);
+
             DateTime lotusDate;
             string text = GetIndexFromLotus(db, settings, out lotusDate);
             string path = GetDiskFilePath(settings, db);
@@ -206,8 +210,8 @@ namespace ValbeRix.Notebook
         }
 
         /// <summary>
-        /// Writes the index to the data folder and to the database's profile document.
-        /// keepThisRunsChanges false (after an error or a stop) keeps the windows of
+        /// Writes the index to the data folder and to the database's profile document, then releases
+        /// the index lock the run took. keepThisRunsChanges false (after an error or a stop) keeps the windows of
         /// the last complete run, so the next run compares everything changed since then; the pairs
         /// made in this run are kept either way.
         /// </summary>
@@ -244,6 +248,15 @@ namespace ValbeRix.Notebook
                 {
                     _log.WarnFormat("The notebook index can't be saved in the database: {0}", ex.Message);
                 }
+            }
+
+            try
+            {
+                UnlockIndex(db, settings, false);
+            }
+            catch (Exception ex)
+            {
+                _log.WarnFormat("The notebook index can't be unlocked: {0}", ex.Message);
             }
         }
 
