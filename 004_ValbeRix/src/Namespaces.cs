@@ -37,6 +37,13 @@ namespace ValbeRix.Google.GCal
     }
 }
 
+namespace ValbeRix.Synchronzr
+{
+    internal static class SynchronzrNamespace
+    {
+    }
+}
+
 namespace ValbeRix.Calendar.Domino.Grouping
 {
     internal static class CalendarDominoGroupingNamespace
