@@ -30,6 +30,13 @@ namespace ValbeRix.Lotus.Notes.Run
     }
 }
 
+namespace ValbeRix.Google.GCal
+{
+    internal static class GoogleGCalNamespace
+    {
+    }
+}
+
 namespace ValbeRix.Synchronzr
 {
     internal static class SynchronzrNamespace
