@@ -1,6 +1,10 @@
 using System.Collections.Generic;
+using System.Threading;
+using Google.Apis.Services;
 using log4net;
+using ValbeRix.Calendar;
 using ValbeRix.Domino;
+using ValbeRix.Google.Service;
 
 namespace ValbeRix
 {
@@ -64,6 +68,25 @@ namespace ValbeRix
 
             var status = Status.Ok;
             _log.DebugFormat("Process {0} (whole: {1})", syncType.Type, syncType.IsWholeSync);
+
+            // The parts share one Notes session and one Google sign-in, made before any part runs:
+            // a wrong Notes password (COMException) or a refused sign-in ends the run here.
+            bool runCalendar = (syncType.Type & SyncType.Types.Events) != 0 && Settings.CalendarEnabledComp;
+            BaseClientService.Initializer initiator = null;
+            if (runCalendar)
+            {
+                LotusHelper.ConnectLotusNotes(Settings);
+                initiator = GoogleAuthHelper.CreateServiceInitiator(Settings, false, false, CancellationToken.None, null, null, null);
+            }
+
+            // Calendar
+            if (runCalendar)
+            {
+                var calendarStatus = new CalendarSynchronize(this, Settings, _infoCalendar, initiator, updateFunc).SyncCalendar(isStartedManually, resetLockedIndex, syncType.IsWholeSync);
+                _ranTypes |= SyncType.Types.Events;
+                if (status == Status.Ok)
+                    status = calendarStatus;
+            }
             return status;
         }
 

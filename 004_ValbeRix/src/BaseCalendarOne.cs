@@ -1,4 +1,6 @@
 using System;
+using ValbeRix.Calendar.Google.Batch;
+using ValbeRix.Calendar.Google.Utils;
 
 namespace ValbeRix
 {
@@ -19,5 +21,35 @@ namespace ValbeRix
 
         /// <summary>The calendar's time zone (IANA id).</summary>
         public string TimeZone { get; set; }
+
+        /// <summary>The account may write events (writer or owner).</summary>
+        public bool IsEditor { get; set; }
+
+        /// <summary>The user syncs this calendar (it is checked, or it is the default calendar).</summary>
+        public bool IsActiveCal { get; set; }
+
+        /// <summary>The calendar's events are public by default.</summary>
+        public bool IsPublicCal { get; set; }
+
+        /// <summary>The account's role in the calendar.</summary>
+        internal GoogleCalendarHelper.CalendarAccessRole AccessLevel { get; set; }
+
+        /// <summary>The Google work of this calendar in the current sync.</summary>
+        internal BatchData CalBatch { get; set; }
+
+        /// <summary>Token of the last download (null: download everything); the next one after a download.</summary>
+        public string SyncToken { get; set; }
+
+        /// <summary>Notes clock (UTC) at the start of the last completed sync; MinValue when there was none.</summary>
+        public DateTime SyncTimeLotusStart { get; set; }
+
+        /// <summary>Google clock (UTC) at the start of the last completed sync.</summary>
+        public DateTime SyncTimeGoogleStart { get; set; }
+
+        /// <summary>Notes clock (UTC) at the end of the last completed sync.</summary>
+        public DateTime SyncTimeLotusFinish { get; set; }
+
+        /// <summary>Google clock (UTC) at the end of the last completed sync.</summary>
+        public DateTime SyncTimeGoogleFinish { get; set; }
     }
 }

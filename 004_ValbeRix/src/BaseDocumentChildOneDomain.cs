@@ -3,8 +3,6 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Linq;
 using ValbeRix.Calendar;
-using PublicDomain;
-using PublicDomain.DateTimeUtlities;
 
 namespace ValbeRix {
     /////////////////////////////////////////////////////////////////////////

@@ -1,8 +1,4 @@
 using System;
-using PublicDomain;
-using NRtfTree.Util;
-using PublicDomain.DateTimeUtlities;
-using NRtfTree.Conversion;
 using ValbeRix.Calendar.Google.Utils;
 using ValbeRix.Lotus.Notes.Run;
 using ValbeRix.Calendar.Google.Run.Calendar.Change;

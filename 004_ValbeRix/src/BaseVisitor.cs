@@ -52,5 +52,9 @@ namespace ValbeRix
         public virtual void Visit(BaseDocumentChildDomains acceptor)
         {
         }
+
+        public virtual void Visit(ValbeRix.Calendar.Document.BaseDocumentAttachments acceptor)
+        {
+        }
     }
 }

@@ -34,6 +34,13 @@ namespace ValbeRix
         Invitees,
     }
 
+    /// <summary>How a participant takes part, by the names of the Notes attendee lists.</summary>
+    internal static class ParticipantRelType
+    {
+        /// <summary>A required attendee (not the organizer).</summary>
+        public const ValbeRix.Calendar.Google.Utils.GoogleCalendarHelper.EventUserReleation Required = ValbeRix.Calendar.Google.Utils.GoogleCalendarHelper.EventUserReleation.Attendee;
+    }
+
     /// <summary>
     /// A date that belongs to no part of the event (an instance date without its tied document).
     /// </summary>

@@ -105,7 +105,7 @@ namespace ValbeRix
         /// writes.
         /// </summary>
         public bool SyncGoogleException(BaseDocument mainGoogleDoc, Event exceptEntry, BaseDocument docLotus,
-            string lotusDestCalId, DateTime instanceDate, DateTime startDate, DateTime endDate, bool? isHole)
+            string lotusDestCalId, DateTime instanceDate, DateTime startDate, DateTime endDate, bool? isHole = null)
         {
             if (!IsExceptionValid(mainGoogleDoc, instanceDate)) return false;
             

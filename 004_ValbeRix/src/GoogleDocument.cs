@@ -4,8 +4,6 @@ using Google.Apis.Calendar.v3;
 using Google.Apis.Calendar.v3.Data;
 using Google.Apis.Requests;
 using Google.Apis.Services;
-using Google.Apis.Tasks.v1;
-using Google.Apis.Tasks.v1.Data;
 
 using ValbeRix.Calendar.Google.Utils;
 

@@ -9,13 +9,7 @@ namespace ValbeRix
 	using System.Net.Mail;
 	using System.Xml.Serialization;
 	using System.Collections;
-	using Google.GData.Contacts;
-	using Google.GData.Extensions;
-	using Google.GData.Extensions.Location;
-	using Google.GData.Client;
-	using Google.Contacts;
 	using ValbeRix.Calendar;
-	using NRtfTree.Util;
 	using ValbeRix.Calendar.Lotus.Sync;
 	using ValbeRix.Calendar.Google.Utils;
 

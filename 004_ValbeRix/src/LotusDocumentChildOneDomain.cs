@@ -7,13 +7,7 @@ namespace ValbeRix
 	using log4net;
 	using System.Net.Mail;
 	using System.Xml.Serialization;
-	using Google.GData.Contacts;
-	using Google.GData.Extensions;
-	using Google.GData.Extensions.Location;
-	using Google.GData.Client;
-	using Google.Contacts;
 	using ValbeRix.Calendar;
-	using NRtfTree.Util;
 	using ValbeRix.Calendar.Lotus.Sync;
 	using ValbeRix.Calendar.Google.Utils;
 	using System.Net.Mime;

@@ -4,7 +4,6 @@ namespace ValbeRix
 	using System.Collections.Generic;
 	using Domino;
 	using log4net;
-	using NRtfTree.Util;
 
     /// <summary>
     /// Works out start, end and instance dates for one child document, converted into the event's

@@ -37,6 +37,27 @@ namespace ValbeRix.Calendar.Domino.Grouping
     }
 }
 
+namespace ValbeRix.CommonTypes
+{
+    internal static class CommonTypesNamespace
+    {
+    }
+}
+
+namespace ValbeRix.Calendar.Google.Run.Calendar.Change
+{
+    internal static class CalendarChangeNamespace
+    {
+    }
+}
+
+namespace ValbeRix.Calendar.Google.Grouping
+{
+    internal static class CalendarGoogleGroupingNamespace
+    {
+    }
+}
+
 namespace LotusUtils
 {
     // Public: the WinForms program (another assembly) names this namespace.

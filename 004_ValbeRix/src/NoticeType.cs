@@ -9,6 +9,7 @@ namespace ValbeRix
     internal enum NoticeType
     {
         Invited = 0,
+        Yet = Invited,
         Accepted = 1,
         Tentative = 2,
         Declined = 3,

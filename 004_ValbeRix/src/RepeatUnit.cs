@@ -10,6 +10,7 @@ namespace ValbeRix
     internal enum RepeatUnit
     {
         NotDefined = 0,
+        None = NotDefined,
         Day = 1,
         Week = 2,
         Month = 3,

@@ -388,7 +388,7 @@ namespace ValbeRix
         #region Calendar
 
         /// <summary>Calendar sync enabled on this computer.</summary>
-        public bool CalendarEnabledComp { get; set; } = true;
+        public bool CalendarEnabledComp { get; set; }
 
         public SyncMode SyncMode { get; set; } = SyncMode.TwoWaySelectNewer;
 

@@ -51,6 +51,25 @@ namespace ValbeRix
         }
 
         /// <summary>
+        /// The text with the control characters Google refuses (all but line breaks and tabs)
+        /// replaced by <paramref name="replacement"/>, and trimmed.
+        /// </summary>
+        public static string FixStringBeforeGoogle(string text, string replacement)
+        {
+            if (string.IsNullOrEmpty(text))
+                return text;
+            var sb = new StringBuilder(text.Length);
+            foreach (var c in text)
+            {
+                if (!char.IsControl(c) || c == '\r' || c == '\n' || c == '\t')
+                    sb.Append(c);
+                else
+                    sb.Append(replacement);
+            }
+            return sb.ToString().Trim();
+        }
+
+        /// <summary>
         /// Trims the text and, when asked, folds runs of white space into one blank.
         /// </summary>
         public static string FullTrim(string text, bool collapseSpaces)
