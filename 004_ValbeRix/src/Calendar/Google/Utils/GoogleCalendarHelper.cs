@@ -292,7 +292,7 @@ namespace ValbeRix.Calendar.Google.Utils
             {
                 DateTime written;
                 if (syncToken != null && e.Updated.HasValue && index.GoogleSyncTimes.TryGetValue(e.Id, out written)
-                    && BaseSyncManager.DatesEqual(e.Updated.Value, written))
+                    && e.Updated.Value.ToUniversalTime() == written)
                     continue;
                 res.Add(e);
             }
