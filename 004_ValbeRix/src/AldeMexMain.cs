@@ -78,6 +78,15 @@ namespace ValbeRix
                 if (status == Status.Ok)
                     status = contactsStatus;
             }
+
+            // Notebook (NotebookEngine doesn't check NbEnabledComp itself)
+            if ((syncType.Type & SyncType.Types.Notebook) != 0 && Settings.NbEnabledComp)
+            {
+                var nbStatus = new Notebook.NotebookEngine(this, initializer, Settings, updateFunc, _infoNotebook, syncType.IsWholeSync, isStartedManually, resetLockedIndex).Synchronize();
+                _ranTypes |= SyncType.Types.Notebook;
+                if (status == Status.Ok)
+                    status = nbStatus;
+            }
             return status;
         }
 
