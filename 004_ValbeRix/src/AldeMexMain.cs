@@ -73,8 +73,9 @@ namespace ValbeRix
             bool runCalendar = (syncType.Type & SyncType.Types.Events) != 0 && Settings.CalendarEnabledComp;
             bool runContacts = (syncType.Type & SyncType.Types.Contacts) != 0 && Settings.ContEnabledComp;
             bool runTasks = (syncType.Type & SyncType.Types.Tasks) != 0 && Settings.TskEnabledComp;
+            bool runNotebook = (syncType.Type & SyncType.Types.Notebook) != 0 && Settings.NbEnabledComp;
             BaseClientService.Initializer initializer = null;
-            if (runCalendar || runContacts || runTasks)
+            if (runCalendar || runContacts || runTasks || runNotebook)
             {
                 LotusHelper.ConnectLotusNotes(Settings);
                 initializer = GoogleAuthHelper.CreateServiceInitiator(Settings, false, false, CancellationToken.None, null, null, null);
@@ -105,6 +106,15 @@ namespace ValbeRix
                 _ranTypes |= SyncType.Types.Tasks;
                 if (status == Status.Ok)
                     status = tasksStatus;
+            }
+
+            // Notebook (NotebookEngine doesn't check NbEnabledComp itself)
+            if (runNotebook)
+            {
+                var nbStatus = new Notebook.NotebookEngine(this, initializer, Settings, updateFunc, _infoNotebook, syncType.IsWholeSync, isStartedManually, resetLockedIndex).Synchronize();
+                _ranTypes |= SyncType.Types.Notebook;
+                if (status == Status.Ok)
+                    status = nbStatus;
             }
             return status;
         }
