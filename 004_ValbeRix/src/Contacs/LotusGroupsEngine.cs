@@ -127,7 +127,7 @@ namespace ValbeRix.Contacs
                     // sync time. Example: a run from 10:00:00 to 10:05:00 with a stored time of
                     // 10:01:00 skips a contact stamped 10:01:00 but resyncs one stamped 10:03:00.
                     if (lastModified > prevEndTime.AddSeconds(1) ||
-                        (lastModified >= prevStartTime && !BaseContSyncManager.DatesEqual(lastModified, prevSyncTime)))
+                        (lastModified >= prevStartTime && !BaseSyncManager.DatesEqual(lastModified, prevSyncTime)))
                     {
                         // если за время прошлой синхронизации произошло изменение контакта в Lotus, но синхронизация контакта закончилась неудачно,
                         // то данные в базе никогда не будут синхронизированы
@@ -166,7 +166,7 @@ namespace ValbeRix.Contacs
                                 ? _index.LotusSyncTimes[doc.UniversalID]
                                 : DateTime.MinValue;
                             if (doc.LastModified > prevEndTime.AddSeconds(1) ||
-                                (doc.LastModified >= prevStartTime && !BaseContSyncManager.DatesEqual(doc.LastModified, prevSyncTime)))
+                                (doc.LastModified >= prevStartTime && !BaseSyncManager.DatesEqual(doc.LastModified, prevSyncTime)))
                             {
                                 contactNeedUpdate = true;
                             }
