@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Threading;
+using Google.Apis.Services;
 using log4net;
+using ValbeRix.Calendar;
 using ValbeRix.Domino;
 using ValbeRix.Google.Service;
 
@@ -66,11 +68,29 @@ namespace ValbeRix
 
             var status = Status.Ok;
             _log.DebugFormat("Process {0} (whole: {1})", syncType.Type, syncType.IsWholeSync);
-            // Signed in once for all parts of the run; without a Google account nothing is signed in.
-            var initializer = Settings.GoogleAccount.Length == 0 ? null
-                : GoogleAuthHelper.CreateServiceInitiator(Settings, false, false, CancellationToken.None, null, null, null);
+            // The parts share one Notes session and one Google sign-in, made before any part runs:
+            // a wrong Notes password (COMException) or a refused sign-in ends the run here.
+            bool runCalendar = (syncType.Type & SyncType.Types.Events) != 0 && Settings.CalendarEnabledComp;
+            bool runContacts = (syncType.Type & SyncType.Types.Contacts) != 0 && Settings.ContEnabledComp;
+            bool runTasks = (syncType.Type & SyncType.Types.Tasks) != 0 && Settings.TskEnabledComp;
+            bool runNotebook = (syncType.Type & SyncType.Types.Notebook) != 0 && Settings.NbEnabledComp;
+            BaseClientService.Initializer initializer = null;
+            if (runCalendar || runContacts || runTasks || runNotebook)
+            {
+                LotusHelper.ConnectLotusNotes(Settings);
+                initializer = GoogleAuthHelper.CreateServiceInitiator(Settings, false, false, CancellationToken.None, null, null, null);
+            }
 
-            if ((syncType.Type & SyncType.Types.Contacts) != 0)
+            // Calendar
+            if (runCalendar)
+            {
+                var calendarStatus = new CalendarSynchronize(this, Settings, _infoCalendar, initializer, updateFunc).SyncCalendar(isStartedManually, resetLockedIndex, syncType.IsWholeSync);
+                _ranTypes |= SyncType.Types.Events;
+                if (status == Status.Ok)
+                    status = calendarStatus;
+            }
+
+            if (runContacts)
             {
                 var contactsStatus = new Contacs.ContactsSynchronize(this, Settings, _infoContacts, initializer, updateFunc)
                     .SyncContacts(isStartedManually, resetLockedIndex, syncType.IsWholeSync);
@@ -79,15 +99,22 @@ namespace ValbeRix
                     status = contactsStatus;
             }
 
-            // Tasks (TasksSynchronize itself skips them when TskEnabledComp is off)
-            if ((syncType.Type & SyncType.Types.Tasks) != 0)
+            if (runTasks)
             {
                 var tasksStatus = new Tasks.TasksSynchronize(this, Settings, _infoTasks, initializer, updateFunc)
                     .SyncTasks(isStartedManually, resetLockedIndex, syncType.IsWholeSync);
-                if (Settings.TskEnabledComp)
-                    _ranTypes |= SyncType.Types.Tasks;
+                _ranTypes |= SyncType.Types.Tasks;
                 if (status == Status.Ok)
                     status = tasksStatus;
+            }
+
+            // Notebook (NotebookEngine doesn't check NbEnabledComp itself)
+            if (runNotebook)
+            {
+                var nbStatus = new Notebook.NotebookEngine(this, initializer, Settings, updateFunc, _infoNotebook, syncType.IsWholeSync, isStartedManually, resetLockedIndex).Synchronize();
+                _ranTypes |= SyncType.Types.Notebook;
+                if (status == Status.Ok)
+                    status = nbStatus;
             }
             return status;
         }

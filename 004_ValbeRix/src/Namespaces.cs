@@ -30,6 +30,13 @@ namespace ValbeRix.Lotus.Notes.Run
     }
 }
 
+namespace ValbeRix.Google.GCal
+{
+    internal static class GoogleGCalNamespace
+    {
+    }
+}
+
 namespace ValbeRix.Synchronzr
 {
     internal static class SynchronzrNamespace
@@ -40,6 +47,27 @@ namespace ValbeRix.Synchronzr
 namespace ValbeRix.Calendar.Domino.Grouping
 {
     internal static class CalendarDominoGroupingNamespace
+    {
+    }
+}
+
+namespace ValbeRix.CommonTypes
+{
+    internal static class CommonTypesNamespace
+    {
+    }
+}
+
+namespace ValbeRix.Calendar.Google.Run.Calendar.Change
+{
+    internal static class CalendarChangeNamespace
+    {
+    }
+}
+
+namespace ValbeRix.Calendar.Google.Grouping
+{
+    internal static class CalendarGoogleGroupingNamespace
     {
     }
 }
