@@ -12,7 +12,6 @@ using Google.Apis.Calendar.v3.Data;
 using Google.Apis.Tasks.v1;
 using Google.Apis.Tasks.v1.Data;
 using ValbeRix.Utils;
-using Google.Apis.PeopleService.v1.Data;
 
 namespace AldeMex
 {
