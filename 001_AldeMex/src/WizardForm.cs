@@ -377,13 +377,15 @@ namespace AldeMex
 				}
 			}
 
-			// Reaching the last step turns Next into Finish with DialogResult.OK. It also sets the
+			// Reaching the last step turns Next into Finish (Finish closes with DialogResult.OK). It also sets the
 			// setup-initialized flags on the in-memory settings, which are written only if Finish
 			// saves them.
 			if (_currentStep >= (_steps.Count - 1))
 			{
 				btnNext.Text = Lang.F7_Wizz_12Fin_BtnFinish;
-				btnNext.DialogResult = DialogResult.OK; // AcceptButton is set to this button
+				// No DialogResult on the button: Mono closes a modal form as soon as it is set, before
+				// Finish has saved; Finish gives the OK.
+				btnNext.DialogResult = DialogResult.None; // AcceptButton is set to this button
 			    _settings.ContSetupInitialized = true;
                 _settings.TskSetupInitialized = true;
 			    _settings.NbSetupInitialized = true;
@@ -1636,6 +1638,7 @@ namespace AldeMex
 			// _saved must be set before Close() so that FormClosing neither asks for confirmation
 			// nor restores the starting language.
 			_saved = true;
+			DialogResult = DialogResult.OK;
 			Close();
 			return false;
 		}

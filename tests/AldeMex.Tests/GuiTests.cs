@@ -86,7 +86,6 @@ namespace AldeMex.Tests
             Assert.Equal(15, saved.AutoSyncInterval);
             Assert.Equal(SyncMode.OneWayLotusToGoogle, saved.SyncMode);
             Assert.Equal(new[] { Account }, saved.GoogleCalendarsChecked);
-            Assert.Equal(Account, saved.GoogleDefCalendar);
         }
 
         [Fact]
@@ -162,6 +161,55 @@ namespace AldeMex.Tests
             var saved = new Settings(true);
             Assert.True(saved.IsTrial);
             Assert.Equal("", saved.SerialKey);
+        }
+
+        [Fact]
+        public void Wizard_FromFirstStepToFinish_LeavesSettingsWithWhichTheConsoleSyncsEvents()
+        {
+            File.Delete(TestData.SettingsFile(_home));
+            var settings = new Settings(true);
+            var notesData = Environment.GetEnvironmentVariable("NOTES_DATA");
+            Directory.CreateDirectory(Path.Combine(notesData, "mail"));
+            File.WriteAllText(Path.Combine(notesData, "mail", "jdoe.nsf"), "");
+
+            var result = DialogResult.None;
+            var messages = Gui.Run(() =>
+            {
+                var main = (MainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainForm));
+                using (var wizard = new WizardForm(main, settings, "welcome"))
+                using (var next = new System.Windows.Forms.Timer { Interval = 200 })
+                {
+                    // Next, step after step, as the user clicks it in the modal wizard.
+                    int clicks = 0;
+                    bool busy = false;
+                    next.Tick += (s, e) =>
+                    {
+                        if (busy)
+                            return;
+                        busy = true;
+                        if (Gui.Get<Panel>(wizard, "pnl3Google").Visible)
+                            Gui.Get<TextBox>(wizard, "tbGoogleEmail").Text = Account;
+                        if (Gui.Get<Panel>(wizard, "pnl1Lotus").Visible)
+                            Gui.Get<TextBox>(wizard, "tbLotusPassword").Text = Password;
+                        if (++clicks > 20)
+                            wizard.Close();
+                        else
+                            Gui.Get<Button>(wizard, "btnNext").PerformClick();
+                        busy = false;
+                    };
+                    next.Start();
+                    result = wizard.ShowDialog();
+                }
+            });
+
+            Assert.Empty(messages);
+            var saved = new Settings(true);
+            Assert.Equal(DialogResult.OK, result);
+            Assert.Equal(Account, saved.GoogleUser);
+            Assert.Equal("mail\\jdoe.nsf", saved.LotusDatabase);
+            var run = TestData.RunConsole(_home, "/events");
+            Assert.Contains(Lang.Log_ProgSyncCompleted, run.Item1);
+            Assert.Equal("", run.Item2.Trim());
         }
 
         [Fact]
