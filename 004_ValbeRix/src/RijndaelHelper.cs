@@ -40,5 +40,21 @@ namespace ValbeRix
                 output.Write(encrypted, 0, encrypted.Length);
             }
         }
+
+        /// <summary>
+        /// Reads what EncryptBytesToStream wrote from input to its end and writes it decrypted to
+        /// output. Both streams are left open.
+        /// </summary>
+        public static void Decrypt(Stream input, Stream output)
+        {
+            using (var rijndael = Rijndael.Create())
+            using (var decryptor = rijndael.CreateDecryptor(_key, _iv))
+            using (var encrypted = new MemoryStream())
+            {
+                input.CopyTo(encrypted);
+                byte[] data = decryptor.TransformFinalBlock(encrypted.ToArray(), 0, (int)encrypted.Length);
+                output.Write(data, 0, data.Length);
+            }
+        }
     }
 }

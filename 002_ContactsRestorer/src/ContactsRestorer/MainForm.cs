@@ -56,9 +56,9 @@ namespace ContactsRestorer
         {
             foreach (DataGridViewRow row in contactsGridView.Rows)
             {
-                // The checkbox column uses the strings "true" and "false" as its values, so
-                // strings are written here and not booleans.
-                row.Cells[1].Value = "true";
+                // The checkbox cell is bound to the bool GridContact.CbColumn, so booleans are
+                // written (Mono's grid does not convert the strings "true"/"false" for it).
+                row.Cells[1].Value = true;
             }
         }
 
@@ -66,7 +66,7 @@ namespace ContactsRestorer
         {
             foreach (DataGridViewRow row in contactsGridView.Rows)
             {
-                row.Cells[1].Value = "false";
+                row.Cells[1].Value = false;
             }
         }
 
@@ -87,7 +87,7 @@ namespace ContactsRestorer
                     selectedContacts.Add(row.Cells[0].EditedFormattedValue.ToString());
                     // The tick is cleared once collected, so a second click does not send the same
                     // contact again.
-                    row.Cells[1].Value = "false";
+                    row.Cells[1].Value = false;
                     contactCount++;
                 }
             }

@@ -16,8 +16,8 @@ using System.Security.AccessControl;
 
 using File = System.IO.File;
 using System.Text;
-using ValbeRix.Contacts;
-using static ValbeRix.Contacts.ContactsEngine;
+using ValbeRix.Contacs;
+using static ValbeRix.Contacs.ContactsEngine;
 using System.Threading;
 using Google.Apis.Auth.OAuth2;
 
@@ -84,13 +84,13 @@ namespace IxleVio
         public static List<string> GetBackupFiles()
         {            
             var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AldeMex\\ContactBackups");
+            Directory.CreateDirectory(file); // a first start has no backup folder yet
             return new List<string>(FindFiles(file).Keys);
         }
 
         /// <summary>
-        /// Expects names ending in "_user_dateTtime.ext"; a file with no underscore makes
-        /// splitted.Length - 2 negative and throws. For example "x_bob_2020-01-02T10.json" gives
-        /// "bob 2020-01-02".
+        /// Expects names ending in "_user_dateTtime.ext"; a file with no underscore shows no user.
+        /// For example "x_bob_2020-01-02T10.json" gives "bob 2020-01-02".
         /// </summary>
         public static List<string> GetViewFiles(List<string> backUpFiles)
         {
@@ -98,7 +98,7 @@ namespace IxleVio
             foreach (var bcFile in backUpFiles)
             {
                 var splitted = bcFile.Split('_');
-                var user = splitted[splitted.Length - 2];
+                var user = splitted.Length > 1 ? splitted[splitted.Length - 2] : "";
                 var date = splitted[splitted.Length - 1].Split('.')[0].Split('T')[0];
                 var view = $"{user} {date}";
                 retList.Add(view);
@@ -196,7 +196,7 @@ namespace IxleVio
                 if (isFileEncrypted)
                 {
                     MemoryStream memoryStream = new MemoryStream();
-                    RijndaelReHelper.Decrypt(fs, memoryStream);
+                    RijndaelHelper.Decrypt(fs, memoryStream);
                     memoryStream.Position = 0;
                     using (var z = new GZipStream(memoryStream, CompressionMode.Decompress))
                     {
@@ -350,9 +350,8 @@ namespace IxleVio
 
             foreach (var cont in contacts)
             {
-                // Uses the first name's display name, else the first email's; a person with
-                // neither Names nor EmailAddresses throws because Count is read on null.
-                string display = cont.Names != null ? cont.Names[0].DisplayName : cont.EmailAddresses.Count > 0 ? cont.EmailAddresses[0].DisplayName : null;
+                // Uses the first name's display name, else the first email's, else none.
+                string display = cont.Names != null ? cont.Names[0].DisplayName : cont.EmailAddresses?.Count > 0 ? cont.EmailAddresses[0].DisplayName : null;
                 if  (!(string.IsNullOrEmpty(display)) && !_prevContacts.Contains(display))
                     _prevContacts.Add(display);
             }

@@ -206,6 +206,12 @@ namespace ValbeRix.Contacs
             return contactsRequest;
         }
 
+        /// <summary>The People API service of the signed-in account (the contacts restorer).</summary>
+        public static global::Google.Apis.PeopleService.v1.PeopleServiceService CreateContactRequest(BaseClientService.Initializer initiator)
+        {
+            return new global::Google.Apis.PeopleService.v1.PeopleServiceService(initiator);
+        }
+
         /// <summary>
         /// Returns true only on the very first run when one side overwrites the other, which
         /// signals the caller to rebuild the index. ContInitialized is set before the overwrite is

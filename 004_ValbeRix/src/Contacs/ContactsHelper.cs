@@ -14,6 +14,18 @@ namespace ValbeRix.Contacs
 {
 	public class SettingsHelper
 	{
+		/// <summary>People API person fields of a contact that a create or update sends and reads back.</summary>
+		public static readonly IEnumerable<string> PeopleFieldsToUpdate = new[]
+		{
+			"addresses", "biographies", "birthdays", "calendarUrls", "clientData", "emailAddresses", "events",
+			"externalIds", "fileAses", "genders", "imClients", "interests", "locales", "locations", "memberships",
+			"miscKeywords", "names", "nicknames", "occupations", "organizations", "phoneNumbers", "relations",
+			"sipAddresses", "urls", "userDefined",
+		};
+
+		/// <summary>People API person fields read from the account's contacts: the above, their photos and metadata.</summary>
+		public static readonly IEnumerable<string> PeopleFieldsToGet = PeopleFieldsToUpdate.Concat(new[] { "photos", "metadata" }).ToArray();
+
 		public static List<string> GetLotusContactCategs(Settings settings)
 		{
 			List<string> lotugContCategs = new List<string>();
