@@ -105,22 +105,22 @@ namespace AldeMex
             // 
             this.lblStatus.Location = new System.Drawing.Point(12, 84);
             this.lblStatus.Name = "lblStatus";
-            this.lblStatus.Size = new System.Drawing.Size(532, 34);
+            this.lblStatus.Size = new System.Drawing.Size(532, 70);
             // 
             // progressSync
             // 
-            this.progressSync.Location = new System.Drawing.Point(12, 122);
+            this.progressSync.Location = new System.Drawing.Point(12, 158);
             this.progressSync.Name = "progressSync";
             this.progressSync.Size = new System.Drawing.Size(532, 14);
             // 
             // tbMessages
             // 
-            this.tbMessages.Location = new System.Drawing.Point(12, 142);
+            this.tbMessages.Location = new System.Drawing.Point(12, 178);
             this.tbMessages.Multiline = true;
             this.tbMessages.Name = "tbMessages";
             this.tbMessages.ReadOnly = true;
             this.tbMessages.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.tbMessages.Size = new System.Drawing.Size(532, 150);
+            this.tbMessages.Size = new System.Drawing.Size(532, 114);
             this.tbMessages.TabIndex = 3;
             // 
             // log viewer and index viewer buttons

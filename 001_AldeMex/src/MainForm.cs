@@ -521,12 +521,10 @@ namespace AldeMex
 
         private void MainForm_Shown(object sender, EventArgs e)
         {
+            // Normal and in the taskbar again only when shown (ShowWindow): Mono shows a hidden
+            // window when either is changed.
             if (_startHidden)
-            {
                 Hide();
-                WindowState = FormWindowState.Normal;
-                ShowInTaskbar = true;
-            }
             if (_settings.CheckUpdateStartup)
                 CheckForUpdate(false);
         }
@@ -540,6 +538,7 @@ namespace AldeMex
 
         private void ShowWindow()
         {
+            ShowInTaskbar = true;
             Show();
             WindowState = FormWindowState.Normal;
             Activate();

@@ -23,6 +23,7 @@ namespace AldeMex.Tests
         private const string User = "CN=Jane Doe/O=Example";
         private const string Password = "Secret-1";
         private const string Account = "jane.doe@example.com";
+        private const string Team = "team@group.calendar.example";
 
         private readonly string _home;
 
@@ -55,6 +56,8 @@ namespace AldeMex.Tests
             var stored = new Settings(true) { CalendarEnabledComp = true, GoogleCalendarEmail = Account, GoogleDefCalendar = Account };
             stored.GoogleCalendarsAll.Add(new AldeMexKeyValuePair<string, AldeMexKeyValuePair<string, DateTime>>(Account,
                 new AldeMexKeyValuePair<string, DateTime>("Jane", DateTime.MinValue)));
+            stored.GoogleCalendarsAll.Add(new AldeMexKeyValuePair<string, AldeMexKeyValuePair<string, DateTime>>(Team,
+                new AldeMexKeyValuePair<string, DateTime>("Team", DateTime.MinValue)));
             stored.GoogleCalendarsChecked.Add(Account);
             stored.Save();
 
@@ -67,11 +70,16 @@ namespace AldeMex.Tests
                     Gui.Get<RadioButton>(form, "rbProxyTypeManual").Checked = true;
                     Gui.Get<TextBox>(form, "tbProxyServer").Text = "proxy.example";
                     Gui.Get<TextBox>(form, "tbProxyPort").Text = "";
+                    Gui.Get<NumericUpDown>(form, "numSyncInterval").Value = 15;
+                    Gui.Get<CheckedListBox>(form, "lstCalendars").SetItemChecked(1, true);
                     Gui.Click(form, "btnOK_Click");
-                    Assert.Equal(ProxyGoogleSettings.ProxyTypes.SystemDefault, new Settings(true).Proxy.ProxyType);
+                    // Refused: nothing of the form reaches the file the next start reads.
+                    var unchanged = new Settings(true);
+                    Assert.Equal(ProxyGoogleSettings.ProxyTypes.SystemDefault, unchanged.Proxy.ProxyType);
+                    Assert.Equal(60, unchanged.AutoSyncInterval);
+                    Assert.Equal(new[] { Account }, unchanged.GoogleCalendarsChecked);
 
                     Gui.Get<TextBox>(form, "tbProxyPort").Text = "3128";
-                    Gui.Get<NumericUpDown>(form, "numSyncInterval").Value = 15;
                     Gui.Get<RadioButton>(form, "rbOneWay").Checked = true;
                     Gui.Get<RadioButton>(form, "rbOneWayLotus2Google").Checked = true;
                     Gui.Click(form, "btnOK_Click");
@@ -85,7 +93,7 @@ namespace AldeMex.Tests
             Assert.Equal(3128, saved.Proxy.ProxyPort);
             Assert.Equal(15, saved.AutoSyncInterval);
             Assert.Equal(SyncMode.OneWayLotusToGoogle, saved.SyncMode);
-            Assert.Equal(new[] { Account }, saved.GoogleCalendarsChecked);
+            Assert.Equal(new[] { Account, Team }, saved.GoogleCalendarsChecked);
         }
 
         [Fact]
@@ -215,17 +223,7 @@ namespace AldeMex.Tests
         [Fact]
         public void MainForm_RunsTheEnabledSync_StopEndsItCancelled_WrongPasswordIsReported()
         {
-            var stored = new Settings(true) { ContEnabledComp = true };
-            stored.Save();
-            using (var db = OpenNames(stored))
-            using (var doc = db.CreateDocument())
-            {
-                foreach (var item in new[] { "Form", "Person", "Type", "Person", "FirstName", "Ann", "LastName", "Lee", "FullName", "Ann Lee" }
-                    .Select((v, i) => new { v, i }).GroupBy(x => x.i / 2))
-                    doc.ReplaceItemValue(item.First().v, item.Last().v);
-                doc.Save(true, false, false);
-            }
-            NotesSession.CloseCurrent();
+            AddPersonWithContactsOn();
 
             string completed = null, cancelled = null, wrongPassword = null, sessionPassword = null;
             Gui.Run(() =>
@@ -271,10 +269,113 @@ namespace AldeMex.Tests
             Assert.Contains("Password", new Settings(true).LastSyncStatus, StringComparison.OrdinalIgnoreCase);
         }
 
-        private static NotesDatabase OpenNames(Settings settings)
+        [Fact]
+        public void Viewers_EachLogShowsItsNewestFile_IndexViewerShowsTheContactsIndex()
         {
-            LotusHelper.ConnectLotusNotes(settings);
-            return LotusHelper.GetLocalAddrBook(settings);
+            AddPersonWithContactsOn();
+            Assert.Contains(Lang.Log_ProgSyncCompleted, TestData.RunConsole(_home, "/contacts").Item1);
+
+            var texts = new Dictionary<string, string>();
+            Gui.Run(() =>
+            {
+                using (var main = new MainForm(false))
+                {
+                    // The program's own log configuration; an older file beside each log.
+                    XmlConfigurator.Configure(new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AldeMex.exe.config")));
+                    foreach (var logger in new[] { "EventsStat", "ContactsStat", "TasksStat", "NotebookStat" })
+                        log4net.LogManager.GetLogger(logger).Info("newest " + logger);
+                    foreach (var folder in Directory.GetDirectories(Path.Combine(_home, "AldeMex", "Logs")).Concat(new[] { Path.Combine(_home, "AldeMex", "Logs") }))
+                    {
+                        File.WriteAllText(Path.Combine(folder, "old.log"), "old");
+                        File.SetLastWriteTime(Path.Combine(folder, "old.log"), DateTime.Now.AddDays(-1));
+                    }
+                    foreach (var button in new[] { "btnLogEvents", "btnLogContacts", "btnLogTasks", "btnLogNotebook", "btnLogFull" })
+                        texts[button] = OpenViewer(main, "btnLog_Click", button, f => ((LogViewer)f).tbViewer.Text);
+                    texts["index"] = OpenViewer(main, "btnIndexViewer_Click", "btnIndexViewer", f => ((IndexViewer)f).IndexBox.Text);
+                    log4net.LogManager.ResetConfiguration();
+                }
+            });
+
+            Assert.Contains("newest EventsStat", texts["btnLogEvents"]);
+            Assert.Contains("newest ContactsStat", texts["btnLogContacts"]);
+            Assert.Contains("newest TasksStat", texts["btnLogTasks"]);
+            Assert.Contains("newest NotebookStat", texts["btnLogNotebook"]);
+            Assert.Contains("INFO  NotebookStat - newest NotebookStat", texts["btnLogFull"]);
+            Assert.Contains("<LotusFullNames>Ann Lee</LotusFullNames>", texts["index"]);
+        }
+
+        [Fact]
+        public void UpdateCheck_NewerVersionShowsTheUpdateForm_SameVersionSaysSo()
+        {
+            var settings = new Settings(true) { UpdateUrl = "http://localhost:8746/version.xml" };
+            string offered = null;
+            List<string> messages;
+            using (var server = new UpdateServer.VersionServer("http://localhost:8746/", "5.1.0.0"))
+            {
+                server.Start();
+                Gui.Run(() =>
+                {
+                    using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+                    {
+                        timer.Tick += (s, e) =>
+                        {
+                            foreach (var form in Application.OpenForms.OfType<Forms.Subforms.CheckForUpdateForm>().ToList())
+                            {
+                                offered = Gui.Get<TextBox>(form, "tbMessage").Text;
+                                form.DialogResult = DialogResult.Cancel;
+                            }
+                        };
+                        timer.Start();
+                        AutoUpdate.CheckForUpdate(null, true, settings);
+                    }
+                });
+            }
+            using (var server = new UpdateServer.VersionServer("http://localhost:8746/", typeof(AutoUpdate).Assembly.GetName().Version.ToString()))
+            {
+                server.Start();
+                messages = Gui.Run(() => AutoUpdate.CheckForUpdate(null, true, settings));
+            }
+
+            Assert.Contains("5.1.0.0", offered);
+            Assert.Equal(new[] { Lang.F4_Sett_1Gen5Upd_NoNewVersion }, messages);
+        }
+
+        /// <summary>A person in the local address book, as the Notes client writes one; contacts sync on.</summary>
+        private static void AddPersonWithContactsOn()
+        {
+            var stored = new Settings(true) { ContEnabledComp = true };
+            stored.Save();
+            LotusHelper.ConnectLotusNotes(stored);
+            using (var db = LotusHelper.GetLocalAddrBook(stored))
+            using (var doc = db.CreateDocument())
+            {
+                foreach (var item in new[] { "Form", "Person", "Type", "Person", "FirstName", "Ann", "LastName", "Lee", "FullName", "Ann Lee" }
+                    .Select((v, i) => new { v, i }).GroupBy(x => x.i / 2))
+                    doc.ReplaceItemValue(item.First().v, item.Last().v);
+                doc.Save(true, false, false);
+            }
+            NotesSession.CloseCurrent();
+        }
+
+        /// <summary>Clicks a button of the main window and gives what read takes from the viewer it opens, then closes that.</summary>
+        private static string OpenViewer(MainForm main, string handler, string button, Func<Form, string> read)
+        {
+            string text = null;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var viewer = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is LogViewer || f is IndexViewer);
+                    if (viewer == null)
+                        return;
+                    timer.Stop();
+                    text = read(viewer);
+                    viewer.Close();
+                };
+                timer.Start();
+                main.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { Gui.Get<Button>(main, button), EventArgs.Empty });
+            }
+            return text;
         }
     }
 
