@@ -24,7 +24,8 @@ namespace Google.Apis.Drive.v2
         /// in-process Drive server; everything else (credential, application name, back-off, ...)
         /// is used as given. The account is the credential's user id.</param>
         public DriveService(Initializer initializer)
-            : base(ConnectToServer(initializer))
+            : base(GoogleStandIns.InProcessServerFactory.Attach(initializer,
+                user => new DriveServerHandler(DriveAccount.Normalize(user))))
         {
             Files = new FilesResource(this);
             Children = new ChildrenResource(this);
@@ -57,52 +58,5 @@ namespace Google.Apis.Drive.v2
 
         /// <summary>Gets the Parents resource.</summary>
         public virtual ParentsResource Parents { get; }
-
-        /// <summary>
-        /// A copy of the caller's initializer (which is shared with other services and stays
-        /// untouched) whose HTTP client factory hands out the in-process Drive server of the
-        /// account named by the credential.
-        /// </summary>
-        private static Initializer ConnectToServer(Initializer initializer)
-        {
-            if (initializer == null) throw new ArgumentNullException(nameof(initializer));
-            var account = (initializer.HttpClientInitializer as UserCredential)?.UserId;
-            var copy = new Initializer
-            {
-                HttpClientFactory = new DriveServerHttpClientFactory(DriveAccount.Normalize(account)),
-                HttpClientInitializer = initializer.HttpClientInitializer,
-                DefaultExponentialBackOffPolicy = initializer.DefaultExponentialBackOffPolicy,
-                GZipEnabled = initializer.GZipEnabled,
-                ApiKey = initializer.ApiKey,
-                ApplicationName = initializer.ApplicationName,
-                MaxUrlLength = initializer.MaxUrlLength,
-                BaseUri = initializer.BaseUri,
-                UniverseDomain = initializer.UniverseDomain,
-                HttpClientTimeout = initializer.HttpClientTimeout,
-                ValidateParameters = initializer.ValidateParameters,
-            };
-            if (initializer.Serializer != null) copy.Serializer = initializer.Serializer;
-            return copy;
-        }
-    }
-
-    /// <summary>
-    /// The core's HttpClientFactory (message handler wrapped in a ConfigurableMessageHandler, the
-    /// initializers such as the user credential applied) with the Drive server as innermost
-    /// handler.
-    /// </summary>
-    internal sealed class DriveServerHttpClientFactory : HttpClientFactory
-    {
-        private readonly string _account;
-
-        public DriveServerHttpClientFactory(string account)
-        {
-            _account = account;
-        }
-
-        protected override HttpMessageHandler CreateHandler(CreateHttpClientArgs args)
-        {
-            return new DriveServerHandler(_account);
-        }
     }
 }

@@ -21,78 +21,15 @@ using Google.Apis.Http;
 using Google.Apis.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using GoogleStandIns;
 
 namespace Google.Apis.PeopleService.v1
 {
-    /// <summary>
-    /// The HttpClientFactory given to the core: it builds the usual ConfigurableHttpClient (so the
-    /// initializer's credential is applied) around the in-process server of one account.
-    /// </summary>
-    internal sealed class InProcessPeopleServer : HttpClientFactory
-    {
-        private readonly string _account;
-
-        private InProcessPeopleServer(string account)
-        {
-            _account = account;
-        }
-
-        /// <summary>
-        /// Returns a copy of the caller's initializer (which may be shared with other services)
-        /// whose HttpClientFactory is the in-process server of the credential's account.
-        /// </summary>
-        internal static BaseClientService.Initializer Attach(BaseClientService.Initializer given)
-        {
-            if (given == null) throw new ArgumentNullException("initializer");
-            return new BaseClientService.Initializer
-            {
-                HttpClientInitializer = given.HttpClientInitializer,
-                HttpClientFactory = new InProcessPeopleServer(AccountOf(given.HttpClientInitializer)),
-                DefaultExponentialBackOffPolicy = given.DefaultExponentialBackOffPolicy,
-                GZipEnabled = given.GZipEnabled,
-                Serializer = given.Serializer,
-                ApiKey = given.ApiKey,
-                ApplicationName = given.ApplicationName,
-                MaxUrlLength = given.MaxUrlLength,
-                BaseUri = given.BaseUri,
-                UniverseDomain = given.UniverseDomain,
-                HttpClientTimeout = given.HttpClientTimeout,
-                ValidateParameters = given.ValidateParameters,
-            };
-        }
-
-        /// <summary>The account folder name: the user credential's id, lower-cased, else "default".</summary>
-        internal static string AccountOf(IConfigurableHttpClientInitializer httpClientInitializer)
-        {
-            return AccountFolderName((httpClientInitializer as UserCredential)?.UserId);
-        }
-
-        internal static string AccountFolderName(string user)
-        {
-            if (string.IsNullOrWhiteSpace(user)) return "default";
-            var name = new StringBuilder();
-            foreach (char c in user.Trim().ToLowerInvariant())
-                name.Append(Array.IndexOf(Path.GetInvalidFileNameChars(), c) >= 0 || c == '/' || c == '\\' ? '_' : c);
-            string folder = name.ToString();
-            return folder.Trim('.').Length == 0 ? "default" : folder;
-        }
-
-        protected override HttpMessageHandler CreateHandler(CreateHttpClientArgs args)
-        {
-            return new PeopleHttpHandler(_account);
-        }
-    }
-
     /// <summary>An error as the People server reports it.</summary>
-    internal sealed class PeopleApiError : Exception
+    internal sealed class PeopleApiError : RestApiError
     {
-        public readonly HttpStatusCode Status;
-        public readonly string Reason;
-
-        public PeopleApiError(HttpStatusCode status, string reason, string message) : base(message)
+        public PeopleApiError(HttpStatusCode status, string reason, string message) : base(status, reason, message)
         {
-            Status = status;
-            Reason = reason;
         }
 
         public static PeopleApiError NotFound(string message) => new PeopleApiError(HttpStatusCode.NotFound, "notFound", message);
@@ -116,16 +53,16 @@ namespace Google.Apis.PeopleService.v1
             HttpResponseMessage response;
             try
             {
-                string body = await ReadBodyAsync(request.Content).ConfigureAwait(false);
+                string body = await Rest.ReadBodyAsync(request.Content).ConfigureAwait(false);
                 response = Dispatch(request, body);
             }
-            catch (PeopleApiError e)
+            catch (RestApiError e)
             {
-                response = ErrorResponse(e.Status, e.Reason, e.Message);
+                response = Rest.ErrorResponse(e.Status, e.Reason, e.Message);
             }
             catch (Exception e)
             {
-                response = ErrorResponse(HttpStatusCode.InternalServerError, "backendError", "Internal error encountered. " + e.Message);
+                response = Rest.ErrorResponse(HttpStatusCode.InternalServerError, "backendError", "Internal error encountered. " + e.Message);
             }
             response.RequestMessage = request;
             return response;
@@ -155,7 +92,7 @@ namespace Google.Apis.PeopleService.v1
 
             // v1/people/me/connections, v1/people:verb, v1/people/<id>, v1/people/<id>:verb
             string path = Uri.UnescapeDataString(uri.AbsolutePath).Trim('/');
-            var query = ParseQuery(uri.Query);
+            var query = Rest.ParseQuery(uri.Query);
             var store = new PeopleStore(_account);
             if (path.StartsWith("v1/", StringComparison.Ordinal))
             {
@@ -163,15 +100,15 @@ namespace Google.Apis.PeopleService.v1
                 if (rest.EndsWith("/connections", StringComparison.Ordinal))
                 {
                     if (method == "GET")
-                        return Json(store.ListConnections(rest.Substring(0, rest.Length - "/connections".Length), query));
+                        return Rest.Json(store.ListConnections(rest.Substring(0, rest.Length - "/connections".Length), query));
                 }
                 else if (rest == "people:batchCreateContacts")
                 {
-                    if (method == "POST") return Json(store.BatchCreateContacts(ParseBody(body)));
+                    if (method == "POST") return Rest.Json(store.BatchCreateContacts(Rest.ParseBody(body, "badRequest")));
                 }
                 else if (rest == "people:createContact")
                 {
-                    if (method == "POST") return Json(store.CreateContact(ParseBody(body), Get(query, "personFields")));
+                    if (method == "POST") return Rest.Json(store.CreateContact(Rest.ParseBody(body, "badRequest"), Rest.Get(query, "personFields")));
                 }
                 else if (rest.StartsWith("people/", StringComparison.Ordinal))
                 {
@@ -183,117 +120,17 @@ namespace Google.Apis.PeopleService.v1
                         verb = rest.Substring(colon + 1);
                     }
                     if (verb == null && method == "GET")
-                        return Json(store.Get(resourceName, Get(query, "personFields")));
+                        return Rest.Json(store.Get(resourceName, Rest.Get(query, "personFields")));
                     if (verb == "updateContactPhoto" && method == "PATCH")
-                        return Json(store.UpdateContactPhoto(resourceName, ParseBody(body)));
+                        return Rest.Json(store.UpdateContactPhoto(resourceName, Rest.ParseBody(body, "badRequest")));
                     if (verb == "deleteContact" && method == "DELETE")
                     {
                         store.DeleteContact(resourceName);
-                        return Json(new JObject());
+                        return Rest.Json(new JObject());
                     }
                 }
             }
             throw PeopleApiError.NotFound("The requested URL /" + path + " was not found on this server.");
-        }
-
-        private static string Get(Dictionary<string, string> query, string name)
-        {
-            string value;
-            return query.TryGetValue(name, out value) && value.Length > 0 ? value : null;
-        }
-
-        private static Dictionary<string, string> ParseQuery(string queryString)
-        {
-            var result = new Dictionary<string, string>(StringComparer.Ordinal);
-            foreach (string pair in queryString.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                int eq = pair.IndexOf('=');
-                string name = Uri.UnescapeDataString((eq < 0 ? pair : pair.Substring(0, eq)).Replace('+', ' '));
-                string value = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
-                result[name] = value;
-            }
-            return result;
-        }
-
-        private static async Task<string> ReadBodyAsync(HttpContent content)
-        {
-            if (content == null) return null;
-            byte[] bytes = await content.ReadAsByteArrayAsync().ConfigureAwait(false);
-            if (content.Headers.ContentEncoding.Contains("gzip"))
-            {
-                using (var gzip = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress))
-                using (var plain = new MemoryStream())
-                {
-                    gzip.CopyTo(plain);
-                    bytes = plain.ToArray();
-                }
-            }
-            return Encoding.UTF8.GetString(bytes);
-        }
-
-        /// <summary>Parses a request body; an absent body is an empty message.</summary>
-        private static JObject ParseBody(string body)
-        {
-            if (string.IsNullOrWhiteSpace(body)) return new JObject();
-            try
-            {
-                using (var reader = new JsonTextReader(new StringReader(body)) { DateParseHandling = DateParseHandling.None })
-                {
-                    var obj = JToken.ReadFrom(reader) as JObject;
-                    if (obj == null) throw PeopleApiError.Invalid("Invalid JSON payload received. Expected an object.");
-                    return obj;
-                }
-            }
-            catch (JsonException e)
-            {
-                throw PeopleApiError.Invalid("Invalid JSON payload received. " + e.Message);
-            }
-        }
-
-        private static HttpResponseMessage Json(JToken payload)
-        {
-            return new HttpResponseMessage(HttpStatusCode.OK)
-            {
-                Content = new StringContent(payload.ToString(Formatting.None), Encoding.UTF8, "application/json"),
-            };
-        }
-
-        private static HttpResponseMessage ErrorResponse(HttpStatusCode status, string reason, string message)
-        {
-            var error = new JObject
-            {
-                ["error"] = new JObject
-                {
-                    ["code"] = (int)status,
-                    ["message"] = message,
-                    ["errors"] = new JArray(new JObject
-                    {
-                        ["message"] = message,
-                        ["domain"] = "global",
-                        ["reason"] = reason,
-                    }),
-                    ["status"] = StatusName(status, reason),
-                },
-            };
-            return new HttpResponseMessage(status)
-            {
-                Content = new StringContent(error.ToString(Formatting.None), Encoding.UTF8, "application/json"),
-            };
-        }
-
-        private static string StatusName(HttpStatusCode status, string reason)
-        {
-            switch (status)
-            {
-                case HttpStatusCode.BadRequest: return reason == "failedPrecondition" ? "FAILED_PRECONDITION" : "INVALID_ARGUMENT";
-                case HttpStatusCode.Unauthorized: return "UNAUTHENTICATED";
-                case HttpStatusCode.Forbidden: return "PERMISSION_DENIED";
-                case HttpStatusCode.NotFound: return "NOT_FOUND";
-                case HttpStatusCode.MethodNotAllowed: return "UNIMPLEMENTED";
-                case (HttpStatusCode)429: return "RESOURCE_EXHAUSTED";
-                case HttpStatusCode.ServiceUnavailable: return "UNAVAILABLE";
-                default: return "INTERNAL";
-            }
         }
     }
 
@@ -341,7 +178,7 @@ namespace Google.Apis.PeopleService.v1
             int slash = decoded.LastIndexOf('/');
             if (slash <= 0) return null;
             string account = decoded.Substring(0, slash), id = decoded.Substring(slash + 1);
-            if (InProcessPeopleServer.AccountFolderName(account) != account)
+            if (GoogleData.AccountFolderName(account) != account)
                 return null;
             return new PeopleStore(account).ReadPhoto(id, out contentType);
         }

@@ -35,7 +35,8 @@ namespace Google.Apis.PeopleService.v1
         /// (the user's credential) is applied to the service's HTTP client as usual, and the account
         /// whose data is served is the credential's user id.
         /// </summary>
-        public PeopleServiceService(Initializer initializer) : base(InProcessPeopleServer.Attach(initializer))
+        public PeopleServiceService(Initializer initializer) : base(GoogleStandIns.InProcessServerFactory.Attach(initializer,
+            user => new PeopleHttpHandler(GoogleStandIns.GoogleData.AccountFolderName(user))))
         {
             People = new PeopleResource(this);
         }

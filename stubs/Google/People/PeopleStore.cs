@@ -79,15 +79,7 @@ namespace Google.Apis.PeopleService.v1
             _account = account;
         }
 
-        internal static string DataRoot()
-        {
-            string root = Environment.GetEnvironmentVariable("GOOGLE_DATA");
-            if (string.IsNullOrEmpty(root))
-                root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "GoogleData");
-            return root;
-        }
-
-        private string AccountDir => Path.Combine(DataRoot(), _account);
+        private string AccountDir => Path.Combine(GoogleStandIns.GoogleData.Root(), _account);
         private string PeopleDir => Path.Combine(AccountDir, "people");
         private string GDataDir => Path.Combine(AccountDir, "contacts");
         private string GDataEntriesDir => Path.Combine(GDataDir, "entries");

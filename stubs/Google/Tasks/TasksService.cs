@@ -24,7 +24,8 @@ namespace Google.Apis.Tasks.v1
         /// (the user's credential) is applied to the service's HTTP client as usual, and the account
         /// whose data is served is the credential's user id.
         /// </summary>
-        public TasksService(Initializer initializer) : base(InProcessTasksServer.Attach(initializer))
+        public TasksService(Initializer initializer) : base(GoogleStandIns.InProcessServerFactory.Attach(initializer,
+            user => new TasksHttpHandler(new TasksStore(GoogleStandIns.GoogleData.AccountFolderName(user)))))
         {
             Tasklists = new TasklistsResource(this);
             Tasks = new TasksResource(this);

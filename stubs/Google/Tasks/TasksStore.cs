@@ -93,13 +93,7 @@ namespace Google.Apis.Tasks.v1
         /// <summary>The account's tasks folder; GOOGLE_DATA is read at each use.</summary>
         private string Folder
         {
-            get
-            {
-                string root = Environment.GetEnvironmentVariable("GOOGLE_DATA");
-                if (string.IsNullOrWhiteSpace(root))
-                    root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "GoogleData");
-                return Path.Combine(root, _account, "tasks");
-            }
+            get { return Path.Combine(GoogleStandIns.GoogleData.Root(), _account, "tasks"); }
         }
 
         // ---- tasklists -------------------------------------------------------------------------

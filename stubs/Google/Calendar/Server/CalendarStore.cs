@@ -59,15 +59,6 @@ namespace Google.Apis.Calendar.v3.Server
         /// <summary>The account (e-mail, lower case), also the id of its primary calendar.</summary>
         public string Account { get; }
 
-        /// <summary>Folder of all accounts: %GOOGLE_DATA%, read at each use.</summary>
-        public static string DataRoot()
-        {
-            var root = Environment.GetEnvironmentVariable("GOOGLE_DATA");
-            if (string.IsNullOrWhiteSpace(root))
-                root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "GoogleData");
-            return root;
-        }
-
         private string Folder
         {
             get
@@ -75,7 +66,7 @@ namespace Google.Apis.Calendar.v3.Server
                 var name = Account;
                 foreach (var c in Path.GetInvalidFileNameChars())
                     name = name.Replace(c, '_');
-                return Path.Combine(DataRoot(), name, "calendar");
+                return Path.Combine(GoogleStandIns.GoogleData.Root(), name, "calendar");
             }
         }
 

@@ -72,7 +72,7 @@ namespace Google.GData.Contacts.StandIn
             Account = account.Trim().ToLowerInvariant();
             if (Account.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || Account == "." || Account == "..")
                 throw new InvalidCredentialsException("Invalid credentials: bad account name '" + account + "'.");
-            Folder = Path.Combine(DataRoot(), Account, "contacts");
+            Folder = Path.Combine(GoogleStandIns.GoogleData.Root(), Account, "contacts");
         }
 
         internal string Account { get; private set; }
@@ -83,14 +83,6 @@ namespace Google.GData.Contacts.StandIn
         private string EscapedAccount
         {
             get { return Uri.EscapeDataString(Account); }
-        }
-
-        internal static string DataRoot()
-        {
-            string root = Environment.GetEnvironmentVariable("GOOGLE_DATA");
-            if (string.IsNullOrEmpty(root))
-                root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "GoogleData");
-            return root;
         }
 
         // ================================================================ requests

@@ -29,15 +29,7 @@ namespace Google.Apis.Drive.v2.Server
             return name;
         }
 
-        public static string DataRoot()
-        {
-            var root = Environment.GetEnvironmentVariable("GOOGLE_DATA");
-            if (string.IsNullOrWhiteSpace(root))
-                root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "GoogleData");
-            return root;
-        }
-
-        public static string DriveFolder(string account) => Path.Combine(DataRoot(), account, "drive");
+        public static string DriveFolder(string account) => Path.Combine(GoogleStandIns.GoogleData.Root(), account, "drive");
     }
 
     /// <summary>A file's metadata as stored (and, with computed fields added, as served).</summary>
