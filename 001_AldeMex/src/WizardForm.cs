@@ -963,6 +963,7 @@ namespace AldeMex
 
 				_settings.GoogleCalendarsAll.Clear();
 				_settings.GoogleCalendarsChecked.Clear();
+				_settings.GoogleCalendarEmail = _settings.GoogleAccount;
 
 			    // Calendars are matched by display name, so calendars that share a name are
 			    // checked or made default together. GoogleDefCalendar is only overwritten on a

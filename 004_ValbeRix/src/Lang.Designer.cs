@@ -1568,7 +1568,7 @@ namespace ValbeRix {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Split repeat dates into separate entries for compatibility w....
+        ///   Looks up a localized string similar to Make data compatible with Sony device (repeat dates joined in....
         /// </summary>
         public static string F4_Sett_2Cal2Goo_SplitRdate {
             get {

@@ -199,6 +199,8 @@ namespace AldeMex.Tests
                             Gui.Get<TextBox>(wizard, "tbGoogleEmail").Text = Account;
                         if (Gui.Get<Panel>(wizard, "pnl1Lotus").Visible)
                             Gui.Get<TextBox>(wizard, "tbLotusPassword").Text = Password;
+                        if (Gui.Get<Panel>(wizard, "pnl5SyncMode").Visible)
+                            Gui.Get<CheckBox>(wizard, "cbCalendarEnabled").Checked = true;
                         if (++clicks > 20)
                             wizard.Close();
                         else
@@ -208,11 +210,20 @@ namespace AldeMex.Tests
                     next.Start();
                     result = wizard.ShowDialog();
                 }
+                // Then Settings, as the main window opens it: OK saves at once.
+                var after = new Settings(true);
+                using (var form = new SettingsForm("general", after))
+                {
+                    form.ApplySettings(after);
+                    Gui.Get<NumericUpDown>(form, "numSyncInterval").Value = 15;
+                    Gui.Click(form, "btnOK_Click");
+                }
             });
 
             Assert.Empty(messages);
             var saved = new Settings(true);
             Assert.Equal(DialogResult.OK, result);
+            Assert.Equal(15, saved.AutoSyncInterval);
             Assert.Equal(Account, saved.GoogleUser);
             Assert.Equal("mail\\jdoe.nsf", saved.LotusDatabase);
             var run = TestData.RunConsole(_home, "/events");
