@@ -1568,7 +1568,7 @@ namespace ValbeRix {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Make data compatible with Sony device (repeat dates joined in....
+        ///   Looks up a localized string similar to Join repeat dates (compatible with Sony devices).
         /// </summary>
         public static string F4_Sett_2Cal2Goo_SplitRdate {
             get {
