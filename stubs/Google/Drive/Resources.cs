@@ -31,11 +31,9 @@ namespace Google.Apis.Drive.v2
             RequestParameters.Add("fields", Query("fields"));
         }
 
-        internal static Parameter Query(string name) =>
-            new Parameter { Name = name, IsRequired = false, ParameterType = "query", DefaultValue = null, Pattern = null };
+        internal static Parameter Query(string name) => GoogleStandIns.Rest.DeclareParameter(name, "query", false);
 
-        internal static Parameter Path(string name) =>
-            new Parameter { Name = name, IsRequired = true, ParameterType = "path", DefaultValue = null, Pattern = null };
+        internal static Parameter Path(string name) => GoogleStandIns.Rest.DeclareParameter(name, "path", true);
     }
 
     /// <summary>The "files" collection of methods.</summary>

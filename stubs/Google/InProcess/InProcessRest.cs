@@ -11,6 +11,7 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Google.Apis.Auth.OAuth2;
+using Google.Apis.Discovery;
 using Google.Apis.Http;
 using Google.Apis.Services;
 using Newtonsoft.Json;
@@ -79,6 +80,10 @@ namespace GoogleStandIns
     /// <summary>Reading requests and writing responses the way Google's REST servers do.</summary>
     public static class Rest
     {
+        /// <summary>Declares one request parameter, as the generated InitParameters do.</summary>
+        public static Parameter DeclareParameter(string name, string parameterType, bool isRequired, string pattern = null) =>
+            new Parameter { Name = name, IsRequired = isRequired, ParameterType = parameterType, DefaultValue = null, Pattern = pattern };
+
         public static string Get(Dictionary<string, string> query, string name)
         {
             string value;

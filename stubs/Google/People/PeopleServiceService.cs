@@ -94,14 +94,7 @@ namespace Google.Apis.PeopleService.v1
         /// <summary>Declares one request parameter, as the generated InitParameters do.</summary>
         protected void AddParameter(string name, string parameterType, bool isRequired, string pattern = null)
         {
-            RequestParameters.Add(name, new Parameter
-            {
-                Name = name,
-                IsRequired = isRequired,
-                ParameterType = parameterType,
-                DefaultValue = null,
-                Pattern = pattern,
-            });
+            RequestParameters.Add(name, GoogleStandIns.Rest.DeclareParameter(name, parameterType, isRequired, pattern));
         }
     }
 

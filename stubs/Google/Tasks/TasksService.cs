@@ -75,14 +75,7 @@ namespace Google.Apis.Tasks.v1
         /// <summary>Declares one request parameter, as the generated InitParameters do.</summary>
         protected void AddParameter(string name, string parameterType, bool isRequired)
         {
-            RequestParameters.Add(name, new Parameter
-            {
-                Name = name,
-                IsRequired = isRequired,
-                ParameterType = parameterType,
-                DefaultValue = null,
-                Pattern = null,
-            });
+            RequestParameters.Add(name, GoogleStandIns.Rest.DeclareParameter(name, parameterType, isRequired));
         }
     }
 
