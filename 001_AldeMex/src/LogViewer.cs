@@ -116,7 +116,11 @@ namespace AldeMex
                 // Takes the second cell of the selected row as the full path, keeps only its file
                 // name and rebuilds the path against the folder GetLogPath finds now.
                 filename = Path.Combine(path, Path.GetFileName((string)selectedCells[1].Value));
-                tbViewer.Text = System.IO.File.ReadAllText(filename);
+                using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (StreamReader sr = new StreamReader(fs))
+                {
+                    tbViewer.Text = sr.ReadToEnd();
+                }
             }
             catch (Exception ex)
             {
