@@ -170,6 +170,7 @@ namespace AldeMex
                                 try
                                 {
                                     proc = Process.GetProcessById( found.Id );
+                                    handle = proc.MainWindowHandle;
                                 }
                                 catch
                                 {
@@ -183,8 +184,8 @@ namespace AldeMex
                                 proc.CloseMainWindow();
                             else if( processName == processParentNames[ 0 ] )
                             {
-                                // handle is still the value read before the wait, so the handle
-                                // read again from proc is not used here.
+                                // handle holds the window handle read again from proc after the
+                                // wait, when that was needed.
                                 ShowWindow( handle, 9 ); // SW_RESTORE 
                                 SetForegroundWindow( handle );
                             }
