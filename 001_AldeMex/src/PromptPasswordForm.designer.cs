@@ -68,6 +68,8 @@ namespace AldeMex
           if (String.IsNullOrEmpty(_settings.LotusPasswd))
             _settings.LotusPasswordIsEmpty = true;
         }
+        else
+          _settings.SessionGooglePassword = this.tbPassword.Text;
         if (_allowSave)
           _settings.Save();
       }
