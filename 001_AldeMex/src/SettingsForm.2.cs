@@ -117,7 +117,14 @@ namespace AldeMex
                     bool b = existingCals.Contains(eachGoogleCalOne.CalId) ||
                         googleCalendars.CustCalendars.Count <= 1;
 
-                    _allGoogleCals.Add(eachGoogleCalOne.CalId, new OneCalendar(eachGoogleCalOne.CalId, eachGoogleCalOne.CalName));
+                    var oneCal = new OneCalendar(eachGoogleCalOne.CalId, eachGoogleCalOne.CalName);
+                    KeyValuePair<DateTime, DateTime> finishTimes;
+                    if (calendarsFilter.TryGetValue(eachGoogleCalOne.CalId, out finishTimes))
+                    {
+                        oneCal.LotusTimeFinish = finishTimes.Key;
+                        oneCal.GoogleTimeFinish = finishTimes.Value;
+                    }
+                    _allGoogleCals.Add(eachGoogleCalOne.CalId, oneCal);
                     lstCalendars.Items.Add(eachGoogleCalOne.CalName, b);
 
                     // Only ticked calendars the account can edit are offered as the default or

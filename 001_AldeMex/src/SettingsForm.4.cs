@@ -428,7 +428,7 @@ namespace AldeMex
                 if (_allGoogleCals.ContainsKey(calPair.Key)) continue;
 			    bool isChecked = _settings.GoogleCalendarsChecked.Contains(calPair.Key);
 				lstCalendars.Items.Add(calPair.Value.Key, isChecked);
-                _allGoogleCals.Add(calPair.Key, new OneCalendar(calPair.Key, calPair.Value.Key));
+                _allGoogleCals.Add(calPair.Key, new OneCalendar(calPair.Key, calPair.Value.Key) { LotusTimeFinish = calPair.Value.Value });
 			    if (isChecked && !_settings.GoogleCalendarsReadOnly.Contains(calPair.Key)){
 					combDefCal.Items.Add(calPair.Value.Key); cbActionToCalendar.Items.Add(calPair.Value.Key);
 					if (calPair.Key == _settings.GoogleDefCalendar ) combDefCal.SelectedItem = calPair.Value.Key;
