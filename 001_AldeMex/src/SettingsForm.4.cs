@@ -111,7 +111,7 @@ namespace AldeMex
             if (_panelToOpen != "general" && _panelToOpen != "network" 
                 && _panelToOpen != "updates" && _panelToOpen != "registration"
                 && _panelToOpen != "lotus" && _panelToOpen != "google"
-                && _panelToOpen != "privacy"
+                && _panelToOpen != "calendar" && _panelToOpen != "privacy"
                 && _panelToOpen != "contacts" && _panelToOpen != "tasks" && _panelToOpen != "notebook"
 				) _panelToOpen = "general";
             LoadLangStrings();
