@@ -621,9 +621,16 @@ namespace AldeMex
             // These three values are written after the shared gathering step on both paths, so
             // they overwrite whatever that step put into the same properties. The password is
             // trimmed, so a value of only spaces is stored as an empty string.
-            settings.UseSsl = cbSsl.Checked;
-            settings.LotusAuthByEtoken = cbLotusAuthEtoken.Checked;
-            settings.LotusPasswd = txtLotusPasswd.Text.Trim();
+            MethodInvoker readConnectionFields = delegate
+            {
+                settings.UseSsl = cbSsl.Checked;
+                settings.LotusAuthByEtoken = cbLotusAuthEtoken.Checked;
+                settings.LotusPasswd = txtLotusPasswd.Text.Trim();
+            };
+            if (InvokeRequired)
+                Invoke(readConnectionFields);
+            else
+                readConnectionFields();
             
             return settings;
         }
