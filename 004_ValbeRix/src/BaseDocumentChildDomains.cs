@@ -233,6 +233,7 @@ namespace ValbeRix {
                     // finished before this runs.
                     _childDoms.Remove(one);
                 }
+                foreach (BaseDocumentChildOneDomain other in _childDoms) other.IsMainEvent = false;
                 bestDomain.Key.IsMainEvent = true;
             }
 
@@ -241,7 +242,7 @@ namespace ValbeRix {
             foreach (BaseDocumentChildOneDomain one in _childDoms) {
                 if (one.IsMainEvent) mainDomains.Add(one);
             }
-            // A main flag set earlier is not cleared, so more than one domain can be main. Only
+            // When no best domain is found, a main flag set earlier is not cleared, so more than one domain can be main. Only
             // the first one is set again here; the others keep the flag.
             if (mainDomains.Count < 1) {
             } else if (mainDomains.Count == 1) {
