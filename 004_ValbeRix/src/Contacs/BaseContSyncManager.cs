@@ -237,10 +237,9 @@ namespace ValbeRix.Contacs
 		/// <returns> True - if equal, else - false </returns>
 		protected internal static bool DatesEqual(DateTime dt1, DateTime dt2)
 		{
-			// The difference is signed, so this is true whenever dt1 is no more than 5 seconds
-			// later than dt2, including any time dt1 is earlier; for example, dt1 = 10:00:00 and
-			// dt2 = 10:00:07 counts as equal.
-			return (dt1 - dt2) <= new TimeSpan(0, 0, 5);
+			// The difference is taken as an absolute value, so this is true whenever dt1 and dt2
+			// are no more than 5 seconds apart, in either order.
+			return (dt1 - dt2).Duration() <= new TimeSpan(0, 0, 5);
 		}
 
 		/// <summary>
