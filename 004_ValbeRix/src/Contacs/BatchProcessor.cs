@@ -194,7 +194,7 @@ namespace ValbeRix.Contacs
 		                    {
 		                        // Only a 404 from the direct retrieve counts as proof that the
 		                        // Google contact was deleted. Any other error is only logged, and
-		                        // the contact is then handled as not found.
+		                        // the contact is then skipped, its Lotus document kept.
 		                        if (ex is GDataRequestException &&
 		                            ((GDataRequestException) ex).Response != null &&
 		                            ((GDataRequestException) ex).Response is HttpWebResponse &&
@@ -223,6 +223,8 @@ namespace ValbeRix.Contacs
 		                            _log.WarnFormat(Lang.Log_ContBatchProcCantRetrOneCont,
 		                                googleContact.Id, ex.Message, ex.InnerException == null ? "" : "\n Inner: " +
 		                                ex.InnerException.Message);
+		                            fullGoogleContact = null;
+		                            processedGoogleIds.Add(googleContact.Id);
 		                        }
 		                    }
 		                }
@@ -263,8 +265,8 @@ namespace ValbeRix.Contacs
 				{
 					CheckCancellation();
 
-					// This also removes Lotus documents whose query failed for a temporary reason,
-					// not only the ones confirmed missing.
+					// A query that failed for another reason than a 404 was marked processed above,
+					// so its Lotus document stays.
 					if (!processedGoogleIds.Contains(retrievedLDoc.Key) && retrievedLDoc.Value.Value != null)
 						_sync.RemoveLotusDoc(retrievedLDoc.Value.Value);
 				}
