@@ -40,7 +40,7 @@ namespace ValbeRix.Contacs
                 // time decides; equal times keep Lotus as the target.
                 if (DatesEqual(lotusCont.ModifiedTime, lotusCont.LastSyncTime)
                     && DatesEqual(googleCont.ModifiedTime, googleCont.LastSyncTime))
-                    updateInGoogle = googleCont.ModifiedTime > lotusCont.ModifiedTime;
+                    updateInGoogle = lotusCont.ModifiedTime > googleCont.ModifiedTime;
                 else if (lotusCont.ModifiedTime > googleCont.ModifiedTime 
                     && !DatesEqual(lotusCont.ModifiedTime, lotusCont.LastSyncTime))
                     updateInGoogle = true;
