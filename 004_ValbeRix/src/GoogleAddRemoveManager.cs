@@ -166,6 +166,7 @@ namespace ValbeRix
         /// </summary>
         private static bool IsExceptionValid(BaseDocument mainDoc, DateTime instanceDate)
         {
+            if (mainDoc.Times.InstanceDates == null) return false;
             var dates = new System.Collections.Generic.List<DateTime>(mainDoc.Times.InstanceDates);
             int index = dates.IndexOf(instanceDate);
             if (index < 0)
