@@ -523,7 +523,7 @@ namespace ValbeRix
                                                                     : GoogleCalendarHelper.EventVisibility.Private);
             // Guest rights are set only on new events the user organizes, not on events the user
             // was invited to.
-            if (!_isNewDoc || _mainDoc.Participant.IsEventInvitee) return;
+            if (!_isNewDoc || (_mainDoc.Participant != null && _mainDoc.Participant.IsEventInvitee)) return;
             var guestsCanModify = _settings.SyncPrivGdefEdit && _mainDoc != null && _mainDoc.Participant != null;
             var guestsCanInviteOthers = _settings.SyncPrivGdefInvite && _mainDoc != null && _mainDoc.Participant != null;
             _currEntry.GuestsCanModify = guestsCanModify;
