@@ -238,7 +238,7 @@ namespace ValbeRix {
                             // Cancelled Google events are not linked, so a cancelled event is not
                             // paired to a live Notes appointment.
                             if (_mainDocs.ContainsKey(googleId) && !index.ContainsKey(googleId))
-                                if (!_mainDocs[googleId].IsCanceled)
+                                if (_mainDocs[googleId].MainEntry != null && !_mainDocs[googleId].IsCanceled)
                                     index.Add(googleId, googleEvents.Key, _mainDocs[googleId].MainEntry.CalId, null);
                         }
                     }
