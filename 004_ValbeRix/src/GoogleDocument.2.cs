@@ -291,7 +291,7 @@ namespace ValbeRix
 
             Dictionary<KeyValuePair<string, string>, GoogleEntry> exceptions = GoogleCalendarHelper.GetExceptions(_eventId, _index, _settings, _googleCalendars);
 
-            return InitFullDoc(_initCalId, _calendars.GoogleCalUid, _realGoogleDoc, _isNewDoc, _index, 
+            return InitFullDoc(_initCalId, _calendars != null ? _calendars.GoogleCalUid : null, _realGoogleDoc, _isNewDoc, _index, 
                 _googleCalendars, _googleManager, exceptions, _settings, _aldeMexMain);
 
         }
