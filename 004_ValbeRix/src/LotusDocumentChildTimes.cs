@@ -78,7 +78,7 @@ namespace ValbeRix
             else
                 _endDateTimes = TimeZoneHelper.ConvertZoneList(_endDateTimes, eventTimeZone: eventTimeZone, tag: "End time");
 
-            for (int i = 0; i < _endDateTimes.Count; i++)
+            for (int i = 0; i < _startDateTimes.Count; i++)
             {
                 // An end before its start is replaced by start plus the default duration. For
                 // example a start at 10:00 with a one hour default gets an end at 11:00.
