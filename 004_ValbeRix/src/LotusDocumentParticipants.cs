@@ -205,8 +205,7 @@ namespace ValbeRix
                 var _user = new BaseParticipant(gmail, gname, NoticeType.Accepted, false, true, GoogleCalendarHelper.EventUserReleation.Attendee);
                 if (!string.IsNullOrEmpty(toRemove) && _users.ContainsKey(toRemove))
                     _users.Remove(toRemove);
-                if (_users.ContainsKey(_user.Email))
-                    _users.Remove(_user.Email);
+                _users[_user.Email] = _user;
             }
         }
 
