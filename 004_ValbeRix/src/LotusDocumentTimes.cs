@@ -112,7 +112,7 @@ namespace ValbeRix
             }
             #endregion
             // all child instance dates
-            if (childDomains.ChildDoms[0].ChildTimes.InstanceDates != null)
+            if (childDomains.ChildDoms[0].ChildTimes.InstanceDates != null && childDomains.ChildDoms[0].ChildTimes.InstanceDates.Count > 0)
                 _instanceDates = GetRepeats(childDomains.ChildDoms[0].ChildTimes.InstanceDates[0], recurrence);
         }
 
