@@ -129,7 +129,7 @@ namespace ValbeRix.Notebook
                 if (bound.Substring(0, 2) == "--") bound = bound.Substring(2);
                 using (NotesMimeHeader contentType = mime.CreateHeader("Content-type"))
                 {
-                    contentType.SetHeaderValAndParams("multipart/releated; boundary=\"" + bound + "\"");
+                    contentType.SetHeaderValAndParams("multipart/related; boundary=\"" + bound + "\"");
                     NotesStream streamB =
                         NotesSession.Current.CreateStream();
                     streamB.WriteText(acceptor.Content, EOL_TYPE.EOL_NONE);
