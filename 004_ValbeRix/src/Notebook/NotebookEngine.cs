@@ -183,6 +183,7 @@ namespace ValbeRix.Notebook
             {
                 if (!foundChilds.Contains(indexEntry.Key)) foundChilds.Add(indexEntry.Key);
             }
+            var retrieveFailed = false;
             for(int i = 0; i < foundChilds.Count; i++)
             {
                 var fileId = foundChilds[i];
@@ -201,7 +202,11 @@ namespace ValbeRix.Notebook
                                 )
                             {
                             }
-                            else _log.WarnFormat("Can't retrieve file (ID: {0}): {1} ({2})", fileId, error.Message, error.Code);
+                            else
+                            {
+                                _log.WarnFormat("Can't retrieve file (ID: {0}): {1} ({2})", fileId, error.Message, error.Code);
+                                retrieveFailed = true;
+                            }
                         }
                         else
                         {
@@ -231,6 +236,7 @@ namespace ValbeRix.Notebook
                 {
                     _log.DebugFormat("Finding all docs in batch: {0}", requestBatch.Count);
                     requestBatch.ExecuteAsync().Wait();
+                    if (retrieveFailed) throw new Exception("Can't retrieve all files from the drive.");
                     _log.DebugFormat("Batch complete.");
                     requestBatch = new BatchRequest(_driveService);
                     System.Threading.Thread.Sleep(100);
