@@ -205,7 +205,7 @@ namespace ValbeRix.Notebook
                 // Adds this folder as a further parent; the document's existing parents are kept.
                 var parent = new ParentReference { Id = _folder.Id };
                     var request = _driveService.Parents.Insert(parent, doc.Id);
-                request.ExecuteAsync();
+                request.ExecuteAsync().Wait();
                 var getFileRequest = _driveService.Files.Get(doc.Id);
                 var resDoc = getFileRequest.ExecuteAsync().Result;
                 return resDoc;
