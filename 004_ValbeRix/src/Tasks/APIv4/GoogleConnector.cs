@@ -294,10 +294,12 @@ namespace ValbeRix.Tasks.APIv4 {
 					    response.StatusCode != HttpStatusCode.MovedPermanently)
 						throw new WebException(String.Format("Response is not successful: {0}", response.StatusCode));
 					string contentType = response.Headers.Get("content-type");
-					// A reply that is not JavaScript is taken as a failed attempt, for example an
-					// HTML login page, and is retried after a second.
-					if (string.IsNullOrEmpty(contentType) || !contentType.Contains("application/x-javascript")) {
+					// A non-redirect reply that is not JavaScript is taken as a failed attempt, for
+					// example an HTML login page, and is retried after a second.
+					if (response.StatusCode == HttpStatusCode.OK &&
+					    (string.IsNullOrEmpty(contentType) || !contentType.Contains("application/x-javascript"))) {
 						lastEx = new AldemexException(String.Format("Unexpected Content-Type: {0}", contentType), "");
+						response.Close();
 						System.Threading.Thread.Sleep(1000);
 						continue;
 					}
