@@ -42,7 +42,7 @@ namespace ValbeRix.Tasks
         protected internal static bool DatesEqual(DateTime dt1, DateTime dt2)
         {
             // Changes less than 5 sec should be neglected due to round errors
-            return dt1 - dt2 <= new TimeSpan(0, 0, 5);
+            return (dt1 - dt2).Duration() <= new TimeSpan(0, 0, 5);
         }
 
         /// <summary>
