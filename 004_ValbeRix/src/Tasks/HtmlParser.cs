@@ -136,12 +136,17 @@ namespace ValbeRix.Tasks
                     // backslash is kept as text: value="a\"b" gives a\"b.
                     string cur_char = prev_char;
                     prev_char = _tagText.Substring(cur_pos, 1);
-                    // Characters before the first quote are skipped, so an unquoted value yields
-                    // an empty string, and an unclosed quote yields the rest of the tag.
+                    // Spaces before the value are skipped, an unquoted value ends at the next
+                    // space, and an unclosed quote yields the rest of the tag.
                     if (quote == "")
                     {
                         if (prev_char == "\"" || prev_char == "\'")
                             quote = prev_char;
+                        else if (prev_char.Trim() != "")
+                        {
+                            quote = " ";
+                            sb.Append(prev_char);
+                        }
                     }
                     else
                     {
