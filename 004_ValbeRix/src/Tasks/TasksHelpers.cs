@@ -60,7 +60,17 @@ namespace ValbeRix.Tasks
                             str.Append("\\\"");
                         else if (string.Compare(s2, "26", true) == 0)
                             str.Append("\\u0026");
-                        else str.Append(HttpUtility.UrlDecode(s + s2));
+                        else
+                        {
+                            var enc = s + s2;
+                            while (index + 5 < re.Length && re[index + 3] == '%' && re[index + 4] != 'u'
+                                && Convert.ToInt32(re.Substring(index + 4, 2), 16) >= 0x80)
+                            {
+                                enc += re.Substring(index + 3, 3);
+                                index += 3;
+                            }
+                            str.Append(HttpUtility.UrlDecode(enc));
+                        }
                         index += 2;
                     }
                 }
