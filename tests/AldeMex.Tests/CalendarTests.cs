@@ -178,14 +178,19 @@ namespace AldeMex.Tests
                 Save(db, null, "Form", "Appointment", "AppointmentType", "2", "Subject", "Holiday", "StartDateTime", _day.AddDays(1).AddHours(4),
                     "EndDateTime", _day.AddDays(1).AddHours(20), "CalendarDateTime", _day.AddDays(1).AddHours(4), "StartTimeZone", LocalZone());
                 Weekly(db, _day.AddDays(2).AddHours(9));
+                Save(db, null, "Form", "Appointment", "AppointmentType", "3", "Subject", "Invitation", "Chair", "CN=John Smith/O=Acme",
+                    "RequiredAttendees", new[] { User }, "StartDateTime", _day.AddHours(14), "EndDateTime", _day.AddHours(15),
+                    "CalendarDateTime", _day.AddHours(14), "StartTimeZone", LocalZone(), "EndTimeZone", LocalZone());
             }
             NotesSession.CloseCurrent();
 
             var output = TestData.RunConsole(_home, "/events");
 
             Assert.Contains(Lang.Log_ProgSyncCompleted, output.Item1);
-            Assert.Contains(Counts(3, 0, 0, 0, 0, 0), output.Item1);
+            Assert.Contains(Counts(4, 0, 0, 0, 0, 0), output.Item1);
             var events = GoogleEvents();
+            // An invitation: the calendar's own address stands among the attendees.
+            Assert.Contains(Account, events.Single(e => e.Summary == "Invitation").Attendees.Select(a => a.Email));
             var meeting = events.Single(e => e.Summary == "Project meeting");
             Assert.Equal("Room 4", meeting.Location);
             Assert.Equal(new[] { "ann@example.com", "john.smith@acme.com" }, meeting.Attendees.Select(a => a.Email).OrderBy(a => a));
