@@ -8,6 +8,7 @@ using Google.Apis.Tasks.v1.Data;
 using ValbeRix;
 using ValbeRix.Domino;
 using ValbeRix.Google.Service;
+using ValbeRix.Tasks;
 using Xunit;
 
 namespace AldeMex.Tests
@@ -92,7 +93,7 @@ namespace AldeMex.Tests
                     LotusHelper.ReplaceItemValue(doc, "DueDateTime", due.Value.AddHours(12).AddMinutes(1));
                     LotusHelper.ReplaceItemValue(doc, "EndDate", due.Value);
                 }
-                LotusHelper.ReplaceItemValue(doc, "DueState", completed ? 9 : 1);
+                LotusHelper.ReplaceItemValue(doc, "DueState", completed ? (int)DueState.Completed : (int)DueState.Happening);
                 if (completed)
                 {
                     LotusHelper.ReplaceItemValue(doc, "CompletedDateTime", DateTime.Now.AddHours(-1));
@@ -118,7 +119,7 @@ namespace AldeMex.Tests
                 LotusHelper.ReplaceItemValue(doc, "Repeats", "1");
                 foreach (var item in new[] { "RepeatInstanceDates", "StartDateTime", "DueDateTime", "CalendarDateTime" })
                     LotusHelper.ReplaceItemValue(doc, item, dates);
-                LotusHelper.ReplaceItemValue(doc, "DueState", 1);
+                LotusHelper.ReplaceItemValue(doc, "DueState", (int)DueState.Happening);
                 Assert.True(doc.Save(true, false, true));
             }
         }
@@ -224,7 +225,7 @@ namespace AldeMex.Tests
             WaitPastSyncMargin();
 
             ChangeToDo(edited, d => LotusHelper.ReplaceItemValue(d, "Subject", "Notes edited me"));
-            ChangeToDo(completed, d => { LotusHelper.ReplaceItemValue(d, "DueState", 9); LotusHelper.ReplaceItemValue(d, "CompletedDateTime", DateTime.Now); });
+            ChangeToDo(completed, d => { LotusHelper.ReplaceItemValue(d, "DueState", (int)DueState.Completed); LotusHelper.ReplaceItemValue(d, "CompletedDateTime", DateTime.Now); });
             ChangeToDo(deleted, d => d.Remove(true));
             AddToDo("Notes adds me");
             ChangeGoogleTask("Google edits me", t => { t.Title = "Google edited me"; t.Notes = "second notes"; });
