@@ -110,8 +110,8 @@ namespace Domino8
             if (string.IsNullOrEmpty(name)) return name ?? string.Empty;
             if (!name.Contains("/"))
             {
-                string k0, v0;
-                return HasKey(name, out k0, out v0) && k0.Equals("CN", StringComparison.OrdinalIgnoreCase) ? v0 : name;
+                string k, v;
+                return HasKey(name, out k, out v) && k.Equals("CN", StringComparison.OrdinalIgnoreCase) ? v : name;
             }
             var parts = Parts(name);
             for (int i = 0; i < parts.Length; i++)

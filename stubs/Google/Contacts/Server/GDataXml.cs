@@ -254,10 +254,10 @@ namespace Google.GData.Contacts.StandIn
                 else if (rel == "edit") e.EditLink = href;
                 else if (rel == PhotoRel && e is ContactEntry)
                 {
-                    var ce0 = (ContactEntry)e;
-                    ce0.PhotoLink = href;
-                    ce0.PhotoEtag = (string)link.Attribute(Gd + "etag");
-                    ce0.PhotoContentType = (string)link.Attribute("type");
+                    var contact = (ContactEntry)e;
+                    contact.PhotoLink = href;
+                    contact.PhotoEtag = (string)link.Attribute(Gd + "etag");
+                    contact.PhotoContentType = (string)link.Attribute("type");
                 }
             }
 
