@@ -60,13 +60,13 @@ namespace AldeMex
             var finalCalNames = new List<string>();
             // Calendars the account cannot edit are recorded as read-only. The list is rebuilt on
             // each fetch, so calendars that are no longer read-only drop out of it.
-            foreach (var eachGoogleCalObother in googleCalendars.CustCalendars)
+            foreach (var eachGoogleCal in googleCalendars.CustCalendars)
             {
-                finalCalNames.Add(eachGoogleCalObother.CalName);
+                finalCalNames.Add(eachGoogleCal.CalName);
 
-                if (eachGoogleCalObother.IsEditor == false)
+                if (eachGoogleCal.IsEditor == false)
                 {
-                    _settings.GoogleCalendarsReadOnly.Add(eachGoogleCalObother.CalId);
+                    _settings.GoogleCalendarsReadOnly.Add(eachGoogleCal.CalId);
                 }
             }
 

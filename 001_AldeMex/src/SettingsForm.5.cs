@@ -159,18 +159,18 @@ namespace AldeMex
 			settings.Proxy.ProxyServer = tbProxyServer.Text;
 			
 			string sPrt = tbProxyPort.Text;
-			Int32 prt = 0;
-			bool custPrt = Int32.TryParse(sPrt, out prt);
+			Int32 port = 0;
+			bool portParsed = Int32.TryParse(sPrt, out port);
 			if(settings.Proxy.ProxyType == ProxyGoogleSettings.ProxyTypes.Manual)
 			{
-				if(!custPrt)
+				if(!portParsed)
 				{
 					SelectPanel("network");
 					MessageBox.Show(Lang.F4_Sett_1Gen2Nw_settProxyPort, Lang.Title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					tbProxyPort.Focus();
 					return false;
 				}
-				if(prt <= 0)
+				if(port <= 0)
 				{
 					SelectPanel("network");
 					MessageBox.Show(Lang.F4_Sett_1Gen2Nw_settProxyPortPositive, Lang.Title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -180,7 +180,7 @@ namespace AldeMex
 			}
 			// For None or IE proxies a blank or non-numeric port keeps the previously saved port
 			// instead of resetting it to 0.
-			settings.Proxy.ProxyPort = custPrt ? prt : settings.Proxy.ProxyPort;
+			settings.Proxy.ProxyPort = portParsed ? port : settings.Proxy.ProxyPort;
 
 			// A user name is needed whenever the auth box is ticked, whatever the proxy type.
 			if(cbUserProxAuth.Checked && tbProxyUsername.Text == "")

@@ -291,9 +291,9 @@ namespace AldeMex
 		{
 			lbValidating.Visible = true;
 
-			bool an = btnNext.Enabled;
-			bool ab = btnBack.Enabled;
-			bool ac = btnCancel.Enabled;
+			bool nextEnabled = btnNext.Enabled;
+			bool backEnabled = btnBack.Enabled;
+			bool cancelEnabled = btnCancel.Enabled;
 			btnNext.Enabled = false;
 			btnBack.Enabled = false;
 			btnCancel.Enabled = false;
@@ -301,9 +301,9 @@ namespace AldeMex
 
 			bool valid = _steps[_currentStep].Validate();
 
-			btnNext.Enabled = an;
-			btnBack.Enabled = ab;
-			btnCancel.Enabled = ac;
+			btnNext.Enabled = nextEnabled;
+			btnBack.Enabled = backEnabled;
+			btnCancel.Enabled = cancelEnabled;
 			lbValidating.Visible = false;
 
 			if (valid)
@@ -500,13 +500,13 @@ namespace AldeMex
 				{
 					string iniFile = _settings.LotusIniFile;
 					string server, db, idFile; server = db = idFile = "";
-					string csc1 = null; bool sc;
+					string ignored = null; bool isPreVista;
 
 					bool canUseSharedId = false;
 					try
 					{
-						// csc1 receives two values that are not used (language and user name).
-						LotusHelper.GetLotusData(ref iniFile, ref csc1, ref csc1, ref idFile,
+						// ignored receives two values that are not used (language and user name).
+						LotusHelper.GetLotusData(ref iniFile, ref ignored, ref ignored, ref idFile,
                                                              ref server, ref db, ref canUseSharedId);
 						_settings.LotusIdFile = idFile;
 						_settings.LotusIniFile = iniFile;
@@ -516,8 +516,8 @@ namespace AldeMex
 						// CanUseDefinedId is true when the ini data allows a shared ID, or on
 						// Windows versions below 6.0.
 						Version osVer = Environment.OSVersion.Version;
-						sc = osVer.Major < 6;
-						_settings.CanUseDefinedId = (canUseSharedId || sc);
+						isPreVista = osVer.Major < 6;
+						_settings.CanUseDefinedId = (canUseSharedId || isPreVista);
 					}
 					catch (System.IO.FileNotFoundException fex)
 					{
@@ -1321,8 +1321,8 @@ namespace AldeMex
 			}
             combDefTaskList.Items.Clear();
 			foreach (var item in lstTasksLists.CheckedItems) {
-			    var t = item as string;
-                if (!string.IsNullOrEmpty(t)) combDefTaskList.Items.Add(t);
+			    var groupName = item as string;
+                if (!string.IsNullOrEmpty(groupName)) combDefTaskList.Items.Add(groupName);
 			}
 
 			if(combDefTaskList.Items.Count == 1)
@@ -1393,11 +1393,11 @@ namespace AldeMex
 		{
 			try {
 				lstTasksLists.Items.Clear();
-			    var indef = _googleTaskGroupsList;
-			    foreach (var group in indef)
+			    var taskGroups = _googleTaskGroupsList;
+			    foreach (var group in taskGroups)
 			    {
                     // A list is pre-checked if it was checked before, or if it is the only one.
-                    var isChecked = IsTaskChecked(group) || !(indef.Count > 1);
+                    var isChecked = IsTaskChecked(group) || !(taskGroups.Count > 1);
 			        lstTasksLists.Items.Add(group.GroupName, isChecked);
 			    }
 
@@ -1419,10 +1419,10 @@ namespace AldeMex
 				// leaves both empty until the step passes.
 				_settings.TskGoogleGroupChecked2.Clear();
 				_settings.TskGoogleGroupDef2 = null;
-			    var indef = _googleTaskGroupsList;
-				_settings.TskActualizeGroups(indef, false);
+			    var taskGroups = _googleTaskGroupsList;
+				_settings.TskActualizeGroups(taskGroups, false);
 
-			    foreach (var group in indef) {
+			    foreach (var group in taskGroups) {
 					_settings.TskGoogleGroupsXml2.Add(new AldeMexKeyValuePair<string, string>(group.GroupId, group.GroupName));
 					if (group.GroupName == combDefTaskList.SelectedItem as string)
 						_settings.TskGoogleGroupDef2 = group.GroupId;
@@ -1430,7 +1430,7 @@ namespace AldeMex
 
 			    foreach (var groupName in lstTasksLists.CheckedItems)
 			    {
-			        foreach (GoogleTasksGroup group in indef)
+			        foreach (GoogleTasksGroup group in taskGroups)
 			            if (groupName as string == group.GroupName) _settings.TskGoogleGroupChecked2.Add(group.GroupId);
 			    }
 
