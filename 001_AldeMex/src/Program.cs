@@ -139,7 +139,7 @@ namespace AldeMex
             {
                 // Ищем запущенный процесс, чтобы забрать из него сообщение для передачи в текущий
                 bool processExists = false;
-                bool exitRequested = false;
+                bool consoleInstanceFound = false;
                 foreach( String processName in processParentNames )
                 {
                     Process[] founds = Process.GetProcessesByName( processName );
@@ -191,14 +191,14 @@ namespace AldeMex
                             }
                             else
                                 // processName == processParentNames[ 1 ] Console processes can't be restored
-                                exitRequested = true;
+                                consoleInstanceFound = true;
                             processExists = true;
                         }
                     }
                 }
                 // Only an AldeMexCmd copy triggers this warning, because a console window cannot
                 // be brought to the front.
-                if( exitRequested )
+                if( consoleInstanceFound )
                 {
                     MessageBox.Show( Lang.Log_ProgAnothInstRunning,
                         Lang.Title, MessageBoxButtons.OK, MessageBoxIcon.Warning );

@@ -128,8 +128,8 @@ namespace AldeMex
 		    if (rbDefinedIdFile.Checked) _settings.CanUseDefinedId = true;
 		    if(isMultiConfig || _settings.CanUseDefinedId) return;
 			var osVersion = Environment.OSVersion.Version;
-		    bool isWin7AndBehind = osVersion.Major >= 6;
-		    if (isWin7AndBehind)
+		    bool isVistaOrLater = osVersion.Major >= 6;
+		    if (isVistaOrLater)
 		    {
 		        _settings.CanUseDefinedId = false;
 		        rbDefinedIdFile.Enabled = false;

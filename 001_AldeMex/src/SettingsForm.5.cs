@@ -288,18 +288,17 @@ namespace AldeMex
 			cbActionToCalendar.Items.Clear();
 			foreach (string s in lstCalendars.CheckedItems)
 			{
-				// Despite its name, true here means the calendar is NOT in the read-only list and
-				// may be offered.
-				bool readonly_indicator = true;
+				// True here means the calendar is NOT in the read-only list and may be offered.
+				bool isWritable = true;
 				foreach (KeyValuePair<string, OneCalendar> gCal in _allGoogleCals)
 				{
 					if (gCal.Value.CalName == s && _settings.GoogleCalendarsReadOnly.Contains(gCal.Key))
 					{
-						readonly_indicator = false;
+						isWritable = false;
 						break;
 					}
 				}
-				if (readonly_indicator)
+				if (isWritable)
 				{
 					combDefCal.Items.Add(s);
 					cbActionToCalendar.Items.Add(s);

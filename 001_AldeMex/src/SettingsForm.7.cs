@@ -225,22 +225,22 @@ namespace AldeMex {
         /// only if its group is still checked.
         /// </summary>
         private void lstTaskGroups_SelectedIndexChanged(object sender, EventArgs e) {
-            string saveSelText = "";
-            string saveDefText = "";
+            string selDefText = "";
+            string selActText = "";
             if (combDefTasksGroup.SelectedItem != null)
-                saveSelText = combDefTasksGroup.SelectedItem.ToString();
+                selDefText = combDefTasksGroup.SelectedItem.ToString();
             if (cbActGrpToTasks.SelectedItem != null)
-                saveDefText = cbActGrpToTasks.SelectedItem.ToString();
+                selActText = cbActGrpToTasks.SelectedItem.ToString();
             combDefTasksGroup.Items.Clear();
             cbActGrpToTasks.Items.Clear();
             foreach (string item in lstTaskGroups.CheckedItems) {
                 combDefTasksGroup.Items.Add(item);
                 cbActGrpToTasks.Items.Add(item);
             }
-            if (saveSelText != "")
-                combDefTasksGroup.SelectedItem = saveSelText;
-            if (saveDefText != "")
-                cbActGrpToTasks.SelectedItem = saveDefText;
+            if (selDefText != "")
+                combDefTasksGroup.SelectedItem = selDefText;
+            if (selActText != "")
+                cbActGrpToTasks.SelectedItem = selActText;
         }
 
         /// <summary>
@@ -310,8 +310,8 @@ namespace AldeMex {
             bool mapOneWayOpposite = true;
             if (!setExactly) {
                 bool modeOneWay = mode == SyncMode.OneWayGoogleToLotus || mode == SyncMode.OneWayGoogleToLotusIfOlder || mode == SyncMode.OneWayLotusToGoogle || mode == SyncMode.OneWayLotusToGoogleIfOlder;
-                bool rbOneWay = rbTasksOneWayGoogle2Lotus.Checked || rbTasksOneWayLotus2Google.Checked;
-                mapOneWayOpposite = modeOneWay != rbOneWay;
+                bool oneWayDirectionChecked = rbTasksOneWayGoogle2Lotus.Checked || rbTasksOneWayLotus2Google.Checked;
+                mapOneWayOpposite = modeOneWay != oneWayDirectionChecked;
             }
 
             if (mapOneWayOpposite) {
@@ -472,8 +472,8 @@ namespace AldeMex {
                 // Same one-way test as for tasks: the detail radio buttons are rewritten only on a
                 // mismatch.
                 bool modeOneWay = mode == SyncMode.OneWayGoogleToLotus || mode == SyncMode.OneWayGoogleToLotusIfOlder || mode == SyncMode.OneWayLotusToGoogle || mode == SyncMode.OneWayLotusToGoogleIfOlder;
-                bool rbOneWay = rbNbOneWayGoogle2Lotus.Checked || rbNbOneWayLotus2Google.Checked;
-                mapOneWayOpposite = modeOneWay != rbOneWay;
+                bool oneWayDirectionChecked = rbNbOneWayGoogle2Lotus.Checked || rbNbOneWayLotus2Google.Checked;
+                mapOneWayOpposite = modeOneWay != oneWayDirectionChecked;
             }
 
             if (mapOneWayOpposite) {

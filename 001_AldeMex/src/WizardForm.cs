@@ -52,7 +52,7 @@ namespace AldeMex
         
         private NotesDatabase db;
         private GoogleCalendars _googleCalendars;
-        private GoogleTasksApi _googleTaskGroups;
+        private GoogleTasksApi _googleTasksApi;
         private List<GoogleTasksGroup> _googleTaskGroupsList; 
 
 		private void WizardForm_Load(object sender, EventArgs e)
@@ -931,12 +931,12 @@ namespace AldeMex
                 {
                     // Stays true unless a calendar with this name is not an editor, so only names
                     // held solely by editor calendars are added.
-                    var readOnly = true; // can not be default, if not author or editor
+                    var isWritable = true; // can not be default, if not author or editor
                     foreach (var cal in _googleCalendars.CustCalendars)
                     {
-                        if (cal.CalName == calName && !cal.IsEditor) readOnly = false;
+                        if (cal.CalName == calName && !cal.IsEditor) isWritable = false;
                     }
-                    if (readOnly) combDefCal.Items.Add(calName);
+                    if (isWritable) combDefCal.Items.Add(calName);
                 }
             }
 
@@ -1336,8 +1336,8 @@ namespace AldeMex
 
 		private bool IsTaskChecked(GoogleTasksGroup group)
 		{
-			foreach (var calId in _settings.TskGoogleGroupChecked2)
-				if (calId == group.GroupId) return true;
+			foreach (var groupId in _settings.TskGoogleGroupChecked2)
+				if (groupId == group.GroupId) return true;
 			return false;
 		}
 
@@ -1361,14 +1361,14 @@ namespace AldeMex
 					{
 						BaseClientService.Initializer googleAuth = GoogleAuthHelper.CreateServiceInitiator(
 							_settings, false, false, CancellationToken.None, this, null, this);
-						_googleTaskGroups = new GoogleTasksApi(_settings, googleAuth,
+						_googleTasksApi = new GoogleTasksApi(_settings, googleAuth,
 							                                       DateTime.MinValue, DateTime.MinValue);
 					}
 					finally
 					{
 						SettingsForm.FocusWindow(this);
 					}
-					_googleTaskGroupsList = _googleTaskGroups.GetTaskGroups();
+					_googleTaskGroupsList = _googleTasksApi.GetTaskGroups();
 				}
 				catch (NoNetworkException ex)
 				{
