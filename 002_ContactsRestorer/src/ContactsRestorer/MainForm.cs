@@ -95,14 +95,14 @@ namespace ContactsRestorer
             // One progress step per ticked row. With 3 ticked rows, Maximum is 3, and three calls
             // of the callback with 1 fill the bar.
             progressBar.Maximum = contactCount;
-            Func<int, bool> a = (x) =>
+            Func<int, bool> reportProgress = (x) =>
             {
                 progressBar.Increment(x);
                 return true;
             };
             // The success box only appears when the restorer returns true, and it reports the
             // ticked count.
-            if (_restorer.RestoreContacts(selectedContacts, restorePhotosCheckBox.Checked, a))
+            if (_restorer.RestoreContacts(selectedContacts, restorePhotosCheckBox.Checked, reportProgress))
                 MessageBox.Show(this, $"Restored contacts count: {contactCount}", "AldeMex Restorer", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 

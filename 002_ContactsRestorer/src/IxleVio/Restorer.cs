@@ -83,9 +83,9 @@ namespace IxleVio
         #region FileManage
         public static List<string> GetBackupFiles()
         {            
-            var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AldeMex\\ContactBackups");
-            Directory.CreateDirectory(file); // a first start has no backup folder yet
-            return new List<string>(FindFiles(file).Keys);
+            var backupFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AldeMex\\ContactBackups");
+            Directory.CreateDirectory(backupFolder); // a first start has no backup folder yet
+            return new List<string>(FindFiles(backupFolder).Keys);
         }
 
         /// <summary>
@@ -286,10 +286,10 @@ namespace IxleVio
                         retDict.Add(pair.Key, pair.Value);
                 }
             }
-            Dictionary<string, bool> postfJsonAll = new Dictionary<string, bool>();
-            postfJsonAll.Add(".json", true);
+            Dictionary<string, bool> extensions = new Dictionary<string, bool>();
+            extensions.Add(".json", true);
 
-            foreach (var pair in postfJsonAll)
+            foreach (var pair in extensions)
             {
                 foreach (var file in Directory.GetFiles(path, $"*{pair.Key}"))
                 {
@@ -300,12 +300,12 @@ namespace IxleVio
             return retDict;
         }
 
-        private static string GetAttr(XmlNode node, string rel)
+        private static string GetAttr(XmlNode node, string attrName)
         {
-            foreach (XmlNode i in node.Attributes)
+            foreach (XmlNode attr in node.Attributes)
             {
-                if (i.Name == rel)
-                    return i.Value;
+                if (attr.Name == attrName)
+                    return attr.Value;
             }
             return null;
         }
@@ -381,11 +381,11 @@ namespace IxleVio
             contactToCreate.Names = contact.Names;
             foreach (var name in contactToCreate.Names)
                 name.Metadata = null;
-            var contToCreateList = new ContactToCreate { ContactPerson = contactToCreate };
+            var entry = new ContactToCreate { ContactPerson = contactToCreate };
 
             var contTocreateItems = new BatchCreateContactsRequest()
             {
-                Contacts = new List<ContactToCreate>() { contToCreateList },
+                Contacts = new List<ContactToCreate>() { entry },
             };
             var res = _contReq.People.BatchCreateContacts(contTocreateItems).Execute();
         }
@@ -410,8 +410,8 @@ namespace IxleVio
                 // Photos are matched to created contacts by display name, so two selected contacts
                 // with the same name share the last one's photos.
                 photosToCont[contactToCreate.Names[0].DisplayName] = photos;
-                var contToCreateList = new ContactToCreate { ContactPerson = contactToCreate };
-                contList.Add(contToCreateList);           
+                var entry = new ContactToCreate { ContactPerson = contactToCreate };
+                contList.Add(entry);           
                 if (contList.Count <= 100) continue;
 
                 CreateGoogleContacts(contList, photosToCont, restorePhotos, updateFunc);
@@ -448,27 +448,27 @@ namespace IxleVio
                 var contRes = _contReq.People.BatchCreateContacts(contTocreateItems).Execute();
                 createdContacts.AddRange(contRes.CreatedPeople.Select(x => new Tuple<string, string>(x.Person.Names[0].DisplayName, x.Person.ResourceName)).ToList());
 
-                foreach (var contactPath in createdContacts)
+                foreach (var createdContact in createdContacts)
                 {
                     // Indexing photosToCont throws if the server returns a display name that
                     // differs from the one sent, which aborts the rest of the batch.
-                    if (restorePhotos && photosToCont[contactPath.Item1] != null && photosToCont[contactPath.Item1].Count > 0)
+                    if (restorePhotos && photosToCont[createdContact.Item1] != null && photosToCont[createdContact.Item1].Count > 0)
                     {
                         // The photo is downloaded from its stored URL and re-sent as base64 bytes,
                         // since a photo cannot be created on a contact from a URL.
-                        var url = photosToCont[contactPath.Item1][0].Url;
+                        var url = photosToCont[createdContact.Item1][0].Url;
                         byte[] img;
                         using (var wc = new System.Net.WebClient())
                             img = wc.DownloadData(url);
 
-                        string token = System.Convert.ToBase64String(img);
-                        var r = new UpdateContactPhotoRequest()
+                        string photoBase64 = System.Convert.ToBase64String(img);
+                        var photoRequest = new UpdateContactPhotoRequest()
                         {
                             PersonFields = "photos",
-                            PhotoBytes = token
+                            PhotoBytes = photoBase64
                         };
 
-                        var r1 = _contReq.People.UpdateContactPhoto(r, contactPath.Item2).Execute();
+                        var r1 = _contReq.People.UpdateContactPhoto(photoRequest, createdContact.Item2).Execute();
 
                     }
 
