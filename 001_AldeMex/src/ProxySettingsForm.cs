@@ -104,9 +104,8 @@ namespace AldeMex
             // The server is stored for every type, not only Manual.
             _settings.Proxy.ProxyServer = tbProxyServer.Text;
 
-            string tempPort = tbProxyPort.Text;
             int nPort = 0;
-            bool ok = Int32.TryParse(tempPort, out nPort);
+            bool ok = Int32.TryParse(tbProxyPort.Text, out nPort);
             // Port checks apply only to Manual; "8080" passes, while "0" and an empty box are
             // refused.
             if (_settings.Proxy.ProxyType == ProxyGoogleSettings.ProxyTypes.Manual)

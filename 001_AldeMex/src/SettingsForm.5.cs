@@ -158,9 +158,8 @@ namespace AldeMex
 			}
 			settings.Proxy.ProxyServer = tbProxyServer.Text;
 			
-			string sPrt = tbProxyPort.Text;
 			Int32 port = 0;
-			bool portParsed = Int32.TryParse(sPrt, out port);
+			bool portParsed = Int32.TryParse(tbProxyPort.Text, out port);
 			if(settings.Proxy.ProxyType == ProxyGoogleSettings.ProxyTypes.Manual)
 			{
 				if(!portParsed)

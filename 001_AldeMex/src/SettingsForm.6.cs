@@ -301,9 +301,8 @@ namespace AldeMex
             settings.TskSkipEmpty = cbTasksSkipEmpty.Checked;
             settings.TskSyncRemovedTasks = cbTasksSyncRemovedTasks.Checked;
             settings.TskTskSkipComplAgo = cbTskSkipComplAgo.Checked;
-            string s = tbTskSkipComplAgo.Text;
             int i = settings.TskTskSkipComplAgoDays;
-            int.TryParse(s, out i);
+            int.TryParse(tbTskSkipComplAgo.Text, out i);
             settings.TskTskSkipComplAgoDays = i;
             settings.TskMarkLotusTaskPrivate = cbTskMarkLotusTaskPrivate.Checked;
             SaveTaskGroups(settings);

@@ -649,9 +649,7 @@ namespace AldeMex
         /// </summary>
         private static GoogleCalendars GetGoogleCalendars(Settings settings, Form parentForm)
         {
-            GoogleCalendars calendars = GoogleCalendars.CreateGoogleCalendars(settings, null, parentForm);
-
-            return calendars;
+            return GoogleCalendars.CreateGoogleCalendars(settings, null, parentForm);
         }
 
     }
