@@ -347,7 +347,7 @@ namespace AldeMexCmd
                 }
             }
             // With no switches, or only empty flags, everything is synchronised.
-            if(syncTypes <= 0)
+            if(syncTypes <= SyncType.Types.Disable)
                 syncTypes |= SyncType.Types.Everything;
             var syncType = new SyncType();
             syncType.SetType(syncTypes, false);
