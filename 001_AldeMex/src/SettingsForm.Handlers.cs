@@ -158,19 +158,18 @@ namespace AldeMex
 			}
 			settings.Proxy.ProxyServer = tbProxyServer.Text;
 			
-			string sPrt = tbProxyPort.Text;
-			Int32 prt = 0;
-			bool custPrt = Int32.TryParse(sPrt, out prt);
+			Int32 port = 0;
+			bool portParsed = Int32.TryParse(tbProxyPort.Text, out port);
 			if(settings.Proxy.ProxyType == ProxyGoogleSettings.ProxyTypes.Manual)
 			{
-				if(!custPrt)
+				if(!portParsed)
 				{
 					SelectPanel("network");
 					MessageBox.Show(Lang.F4_Sett_1Gen2Nw_settProxyPort, Lang.Title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					tbProxyPort.Focus();
 					return false;
 				}
-				if(prt <= 0)
+				if(port <= 0)
 				{
 					SelectPanel("network");
 					MessageBox.Show(Lang.F4_Sett_1Gen2Nw_settProxyPortPositive, Lang.Title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -180,7 +179,7 @@ namespace AldeMex
 			}
 			// For None or IE proxies a blank or non-numeric port keeps the previously saved port
 			// instead of resetting it to 0.
-			settings.Proxy.ProxyPort = custPrt ? prt : settings.Proxy.ProxyPort;
+			settings.Proxy.ProxyPort = portParsed ? port : settings.Proxy.ProxyPort;
 
 			// A user name is needed whenever the auth box is ticked, whatever the proxy type.
 			if(cbUserProxAuth.Checked && tbProxyUsername.Text == "")
@@ -288,18 +287,17 @@ namespace AldeMex
 			cbActionToCalendar.Items.Clear();
 			foreach (string s in lstCalendars.CheckedItems)
 			{
-				// Despite its name, true here means the calendar is NOT in the read-only list and
-				// may be offered.
-				bool readonly_indicator = true;
+				// True here means the calendar is NOT in the read-only list and may be offered.
+				bool isWritable = true;
 				foreach (KeyValuePair<string, OneCalendar> gCal in _allGoogleCals)
 				{
 					if (gCal.Value.CalName == s && _settings.GoogleCalendarsReadOnly.Contains(gCal.Key))
 					{
-						readonly_indicator = false;
+						isWritable = false;
 						break;
 					}
 				}
-				if (readonly_indicator)
+				if (isWritable)
 				{
 					combDefCal.Items.Add(s);
 					cbActionToCalendar.Items.Add(s);
