@@ -29,8 +29,8 @@ namespace ValbeRix.Contacs
         private readonly bool _isWholeSync;
         private ContactsRequest _contactsRequest;
         private ContactsSynchronizer _syncProcessor;
-        private BatchProcessor _googleFeed;
-        private GoogleGroupsEngine _relations;
+        private BatchProcessor _batch;
+        private GoogleGroupsEngine _googleGroupsEngine;
         internal LotusGroupsEngine LotusGroupsEngine;
         private readonly ProgressInfo _progressInfo;
         internal bool _isLotusR8Design;
@@ -98,7 +98,7 @@ namespace ValbeRix.Contacs
                 // profile documents in this database carry $Revisions.
                 _isLotusR8Design = HasRevisions(_database);
                 LotusHelper.CheckDbAccess(_database, SyncType.Types.Contacts, _settings.ContSyncMode, true, out string accessMessage);
-                TimeZoneHelper.Init(_initializer, new CalendarService(_initializer), null, _settings, out DateTime infoTimesA);
+                TimeZoneHelper.Init(_initializer, new CalendarService(_initializer), null, _settings, out DateTime googleFeedUpdated);
                 debugger += "Init Calendar. ";
                 // The stored index is loaded on every run but the one whose first-time overwrite
                 // has just emptied a side; that run starts from the empty index of the field.
@@ -108,11 +108,11 @@ namespace ValbeRix.Contacs
                 }
                 Trial.Check(_settings);
                 bool isSuccess = true;
-                DateTime dateTime = DateTime.Now;
+                DateTime localStart = DateTime.Now;
                 // The local start time is taken before any changes are read and saved later as the
                 // Lotus sync start. Anything modified during the run is then at or after that
                 // start and gets picked up on the next run.
-                DateTime dateTime2 = dateTime.ToUniversalTime();
+                DateTime lotusSyncStart = localStart.ToUniversalTime();
                 if (_updateStatus != null)
                 {
                     _updateStatus(OperationType.ContSyncContacts, 0.3f, null, _progressInfo, null, null);
@@ -124,8 +124,8 @@ namespace ValbeRix.Contacs
                     debugger += "Prepare Indexes. ";
                     // Google changes must be loaded first. FindLotusChanges reads
                     // _deletedGoogleIds and _googleContacts, and this call also creates
-                    // _relations, _googleFeed and _syncProcessor.
-                    LoadGoogleChanges(out infoTimesA);
+                    // _googleGroupsEngine, _batch and _syncProcessor.
+                    LoadGoogleChanges(out googleFeedUpdated);
                     debugger += "Find Changes. ";
                     FindLotusChanges();
                     debugger += "Match. ";
@@ -140,9 +140,9 @@ namespace ValbeRix.Contacs
                     debugger += "Clean. ";
                     ProcessLotusDocuments();
                     debugger += "Save Noids. ";
-                    _googleFeed.ProcessBatch();
+                    _batch.ProcessBatch();
                     debugger += "Save Unprocessed. ";
-                    _relations.DeleteEmptyGroups();
+                    _googleGroupsEngine.DeleteEmptyGroups();
                     debugger += "Update NamesMap. ";
                 }
                 catch (Exception ex)
@@ -166,14 +166,14 @@ namespace ValbeRix.Contacs
                     _updateStatus(OperationType.ContSyncContacts, 0.9f, null, _progressInfo, null, null);
                 }
 
-                // Reached on cancel and on error as well. If loading the feed failed, infoTimesA
-                // stays MinValue.
-                SaveSyncTimes(dateTime2, infoTimesA, _database);
+                // Reached on cancel and on error as well. If loading the feed failed,
+                // googleFeedUpdated stays MinValue.
+                SaveSyncTimes(lotusSyncStart, googleFeedUpdated, _database);
                 _index.Save(_database, _settings, isSuccess);
                 Log.InfoFormat(Lang.Log_ContEngContacts, _progressInfo.GetSummary());
-                if (_googleFeed != null)
+                if (_batch != null)
                 {
-                    _googleFeed.Dispose();
+                    _batch.Dispose();
                 }
             }
             if (_updateStatus != null)
@@ -238,20 +238,20 @@ namespace ValbeRix.Contacs
                 Log.DebugFormat(Lang.Log_ContEngInitRemGoogleCont, feed.TotalResults);
                 // All entries are copied into a list before any are deleted, so the loop does not
                 // change the feed it is walking through.
-                var list = new List<Contact>();
-                foreach (Contact item in feed.Entries)
+                var contacts = new List<Contact>();
+                foreach (Contact entry in feed.Entries)
                 {
-                    list.Add(item);
+                    contacts.Add(entry);
                 }
                 debugger += "Google Total";
-                var num = 0;
-                foreach (Contact item2 in list)
+                var removedGoogleCount = 0;
+                foreach (Contact contact in contacts)
                 {
-                    num++;
-                    Google.GoogleHelper.SaveContactToXml(item2);
-                    _contactsRequest.Delete(item2);
+                    removedGoogleCount++;
+                    Google.GoogleHelper.SaveContactToXml(contact);
+                    _contactsRequest.Delete(contact);
                 }
-                Log.DebugFormat(Lang.Log_ContEngInitRemovedGoogleCont, num);
+                Log.DebugFormat(Lang.Log_ContEngInitRemovedGoogleCont, removedGoogleCount);
             }
             else
             {
@@ -277,11 +277,11 @@ namespace ValbeRix.Contacs
                 // view.
                 for (NotesDocument notesDocument = notesView.GetFirstDocument(); notesDocument != null; notesDocument = notesView.GetNextDocument(notesDocument))
                 {
-                    Google.GoogleHelper.SaveContactToXml(notesDocument, LotusGroupsEngine.LocalContDb.Key.ReplicaID, _index, _relations, _settings, LotusGroupsEngine, this);
+                    Google.GoogleHelper.SaveContactToXml(notesDocument, LotusGroupsEngine.LocalContDb.Key.ReplicaID, _index, _googleGroupsEngine, _settings, LotusGroupsEngine, this);
                 }
                 debugger += "Notes Delete. ";
-                int num2 = notesView.RemoveAllEntries();
-                Log.DebugFormat(Lang.Log_ContEngInitRemovedLotusCont, num2);
+                int removedLotusCount = notesView.RemoveAllEntries();
+                Log.DebugFormat(Lang.Log_ContEngInitRemovedLotusCont, removedLotusCount);
             }
             return true;
         }
@@ -297,17 +297,17 @@ namespace ValbeRix.Contacs
             foreach (var item in unprocessedLotus)
             {
                 CheckStopped();
-                string value = item.Value;
+                string unid = item.Value;
                 NotesDatabase notesDatabase = LotusGroupsEngine.GetDbByGoogleContactId(item.Key) ?? _database;
-                if (_lotusDocuments.ContainsKey(value) || _processedIds.Contains(value) || notesDatabase.ReplicaID != _database.ReplicaID)
+                if (_lotusDocuments.ContainsKey(unid) || _processedIds.Contains(unid) || notesDatabase.ReplicaID != _database.ReplicaID)
                 {
                     continue;
                 }
-                NotesDocument notesDocument = notesDatabase.GetDocumentByUNID(value, false);
+                NotesDocument notesDocument = notesDatabase.GetDocumentByUNID(unid, false);
                 if (notesDocument != null && notesDocument.IsValid && !notesDocument.IsDeleted && notesDocument.Items(true) != null)
                 {
-                    LotusContact am2 = new LotusContact(notesDocument, notesDatabase.ReplicaID, false, _index, _relations, _settings, LotusGroupsEngine, this);
-                    _syncProcessor.RemoveLotusDoc(am2);
+                    LotusContact lotusContact = new LotusContact(notesDocument, notesDatabase.ReplicaID, false, _index, _googleGroupsEngine, _settings, LotusGroupsEngine, this);
+                    _syncProcessor.RemoveLotusDoc(lotusContact);
                 }
             }
         }
@@ -332,31 +332,31 @@ namespace ValbeRix.Contacs
             {
                 return;
             }
-            GoogleContact fi = new GoogleContact(contact, _index, _googleFeed, _relations, _database, _settings);
+            GoogleContact googleContact = new GoogleContact(contact, _index, _batch, _googleGroupsEngine, _database, _settings);
             if (!_index.ContainsKey(contact.Id))
             {
-                _syncProcessor.CreateNewLotusDoc(fi);
+                _syncProcessor.CreateNewLotusDoc(googleContact);
                 return;
             }
-            string text = _index[contact.Id];
-            string text2 = _index.LotusReplicaId.ContainsKey(contact.Id) ? _index.LotusReplicaId[contact.Id] : string.Empty;
+            string unid = _index[contact.Id];
+            string replicaId = _index.LotusReplicaId.ContainsKey(contact.Id) ? _index.LotusReplicaId[contact.Id] : string.Empty;
             NotesDocument notesDocument = null;
             bool isOtherReplication = false;
             // A document seen in the main view is opened from its paired replica when one is
             // known, otherwise from the main database. A document in another replica is opened
             // only when LotusGroupsEngine.AllContactDbViews lists that replica.
-            if (_lotusDocuments.ContainsKey(text))
+            if (_lotusDocuments.ContainsKey(unid))
             {
                 NotesDatabase notesDatabase = _database;
                 if (_index.LotusReplicaId.ContainsKey(contact.Id))
                 {
                     notesDatabase = (LotusGroupsEngine.GetDbByGoogleContactId(_index.LotusReplicaId[contact.Id]) ?? _database);
                 }
-                notesDocument = notesDatabase.GetDocumentByUNID(text, false);
+                notesDocument = notesDatabase.GetDocumentByUNID(unid, false);
             }
-            else if (!string.IsNullOrEmpty(text2) && LotusGroupsEngine.AllContactDbViews.ContainsKey(text2))
+            else if (!string.IsNullOrEmpty(replicaId) && LotusGroupsEngine.AllContactDbViews.ContainsKey(replicaId))
             {
-                notesDocument = LotusGroupsEngine.AllContactDbViews[text2].Key.GetDocumentByUNID(text, false);
+                notesDocument = LotusGroupsEngine.AllContactDbViews[replicaId].Key.GetDocumentByUNID(unid, false);
                 isOtherReplication = true;
             }
             if (notesDocument != null && (!notesDocument.IsValid || notesDocument.IsDeleted || notesDocument.Items(true) == null))
@@ -365,12 +365,12 @@ namespace ValbeRix.Contacs
             }
             if (notesDocument != null)
             {
-                var am = new LotusContact(notesDocument, text2, isOtherReplication, _index, _relations, _settings, LotusGroupsEngine, this);
-                _syncProcessor.SyncLotusAndGoogle(am, fi);
+                var lotusContact = new LotusContact(notesDocument, replicaId, isOtherReplication, _index, _googleGroupsEngine, _settings, LotusGroupsEngine, this);
+                _syncProcessor.SyncLotusAndGoogle(lotusContact, googleContact);
             }
             else
             {
-                _syncProcessor.RemoveGoogleDoc(fi);
+                _syncProcessor.RemoveGoogleDoc(googleContact);
             }
             if (notesDocument != null)
             {
@@ -386,7 +386,7 @@ namespace ValbeRix.Contacs
         /// </summary>
         private void LoadGoogleChanges(out DateTime feedUpdated)
         {
-            var dateTime = DateTime.MinValue;
+            var googleSyncStart = DateTime.MinValue;
             var googleSyncEnd = DateTime.MinValue;
             feedUpdated = DateTime.MinValue;
             AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "Google_GetData");
@@ -394,12 +394,12 @@ namespace ValbeRix.Contacs
             // SaveSyncTimes shifts by the server offset.
             if (_index.SyncTimes.ContainsKey(DocType.Google) && (DateTime.Now - _index.SyncTimes[DocType.Google].Key).TotalDays <= 25.0)
             {
-                dateTime = _index.SyncTimes[DocType.Google].Key;
+                googleSyncStart = _index.SyncTimes[DocType.Google].Key;
                 googleSyncEnd = _index.SyncTimes[DocType.Google].Value;
             }
             var contactsQuery = new ContactsQuery(ContactsQuery.CreateContactsUri("default"))
             {
-                StartDate = dateTime,
+                StartDate = googleSyncStart,
                 ShowDeleted = true,
                 NumberToRetrieve = 1000000,
                 OrderBy = "lastmodified",
@@ -409,7 +409,7 @@ namespace ValbeRix.Contacs
             debugger += "Get Data. ";
             // Up to three attempts are made. Cancellation is checked before each one. After the
             // third failure the raw response is logged and the exception is rethrown.
-            for (var num = 0; num < 3; num++)
+            for (var attempt = 0; attempt < 3; attempt++)
             {
                 if (_main.byt)
                 {
@@ -424,9 +424,9 @@ namespace ValbeRix.Contacs
                 }
                 catch (Exception ex)
                 {
-                    Log.DebugFormat(Lang.Log_ContEngCantConnGoogle, num + 1, ex.Message + StringUtils.GetInnerException(ex));
+                    Log.DebugFormat(Lang.Log_ContEngCantConnGoogle, attempt + 1, ex.Message + StringUtils.GetInnerException(ex));
                     Log.DebugFormat("Query: " + contactsQuery.Uri.AbsolutePath);
-                    if (num >= 2)
+                    if (attempt >= 2)
                     {
                         LogQueryDetails(contactsQuery);
                         throw;
@@ -434,11 +434,11 @@ namespace ValbeRix.Contacs
                 }
             }
             debugger += "Get FeedProc. ";
-            _relations = new GoogleGroupsEngine(_main, _contactsRequest, _settings, _index, LotusGroupsEngine);
-            _relations.FindUnprocessedContacts(_index, this);
+            _googleGroupsEngine = new GoogleGroupsEngine(_main, _contactsRequest, _settings, _index, LotusGroupsEngine);
+            _googleGroupsEngine.FindUnprocessedContacts(_index, this);
             debugger += "Get RelationShip. ";
-            _googleFeed = new BatchProcessor(_main, feed.AtomFeed, _settings, _index, _processedIds, _contactsRequest, _relations, _database, LotusGroupsEngine);
-            _syncProcessor = new ContactsSynchronizer(_index, _settings, _database, LotusGroupsEngine, _relations, _googleFeed, _lotusDocuments, _processedIds, _relations, _progressInfo, this, _contactsRequest);
+            _batch = new BatchProcessor(_main, feed.AtomFeed, _settings, _index, _processedIds, _contactsRequest, _googleGroupsEngine, _database, LotusGroupsEngine);
+            _syncProcessor = new ContactsSynchronizer(_index, _settings, _database, LotusGroupsEngine, _googleGroupsEngine, _batch, _lotusDocuments, _processedIds, _googleGroupsEngine, _progressInfo, this, _contactsRequest);
             debugger += "Loop. ";
             try
             {
@@ -454,14 +454,14 @@ namespace ValbeRix.Contacs
                         continue;
                     }
                     string id = item.Id;
-                    DateTime dateTime3 = _index.GoogleSyncTimes.ContainsKey(id) ? _index.GoogleSyncTimes[id] : DateTime.MinValue;
+                    DateTime lastSyncTime = _index.GoogleSyncTimes.ContainsKey(id) ? _index.GoogleSyncTimes[id] : DateTime.MinValue;
                     // A contact counts as changed in either of two cases. The first is when it was
                     // updated more than 1 second after the last recorded end. The second is when
                     // it falls inside the window and its time differs from the one stored for this
                     // contact, using the ajb comparison. For example, with end 10:00:00, an update
                     // at 10:00:01 counts as changed only through the per-contact check, while one
                     // at 10:00:02 always counts.
-                    if (item.Updated > googleSyncEnd.AddSeconds(1.0) || (item.Updated >= dateTime && !StringUtils.ajb(item.Updated, dateTime3)))
+                    if (item.Updated > googleSyncEnd.AddSeconds(1.0) || (item.Updated >= googleSyncStart && !StringUtils.ajb(item.Updated, lastSyncTime)))
                     {
                         AddUnprocessedContact(item);
                     }
@@ -508,18 +508,18 @@ namespace ValbeRix.Contacs
                 {
                     LotusGroupsEngine lotusHelper = LotusGroupsEngine;
                     Dictionary<NotesDatabase, NotesView> notesDatabases = lotusHelper.GetContactAllViews();
-                    Dictionary<string, string> dictionary = Google.GoogleHelper.GetLotusUnids(contact, "LotusContactUnid", notesDatabases);
+                    Dictionary<string, string> lotusUnids = Google.GoogleHelper.GetLotusUnids(contact, "LotusContactUnid", notesDatabases);
                     debugger += "Update. ";
-                    foreach (KeyValuePair<string, string> item in dictionary)
+                    foreach (KeyValuePair<string, string> item in lotusUnids)
                     {
                         debugger += ".";
                         // An unknown database id falls back to the main database.
                         NotesDatabase notesDatabase = _database;
-                        foreach (KeyValuePair<NotesDatabase, NotesView> item2 in notesDatabases)
+                        foreach (KeyValuePair<NotesDatabase, NotesView> dbView in notesDatabases)
                         {
-                            if (item2.Key.ReplicaID == item.Key)
+                            if (dbView.Key.ReplicaID == item.Key)
                             {
-                                notesDatabase = item2.Key;
+                                notesDatabase = dbView.Key;
                                 break;
                             }
                         }
@@ -529,8 +529,8 @@ namespace ValbeRix.Contacs
                         if (notesDocument != null && !notesDocument.IsDeleted && notesDocument.IsValid && notesDocument.Items(true) != null)
                         {
                             debugger += "Lib. ";
-                            List<string> list = LotusHelper.GetItemValue<string>(notesDocument, "LocalUserId", true);
-                            string notesUserId = list == null || list.Count <= 0 ? string.Empty : list[0];
+                            List<string> localUserIds = LotusHelper.GetItemValue<string>(notesDocument, "LocalUserId", true);
+                            string notesUserId = localUserIds == null || localUserIds.Count <= 0 ? string.Empty : localUserIds[0];
                             debugger += "Pair. ";
                             _index.AddPair(contact.Id, item.Value, contact.Self, notesUserId, notesDatabase.ReplicaID, LotusGroupsEngine.GetLotusGroups(notesUserId, true));
                             break;
@@ -580,70 +580,70 @@ namespace ValbeRix.Contacs
                 // AutoUpdate is switched off during the walk so the view does not refresh
                 // underneath the cursor. It is turned back on only if no exception is thrown.
                 notesView.AutoUpdate = false;
-                var list = new List<string>();
+                var seenUnids = new List<string>();
                 CheckStopped();
                 Log.DebugFormat(Lang.Log_ContEngLotusDocCntBefore, notesView.AllEntriesCount);
-                NotesDocument notesDocument2 = notesView.GetFirstDocument();
+                NotesDocument notesDocument = notesView.GetFirstDocument();
                 debugger += "Loop. ";
-                while (notesDocument2 != null)
+                while (notesDocument != null)
                 {
-                    var flag = false;
+                    var keepDocument = false;
                     debugger += "Collect. ";
                     CheckStopped();
-                    var current = notesDocument2;
-                    var universalID = notesDocument2.UniversalID;
-                    var list2 = LotusHelper.GetItemValue<string>(notesDocument2, "LocalUserId", true);
-                    var text = list2 == null || list2.Count <= 0 ? string.Empty : list2[0];
+                    var current = notesDocument;
+                    var universalID = notesDocument.UniversalID;
+                    var localUserIds = LotusHelper.GetItemValue<string>(notesDocument, "LocalUserId", true);
+                    var localUserId = localUserIds == null || localUserIds.Count <= 0 ? string.Empty : localUserIds[0];
                     debugger += "[][]. ";
                     // UNIDs that are empty or already seen are skipped. This keeps the Add call
                     // from throwing on a duplicate key.
-                    if (!string.IsNullOrEmpty(universalID) && !list.Contains(universalID))
+                    if (!string.IsNullOrEmpty(universalID) && !seenUnids.Contains(universalID))
                     {
                         debugger += "Add. ";
-                        _lotusDocuments.Add(universalID, string.IsNullOrEmpty(text) ? null : text.ToUpper());
-                        list.Add(universalID);
+                        _lotusDocuments.Add(universalID, string.IsNullOrEmpty(localUserId) ? null : localUserId.ToUpper());
+                        seenUnids.Add(universalID);
                         debugger += "Mix. ";
-                        var flag2 = false;
+                        var isDeletedOnGoogle = false;
                         if (_index.ContainsValue(universalID))
                         {
                             debugger += "Pair. ";
-                            var text2 = _index.GetIdByUnid(universalID);
-                            if (!string.IsNullOrEmpty(text2) && _deletedGoogleIds.Contains(text2))
+                            var googleId = _index.GetIdByUnid(universalID);
+                            if (!string.IsNullOrEmpty(googleId) && _deletedGoogleIds.Contains(googleId))
                             {
-                                flag2 = true;
+                                isDeletedOnGoogle = true;
                             }
                         }
                         debugger += "Pair. ";
-                        if (flag2)
+                        if (isDeletedOnGoogle)
                         {
-                            deletedOnGoogle.Add(notesDocument2, LotusGroupsEngine.LocalContDb.Key.ReplicaID);
-                            flag = true;
+                            deletedOnGoogle.Add(notesDocument, LotusGroupsEngine.LocalContDb.Key.ReplicaID);
+                            keepDocument = true;
                         }
                         else
                         {
                             debugger += "Get Time. ";
-                            var dateTime = _index.LotusSyncTimes.ContainsKey(universalID) ? _index.LotusSyncTimes[universalID] : DateTime.MinValue;
+                            var lastSyncTime = _index.LotusSyncTimes.ContainsKey(universalID) ? _index.LotusSyncTimes[universalID] : DateTime.MinValue;
                             debugger += "Time Data. ";
                             // The effective change time is the later of the GetUserLastModified value and the
                             // document's LastModified.
-                            var dateTime2 = LotusGroupsEngine.GetUserLastModified(text, null, universalID);
-                            if (notesDocument2.LastModified > dateTime2)
+                            var modifiedTime = LotusGroupsEngine.GetUserLastModified(localUserId, null, universalID);
+                            if (notesDocument.LastModified > modifiedTime)
                             {
-                                dateTime2 = notesDocument2.LastModified;
+                                modifiedTime = notesDocument.LastModified;
                             }
-                            if (dateTime2 > syncEnd.AddSeconds(1.0) || (dateTime2 >= syncStart && !StringUtils.ajb(dateTime2, dateTime)))
+                            if (modifiedTime > syncEnd.AddSeconds(1.0) || (modifiedTime >= syncStart && !StringUtils.ajb(modifiedTime, lastSyncTime)))
                             {
                                 debugger += "Changed. ";
-                                changed.Add(new KeyValuePair<NotesDocument, string>(notesDocument2, LotusGroupsEngine.LocalContDb.Key.ReplicaID));
-                                flag = true;
+                                changed.Add(new KeyValuePair<NotesDocument, string>(notesDocument, LotusGroupsEngine.LocalContDb.Key.ReplicaID));
+                                keepDocument = true;
                             }
                         }
                     }
                     debugger += "View. ";
                     // The next document is fetched before the current one is disposed, since GetNextDocument
                     // needs the current document as its cursor.
-                    notesDocument2 = notesView.GetNextDocument(notesDocument2);
-                    if (!flag)
+                    notesDocument = notesView.GetNextDocument(notesDocument);
+                    if (!keepDocument)
                     {
                         current.Dispose("0B031D123D143415");
                     }
@@ -656,12 +656,12 @@ namespace ValbeRix.Contacs
                 for (var num = changed.Count - 1; num >= 0; num--)
                 {
                     CheckStopped();
-                    NotesDocument notesDocument3 = changed[num].Key;
-                    if (notesDocument3 != null && notesDocument3.DisposeTime == DateTime.MinValue && notesDocument3.IsValid && !notesDocument3.IsDeleted)
+                    NotesDocument changedDocument = changed[num].Key;
+                    if (changedDocument != null && changedDocument.DisposeTime == DateTime.MinValue && changedDocument.IsValid && !changedDocument.IsDeleted)
                     {
-                        if (SyncLotusContact(notesDocument3, changed[num].Value, false))
+                        if (SyncLotusContact(changedDocument, changed[num].Value, false))
                         {
-                            notesDocument3.Dispose("ContactsEngine.CollectLotusChanges");
+                            changedDocument.Dispose("ContactsEngine.CollectLotusChanges");
                         }
                     }
                 }
@@ -685,48 +685,48 @@ namespace ValbeRix.Contacs
             try
             {
                 debugger += "Prep. ";
-                var list = new List<string>();
-                var list2 = new List<Contact>();
-                var list3 = new List<string>(LotusGroupsEngine.ContactIdsToDelete);
+                var idsToRemove = new List<string>();
+                var googleContactsToRemove = new List<Contact>();
+                var idsToRetrieve = new List<string>(LotusGroupsEngine.ContactIdsToDelete);
                 debugger += "Exec. ";
                 foreach (KeyValuePair<string, string> keyValuePair in _index)
                 {
                     CheckStopped();
-                    string text;
+                    string replicaId;
                     if (!_index.LotusReplicaId.ContainsKey(keyValuePair.Key))
                     {
-                        text = null;
+                        replicaId = null;
                     }
                     else
                     {
-                        text = _index.LotusReplicaId[keyValuePair.Key];
+                        replicaId = _index.LotusReplicaId[keyValuePair.Key];
                     }
-                    if (LotusGroupsEngine.IsDbMain(text))
+                    if (LotusGroupsEngine.IsDbMain(replicaId))
                     {
                         if (!_lotusDocuments.ContainsKey(keyValuePair.Value))
                         {
                             debugger += "Remove. ";
                             if (_deletedGoogleIds.Contains(keyValuePair.Key))
                             {
-                                list.Add(keyValuePair.Key);
+                                idsToRemove.Add(keyValuePair.Key);
                             }
                             else if (_googleContacts.ContainsKey(keyValuePair.Key))
                             {
-                                if (!list2.Contains(_googleContacts[keyValuePair.Key]))
+                                if (!googleContactsToRemove.Contains(_googleContacts[keyValuePair.Key]))
                                 {
-                                    list2.Add(_googleContacts[keyValuePair.Key]);
+                                    googleContactsToRemove.Add(_googleContacts[keyValuePair.Key]);
                                 }
                             }
-                            else if (!list3.Contains(keyValuePair.Key))
+                            else if (!idsToRetrieve.Contains(keyValuePair.Key))
                             {
                                 debugger += "Add. ";
-                                list3.Add(keyValuePair.Key);
+                                idsToRetrieve.Add(keyValuePair.Key);
                             }
                         }
                     }
-                    else if (!string.IsNullOrEmpty(text) && LotusGroupsEngine.AllContactDbViews.ContainsKey(text) && _deletedGoogleIds.Contains(keyValuePair.Key))
+                    else if (!string.IsNullOrEmpty(replicaId) && LotusGroupsEngine.AllContactDbViews.ContainsKey(replicaId) && _deletedGoogleIds.Contains(keyValuePair.Key))
                     {
-                        NotesDocument notesDocument = LotusGroupsEngine.AllContactDbViews[text].Key.GetDocumentByUNID(keyValuePair.Value, false);
+                        NotesDocument notesDocument = LotusGroupsEngine.AllContactDbViews[replicaId].Key.GetDocumentByUNID(keyValuePair.Value, false);
                         if (notesDocument != null)
                         {
                             if (!notesDocument.IsValid || notesDocument.IsDeleted || notesDocument.Items(false) == null)
@@ -737,73 +737,73 @@ namespace ValbeRix.Contacs
                         }
                         if (notesDocument == null)
                         {
-                            list.Add(keyValuePair.Key);
+                            idsToRemove.Add(keyValuePair.Key);
                         }
                         else
                         {
-                            deletedOnGoogle.Add(notesDocument, text);
+                            deletedOnGoogle.Add(notesDocument, replicaId);
                         }
                     }
-                    if (!_lotusDocuments.ContainsKey(keyValuePair.Value) && LotusGroupsEngine.IsDbMain(text))
+                    if (!_lotusDocuments.ContainsKey(keyValuePair.Value) && LotusGroupsEngine.IsDbMain(replicaId))
                     {
                         debugger += "Remove. ";
                         if (_deletedGoogleIds.Contains(keyValuePair.Key))
                         {
-                            list.Add(keyValuePair.Key);
+                            idsToRemove.Add(keyValuePair.Key);
                         }
                         else if (_googleContacts.ContainsKey(keyValuePair.Key))
                         {
-                            if (!list2.Contains(_googleContacts[keyValuePair.Key]))
+                            if (!googleContactsToRemove.Contains(_googleContacts[keyValuePair.Key]))
                             {
-                                list2.Add(_googleContacts[keyValuePair.Key]);
+                                googleContactsToRemove.Add(_googleContacts[keyValuePair.Key]);
                             }
                         }
-                        else if (!list3.Contains(keyValuePair.Key))
+                        else if (!idsToRetrieve.Contains(keyValuePair.Key))
                         {
                             debugger += "Add. ";
-                            list3.Add(keyValuePair.Key);
+                            idsToRetrieve.Add(keyValuePair.Key);
                         }
                     }
                 }
                 debugger += "Removed. ";
                 // Each contact is removed from _googleContacts so that ProcessGoogleContacts does
                 // not handle it a second time.
-                for (var num = list2.Count - 1; num >= 0; num--)
+                for (var num = googleContactsToRemove.Count - 1; num >= 0; num--)
                 {
                     CheckStopped();
-                    GoogleContact fi = new GoogleContact(list2[num], _index, _googleFeed, _relations, _database, _settings);
-                    if (this._googleContacts.ContainsKey((fi.Id)))
+                    GoogleContact googleContact = new GoogleContact(googleContactsToRemove[num], _index, _batch, _googleGroupsEngine, _database, _settings);
+                    if (this._googleContacts.ContainsKey((googleContact.Id)))
                     {
-                        this._googleContacts.Remove((fi.Id));
+                        this._googleContacts.Remove((googleContact.Id));
                     }
-                    this._syncProcessor.RemoveGoogleDoc(fi);
+                    this._syncProcessor.RemoveGoogleDoc(googleContact);
                 }
                 debugger += "Unproc. ";
-                foreach (string item in list)
+                foreach (string googleId in idsToRemove)
                 {
-                    if (this._index.ContainsKey(item))
+                    if (this._index.ContainsKey(googleId))
                     {
-                        this._index.RemoveId(item);
+                        this._index.RemoveId(googleId);
                     }
                 }
                 debugger += "Notes. ";
-                foreach (var item2 in deletedOnGoogle)
+                foreach (var deletedDoc in deletedOnGoogle)
                 {
                     CheckStopped();
-                    var am = new LotusContact(item2.Key, item2.Value, false, _index, _relations, _settings, LotusGroupsEngine, this);
-                    this._syncProcessor.RemoveLotusDoc(am);
-                    if (item2.Key != null)
+                    var lotusContact = new LotusContact(deletedDoc.Key, deletedDoc.Value, false, _index, _googleGroupsEngine, _settings, LotusGroupsEngine, this);
+                    this._syncProcessor.RemoveLotusDoc(lotusContact);
+                    if (deletedDoc.Key != null)
                     {
-                        item2.Key.Dispose("0602222E5E080A1D");
+                        deletedDoc.Key.Dispose("0602222E5E080A1D");
                     }
                 }
                 debugger += "Cleanup. ";
-                foreach (string item3 in list3)
+                foreach (string googleId in idsToRetrieve)
                 {
-                    this._googleFeed.AddInfoToRetrieve(null, item3);
+                    this._batch.AddInfoToRetrieve(null, googleId);
                 }
                 debugger += "Save. ";
-                this._googleFeed.ProcessRetrieve();
+                this._batch.ProcessRetrieve();
             }
             catch (Exception ex)
             {
@@ -814,22 +814,22 @@ namespace ValbeRix.Contacs
 
         private void FindLotusChanges()
         {
-            var dictionary = new Dictionary<NotesDocument, string>();
-            var dateTime = DateTime.MinValue;
-            var dateTime2 = DateTime.MinValue;
+            var deletedOnGoogle = new Dictionary<NotesDocument, string>();
+            var syncStart = DateTime.MinValue;
+            var syncEnd = DateTime.MinValue;
             if (this._index.SyncTimes.ContainsKey(DocType.Lotus))
             {
-                dateTime = this._index.SyncTimes[DocType.Lotus].Key;
-                dateTime2 = this._index.SyncTimes[DocType.Lotus].Value;
+                syncStart = this._index.SyncTimes[DocType.Lotus].Key;
+                syncEnd = this._index.SyncTimes[DocType.Lotus].Value;
             }
             AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "Lotus_LotMod");
             try
             {
-                this.CollectLotusChanges(dictionary, dateTime, dateTime2);
+                this.CollectLotusChanges(deletedOnGoogle, syncStart, syncEnd);
                 debugger += "Proc. ";
-                this.LotusGroupsEngine.SyncLotusExtraContacts(dateTime, dateTime2);
+                this.LotusGroupsEngine.SyncLotusExtraContacts(syncStart, syncEnd);
                 debugger += "Lot2Google. ";
-                this.FindLotusRemovals(dictionary);
+                this.FindLotusRemovals(deletedOnGoogle);
             }
             catch (Exception ex)
             {
@@ -872,40 +872,40 @@ namespace ValbeRix.Contacs
             }
             if (!this._index.ContainsValue(unid))
             {
-                var list = LotusHelper.GetItemValue<string>(document, "GoogleId", false) ?? new List<string>();
-                if (list.Count > 0 && list[0] == document.UniversalID)
+                var googleIds = LotusHelper.GetItemValue<string>(document, "GoogleId", false) ?? new List<string>();
+                if (googleIds.Count > 0 && googleIds[0] == document.UniversalID)
                 {
-                    var text = LotusHelper.cpr(this._settings, document, "GoogleIdNoid");
-                    var text2 = LotusHelper.cpr(this._settings, document, "GoogleId");
-                    if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2))
+                    var storedSelfUri = LotusHelper.cpr(this._settings, document, "GoogleIdNoid");
+                    var storedGoogleId = LotusHelper.cpr(this._settings, document, "GoogleId");
+                    if (!string.IsNullOrEmpty(storedSelfUri) && !string.IsNullOrEmpty(storedGoogleId))
                     {
-                        var contact = this._googleFeed.GetContact(text2);
+                        var contact = this._batch.GetContact(storedGoogleId);
                         if (contact != null && !contact.Deleted)
                         {
-                            var list2 = LotusHelper.GetItemValue<string>(document, "LocalUserId", true);
-                            var text3 = list2 == null || list2.Count <= 0 ? string.Empty : list2[0];
-                            this._index.AddPair(contact.Id, unid, contact.Self, text3, lotusNotesId, this.LotusGroupsEngine.GetLotusGroups(text3, true));
+                            var localUserIds = LotusHelper.GetItemValue<string>(document, "LocalUserId", true);
+                            var localUserId = localUserIds == null || localUserIds.Count <= 0 ? string.Empty : localUserIds[0];
+                            this._index.AddPair(contact.Id, unid, contact.Self, localUserId, lotusNotesId, this.LotusGroupsEngine.GetLotusGroups(localUserId, true));
                         }
                     }
                 }
             }
-            var fa = new LotusContact(document, lotusNotesId, isOtherReplication, this._index, this._relations, this._settings, this.LotusGroupsEngine, this);
+            var lotusContact = new LotusContact(document, lotusNotesId, isOtherReplication, this._index, this._googleGroupsEngine, this._settings, this.LotusGroupsEngine, this);
             if (this._index.ContainsValue(document.UniversalID))
             {
-                var text4 = this._index.GetIdByUnid(document.UniversalID);
-                if (this._googleContacts.ContainsKey(text4))
+                var googleId = this._index.GetIdByUnid(document.UniversalID);
+                if (this._googleContacts.ContainsKey(googleId))
                 {
-                    this._syncProcessor.SyncLotusAndGoogle(fa, new GoogleContact(this._googleContacts[text4], this._index, this._googleFeed, this._relations, this._database, this._settings));
+                    this._syncProcessor.SyncLotusAndGoogle(lotusContact, new GoogleContact(this._googleContacts[googleId], this._index, this._batch, this._googleGroupsEngine, this._database, this._settings));
                 }
                 else
                 {
-                    this._googleFeed.AddInfoToRetrieve(fa, text4);
+                    this._batch.AddInfoToRetrieve(lotusContact, googleId);
                     return false;
                 }
             }
             else
             {
-                this._syncProcessor.CreateNewGoogleDoc(fa);
+                this._syncProcessor.CreateNewGoogleDoc(lotusContact);
             }
             return true;
         }
