@@ -161,12 +161,12 @@ namespace ValbeRix.Contacs
 		                        // the self URIs can hold full URIs while the result id may be
 		                        // shorter.
 		                        var retrievingGoogleId = googleContact.Id.Substring(googleContact.Id.LastIndexOf("/") + 1);
-		                        var retrievingLotusUnidInKey = info.Key.Substring(info.Key.LastIndexOf("/") + 1);
-		                        var retrievingLotusUnidInValue = info.Value.Key.Substring(info.Value.Key.LastIndexOf("/") + 1);
+		                        var queuedGoogleId = info.Key.Substring(info.Key.LastIndexOf("/") + 1);
+		                        var queuedSelfUriId = info.Value.Key.Substring(info.Value.Key.LastIndexOf("/") + 1);
 		                        // A link is dropped only when the Lotus side is also gone (null).
 		                        // If the Lotus document still exists, the code falls through to a
 		                        // direct retrieve.
-		                        if ((retrievingLotusUnidInKey == retrievingGoogleId || retrievingLotusUnidInValue == retrievingGoogleId)
+		                        if ((queuedGoogleId == retrievingGoogleId || queuedSelfUriId == retrievingGoogleId)
 		                            && info.Value.Value == null)
 		                        {
 		                            // Lotus doc was deleted (info in index may be not consistent)

@@ -237,19 +237,19 @@ namespace ValbeRix.Contacs
 		public override void Visit(BaseContactPostAddr acceptor)
 		{
 			var d = new AldemexDebugger(SyncType.Types.Contacts, "LotusContactCreator.Visit/BaseContactPostAddr");
-			// wh holds the address types still unfilled. Only the first address of each type is
-			// written, and types left over have all their fields removed below.
-			var wh = new List<AddressType> { AddressType.Work, AddressType.Home, AddressType.Other };
+			// unfilledTypes holds the address types still unfilled. Only the first address of each
+			// type is written, and types left over have all their fields removed below.
+			var unfilledTypes = new List<AddressType> { AddressType.Work, AddressType.Home, AddressType.Other };
 			d += "#1";
 			try
 			{
 				foreach (KeyValuePair<AddressType, Address> addr in acceptor.AddrList)
 				{
 					d += "#2";
-					if (wh.Contains(addr.Key) && addr.Value != null)
+					if (unfilledTypes.Contains(addr.Key) && addr.Value != null)
 					{
 						d += "#3";
-						wh.Remove(addr.Key);
+						unfilledTypes.Remove(addr.Key);
 						d += "#4";
 						// LotusFields entries are ordered country, postcode, region, city, street,
 						// indices 0 to 4.
@@ -263,7 +263,7 @@ namespace ValbeRix.Contacs
 				}
 				d += "#7";
 				//remove not filled attributes added by notes
-				foreach (AddressType type in wh)
+				foreach (AddressType type in unfilledTypes)
 					foreach (string attr in Address.LotusFields[type])
 						_lotusContact.RemoveItem(attr);
 				d += "#8";
@@ -469,16 +469,16 @@ namespace ValbeRix.Contacs
 				_lotusGroupsEngine.UpdateGroupMembers(fullName[0], "", groups, out allgroups, false);
 			if (_contactsEngine._settings.ContGroupType == ContactsGroupType.Categories || _contactsEngine._settings.ContGroupType == ContactsGroupType.Both)
 			{
-				var oldCat = new List<string>();
-				var newCat = new List<string>();
-				foreach (var id in allgroups)
+				var categories = new List<string>();
+				var categoryIds = new List<string>();
+				foreach (var group in allgroups)
 				{
-					oldCat.Add(id.Key);
-					newCat.Add(id.Key + "~" + id.Value);
+					categories.Add(group.Key);
+					categoryIds.Add(group.Key + "~" + group.Value);
 				}
 
-				_lotusContact.ReplaceItemValue("Categories", oldCat.ToArray());
-				_lotusContact.ReplaceItemValue("CategoriesIds", newCat.ToArray());
+				_lotusContact.ReplaceItemValue("Categories", categories.ToArray());
+				_lotusContact.ReplaceItemValue("CategoriesIds", categoryIds.ToArray());
 			}
 		}
 

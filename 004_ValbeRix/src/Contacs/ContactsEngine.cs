@@ -298,7 +298,7 @@ namespace ValbeRix.Contacs
             {
                 CheckStopped();
                 string unid = item.Value;
-                NotesDatabase notesDatabase = LotusGroupsEngine.GetDbByGoogleContactId(item.Key) ?? _database;
+                NotesDatabase notesDatabase = LotusGroupsEngine.GetDbByReplicaId(item.Key) ?? _database;
                 if (_lotusDocuments.ContainsKey(unid) || _processedIds.Contains(unid) || notesDatabase.ReplicaID != _database.ReplicaID)
                 {
                     continue;
@@ -350,7 +350,7 @@ namespace ValbeRix.Contacs
                 NotesDatabase notesDatabase = _database;
                 if (_index.LotusReplicaId.ContainsKey(contact.Id))
                 {
-                    notesDatabase = (LotusGroupsEngine.GetDbByGoogleContactId(_index.LotusReplicaId[contact.Id]) ?? _database);
+                    notesDatabase = (LotusGroupsEngine.GetDbByReplicaId(_index.LotusReplicaId[contact.Id]) ?? _database);
                 }
                 notesDocument = notesDatabase.GetDocumentByUNID(unid, false);
             }

@@ -127,13 +127,13 @@ namespace ValbeRix.Contacs
 			return false;
 		}
 
-		private static bool ContansGoogleGroup(string a, IEnumerable<string> gids)
+		private static bool ContansGoogleGroup(string name, IEnumerable<string> gids)
 		{
 			if (gids == null)
 				return false;
 
 			foreach (string gid in gids)
-				if (gid.StartsWith(a + "%$%"))
+				if (gid.StartsWith(name + "%$%"))
 					return true;
 			return false;
 
@@ -142,13 +142,13 @@ namespace ValbeRix.Contacs
 		public static List<string> GetGoogleContactCategories(Settings settings, IThreadHelper threadHelper, Form parentForm)
 		{
 			List<string> googleContCategs = new List<string>();
-			BaseClientService.Initializer s = GoogleAuthHelper.CreateServiceInitiator(settings, false, false, CancellationToken.None, threadHelper, null, parentForm);
-			ContactsRequest r = ContactsEngine.CreateContactRequest(settings, s);
+			BaseClientService.Initializer initializer = GoogleAuthHelper.CreateServiceInitiator(settings, false, false, CancellationToken.None, threadHelper, null, parentForm);
+			ContactsRequest contactsRequest = ContactsEngine.CreateContactRequest(settings, initializer);
 
-			Feed<Group> f = r.GetGroups();
-			foreach (Group e in f.Entries)
-				if (string.IsNullOrEmpty(e.SystemGroup) && !googleContCategs.Contains(e.Title))
-					googleContCategs.Add(e.Title);
+			Feed<Group> feed = contactsRequest.GetGroups();
+			foreach (Group groupEntry in feed.Entries)
+				if (string.IsNullOrEmpty(groupEntry.SystemGroup) && !googleContCategs.Contains(groupEntry.Title))
+					googleContCategs.Add(groupEntry.Title);
 
 			return googleContCategs;
 		}

@@ -691,7 +691,7 @@ namespace ValbeRix.Contacs
       public void Save(NotesDatabase lotusDb, Settings settings, bool saveSyncTime)
       {
          var idx = (NotesDocument)null;
-         var syncFlag = (NotesItem)null;
+         var formItem = (NotesItem)null;
 
          // New-document sync times are merged into the main maps before serializing, so both saved
          // copies hold them.
@@ -719,14 +719,14 @@ namespace ValbeRix.Contacs
                idx.ReplaceItemValue(Names.IndexConstID, Names.ConstId);
                idx.ReplaceItemValue(Names.IndexForm, Names.FormName);
 
-               syncFlag = idx.GetFirstItem(Names.IndexForm);
+               formItem = idx.GetFirstItem(Names.IndexForm);
                try
                {
                   // The form item is marked as an authors field; a failure to set it is only
                   // logged and the save continues.
-                  if (!syncFlag.IsAuthors)
+                  if (!formItem.IsAuthors)
                   {
-                     syncFlag.IsAuthors = true;
+                     formItem.IsAuthors = true;
                   }
                }
                catch (Exception ex)
@@ -735,9 +735,9 @@ namespace ValbeRix.Contacs
                }
                finally
                {
-                  if (null != syncFlag)
+                  if (null != formItem)
                   {
-                     syncFlag.Dispose();
+                     formItem.Dispose();
                   }
                }
 
@@ -1140,12 +1140,12 @@ namespace ValbeRix.Contacs
       /// <summary>
       /// The index cant save temp error.
       /// </summary>
-      /// <param name="mEx">
-      /// The m ex.
+      /// <param name="message">
+      /// The message.
       /// </param>
-      private static void IndexCantSaveTempError(string mEx)
+      private static void IndexCantSaveTempError(string message)
       {
-         Log.WarnFormat(Lang.Log_ContIndexCantSaveTemp, mEx);
+         Log.WarnFormat(Lang.Log_ContIndexCantSaveTemp, message);
       }
 
       /// <summary>

@@ -76,8 +76,8 @@ namespace ValbeRix.Contacs
 					// duplicates are dropped because the map is keyed by name.
 					if (!string.IsNullOrEmpty(groups))
 					{
-						string[] cars = groups.Split(',');
-						foreach (string item in cars)
+						string[] names = groups.Split(',');
+						foreach (string item in names)
 							if (!lotusGroup.ContainsKey(item))
 								lotusGroup.Add(item, string.Empty);
 					}
@@ -91,9 +91,9 @@ namespace ValbeRix.Contacs
 					while (reader.Name == "LotusGroup" && reader.NodeType != XmlNodeType.EndElement)
 					{
 						string id = reader.GetAttribute("id");
-						string lGr = reader.ReadElementString("LotusGroup");
-						if (!string.IsNullOrEmpty(lGr) && !lotusGroup.ContainsKey(lGr))
-							lotusGroup.Add(lGr, id);
+						string groupName = reader.ReadElementString("LotusGroup");
+						if (!string.IsNullOrEmpty(groupName) && !lotusGroup.ContainsKey(groupName))
+							lotusGroup.Add(groupName, id);
 					}
 
 					// An empty LotusGrp element has no separate end tag, so the end is consumed

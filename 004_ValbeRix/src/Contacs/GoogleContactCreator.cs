@@ -153,13 +153,13 @@ namespace ValbeRix.Contacs
 			{
 				// The end time is MinValue and the flag is true, so each event is stored as an
 				// all-day date.
-				var did = new Event { When = new When(i.Value, System.DateTime.MinValue, true) };
+				var dateEvent = new Event { When = new When(i.Value, System.DateTime.MinValue, true) };
 				// Keys prefixed "LABEL:" carry a free-text label, the six-character prefix cut
 				// off; any other key is taken as the event relation as it stands. Example:
 				// "LABEL:Graduation" gives Label "Graduation".
-				if (i.Key.StartsWith("LABEL:")) did.Label = i.Key.Substring(6);
-				else did.Relation = i.Key;
-				_googleContact.ContactEntry.Events.Add(did);
+				if (i.Key.StartsWith("LABEL:")) dateEvent.Label = i.Key.Substring(6);
+				else dateEvent.Relation = i.Key;
+				_googleContact.ContactEntry.Events.Add(dateEvent);
 			}
 		}
 
@@ -184,21 +184,21 @@ namespace ValbeRix.Contacs
 				var ind = i.IndexOf("~|~");
 				if (ind > 0)
 				{
-					string relId = null;
-					string relValue = null;
+					string relLabel = null;
+					string relType = null;
 					// Entries look like "rel~|~name" or "LABEL:label~|~name". A separator at
 					// position 0 or a missing one drops the entry. With the "LABEL:" prefix the
 					// text between the prefix and the separator becomes the label and Rel stays
 					// unset; otherwise the text before the separator becomes Rel. Example:
 					// "LABEL:Coach~|~ Ann " gives Label "Coach", Value "Ann".
 					if (i.StartsWith("LABEL:"))
-						relId = i.Substring(6, ind - 6);
+						relLabel = i.Substring(6, ind - 6);
 					else
-						relValue = i.Substring(0, ind);
+						relType = i.Substring(0, ind);
 					var name = i.Substring(ind + "~|~".Length).Trim();
 					var rel = new Relation {Value = name};
-					if (relValue != null) rel.Rel = relValue;
-					if (relId != null) rel.Label = relId;
+					if (relType != null) rel.Rel = relType;
+					if (relLabel != null) rel.Label = relLabel;
 					_googleContact.ContactEntry.Relations.Add(rel);
 				}
 			}
@@ -229,19 +229,19 @@ namespace ValbeRix.Contacs
 			_googleContact.ContactEntry.Websites.Clear();
 			foreach(var i in acceptor.Sites)
 			{
-					string webId = null;
-					string webValue = null;
+					string webType = null;
+					string webLabel = null;
 					// Same key convention as dates: a "LABEL:" prefix gives a free-text label,
 					// otherwise the key becomes the website Rel.
 					if (i.Key.StartsWith("LABEL:"))
-						webValue = i.Key.Substring(6);
+						webLabel = i.Key.Substring(6);
 					else
-						webId = i.Key;
+						webType = i.Key;
 				    var web = new Website {Href = i.Value};
-					if (webId != null)
-                        web.Rel = webId;
-					if (webValue != null)
-                        web.Label = webValue;
+					if (webType != null)
+                        web.Rel = webType;
+					if (webLabel != null)
+                        web.Label = webLabel;
 					_googleContact.ContactEntry.Websites.Add(web);
 			}
 

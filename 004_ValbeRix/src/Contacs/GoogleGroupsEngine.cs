@@ -96,7 +96,7 @@ namespace ValbeRix.Contacs
                 // group stamped at the sync moment from being read again.
                 if (group.Value.Updated <= lastSyncTime.AddSeconds(1)) continue;
 
-                ContactsQuery query1 = new ContactsQuery(ContactsQuery.CreateContactsUri("default")) { Group = @group.Value.Id };
+                ContactsQuery query = new ContactsQuery(ContactsQuery.CreateContactsUri("default")) { Group = @group.Value.Id };
                 Feed<Contact> feed = null;
                 // Up to three tries; on the third failure the exception is passed on to the
                 // caller.
@@ -107,10 +107,10 @@ namespace ValbeRix.Contacs
 
                     try
                     {
-                        feed = _contReq.Get<Contact>(query1);
+                        feed = _contReq.Get<Contact>(query);
                         // Reads AtomFeed so a failed request throws here, inside the retry loop,
                         // and not later while looping over the entries.
-                        AtomFeed tesr = feed.AtomFeed;
+                        AtomFeed atomFeed = feed.AtomFeed;
                         break;
                     }
                     catch (Exception ex)
@@ -333,8 +333,8 @@ namespace ValbeRix.Contacs
         /// </summary>
         private string CreateGroupByName(string groupName)
         {
-            List<string> excrecedList = new List<string>() { "Starred in Android" };
-            if (excrecedList.Contains(groupName))
+            List<string> excludedNames = new List<string>() { "Starred in Android" };
+            if (excludedNames.Contains(groupName))
                 return null;
 
             AldemexDebugger debugger = new AldemexDebugger(SyncType.Types.Contacts, "GoogleGroupsEngine.CreateGroupByName");
@@ -439,8 +439,8 @@ namespace ValbeRix.Contacs
 
 
             //-- check google
-            DateTime lastGoogleSyncDate;
-            Dictionary<string, string> googleGroups = GetGroups(googleCont.GoogleDoc.GroupMembership, out lastGoogleSyncDate);
+            DateTime googleGroupsModified;
+            Dictionary<string, string> googleGroups = GetGroups(googleCont.GoogleDoc.GroupMembership, out googleGroupsModified);
 
             Dictionary<string, string> googleGroupsUpper = ListToUpper(googleGroups);
             if (AreListsEqual(lotusEmailGroups, googleGroupsUpper, _settings))

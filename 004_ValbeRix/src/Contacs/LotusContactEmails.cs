@@ -38,40 +38,40 @@ namespace ValbeRix.Contacs
             try
             {
                 //Проходим по всем полям содержащим адреса
-                for (int glb = 0; ; ++glb)
+                for (int nameIndex = 0; ; ++nameIndex)
                 {
-                    bool lib = false;
+                    bool anyNameLeft = false;
                     foreach (var fld in Fields(isSaved ?? false))
                     {
                         todebug += "#2";
 
-                        bool gibRet;
+                        bool readField;
 
                         // A field with no type item is always read. Otherwise it is read when the
                         // type item is missing or empty, or when its first value is "5".
                         if (String.IsNullOrEmpty(fld.Value.FldEmailType))
-                            gibRet = true;
+                            readField = true;
                         else
                         {
                             var emailTyp = LotusHelper.GetItemValue<string>(_lotusDoc, fld.Value.FldEmailType, false);
-                            gibRet = !(emailTyp != null && emailTyp.Count > 0 && !String.IsNullOrEmpty(emailTyp[0])) ||
+                            readField = !(emailTyp != null && emailTyp.Count > 0 && !String.IsNullOrEmpty(emailTyp[0])) ||
                                      emailTyp[0] == "5";
                         }
 
                         todebug += "#3";
 
                         string[] fldName = fld.Key.Split(',');
-                        // lib records that at least one key still has a name for this pass. The
-                        // loop ends after the first pass in which no key does.
-                        if (glb < fldName.Length)
+                        // anyNameLeft records that at least one key still has a name for this pass.
+                        // The loop ends after the first pass in which no key does.
+                        if (nameIndex < fldName.Length)
                         {
-                            string itemname = fldName[glb];
-                            lib = true;
+                            string itemname = fldName[nameIndex];
+                            anyNameLeft = true;
                             var todo = fld;
 
                             todebug += "#4";
                             var vals = LotusHelper.GetItemValue<string>(_lotusDoc, itemname, false);
-                            if (vals != null && vals.Count > 0 && gibRet)
+                            if (vals != null && vals.Count > 0 && readField)
                             {
                                 #region Добавим значения
 
@@ -107,7 +107,7 @@ namespace ValbeRix.Contacs
                         }
                     }
                     // Ends the otherwise unbounded loop once every key has run out of names.
-                    if (!lib)
+                    if (!anyNameLeft)
                     {
                         break; //Цикл
                     }
@@ -201,10 +201,10 @@ namespace ValbeRix.Contacs
                 todebug += "#1";
 
 // ReSharper disable RedundantAssignment
-                MailAddress tmp = null;
+                MailAddress mailAddress = null;
                 try
                 {
-                    tmp = new MailAddress(email.Value);
+                    mailAddress = new MailAddress(email.Value);
                 }
                 catch
                 {
@@ -212,7 +212,7 @@ namespace ValbeRix.Contacs
 
                 todebug += "#2";
 // ReSharper restore RedundantAssignment
-                news.Add(new KeyValuePair<EmailTypes.Types, string>(email.Key, tmp == null ? email.Value : tmp.Address));
+                news.Add(new KeyValuePair<EmailTypes.Types, string>(email.Key, mailAddress == null ? email.Value : mailAddress.Address));
             }
 
             todebug += "#3";

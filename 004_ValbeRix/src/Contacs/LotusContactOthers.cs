@@ -133,10 +133,10 @@ namespace ValbeRix.Contacs
             //1. Проверка наличия вложенного объекта в документе
             try
             {
-                using (var emby = _lotusDoc.GetEmbeddedObject("ContactPhoto"))
+                using (var photoObject = _lotusDoc.GetEmbeddedObject("ContactPhoto"))
                 {
                     todebug += "#1";
-                    if (emby == null) return;
+                    if (photoObject == null) return;
 
                     todebug += "#2";
 
@@ -146,7 +146,7 @@ namespace ValbeRix.Contacs
                     {
                         todebug += "#3";
 
-                        emby.ExtractFile(tmpName);
+                        photoObject.ExtractFile(tmpName);
 
                         todebug += "#4";
 
@@ -224,7 +224,7 @@ namespace ValbeRix.Contacs
 
                 //1. Сбор идентификаторов категорий из атрибута "CategoriesIds"
                 var catIds = LotusHelper.GetItemValueString(_lotusDoc, "CategoriesIds");
-                var glbGlb = new Dictionary<string, string>();
+                var categoryIdsByName = new Dictionary<string, string>();
 
                 foreach (var catId in catIds)
                 {
@@ -234,10 +234,10 @@ namespace ValbeRix.Contacs
                     {
                         var splts = catId.Split('~');
                         if (splts.Length >= 2 && !String.IsNullOrEmpty(splts[0]) &&
-                            !glbGlb.ContainsKey(splts[0].ToUpper()))
+                            !categoryIdsByName.ContainsKey(splts[0].ToUpper()))
 
                             //2. Если добавляем категорию с таким названием в первый раз
-                            glbGlb.Add(splts[0].ToUpper(), splts[1]);
+                            categoryIdsByName.Add(splts[0].ToUpper(), splts[1]);
                     }
                 }
 
@@ -252,7 +252,7 @@ namespace ValbeRix.Contacs
                     // Categories are trimmed and deduplicated by exact name. A category with no
                     // known id gets an empty id.
                     if (!String.IsNullOrEmpty(cc) && ! _groups.ContainsKey(cc))
-                        _groups.Add(cc, glbGlb.ContainsKey(cc.ToUpper()) ? glbGlb[cc.ToUpper()] : "");
+                        _groups.Add(cc, categoryIdsByName.ContainsKey(cc.ToUpper()) ? categoryIdsByName[cc.ToUpper()] : "");
                 }
             }
 

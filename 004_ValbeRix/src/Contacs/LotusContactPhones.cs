@@ -24,47 +24,47 @@ namespace ValbeRix.Contacs
         {
             get
             {
-                var glb = new Dictionary<string, KeyValuePair<PhoneTypes.Types, string[]>>();
-                glb.Add("OfficePhoneNumber",
+                var fields = new Dictionary<string, KeyValuePair<PhoneTypes.Types, string[]>>();
+                fields.Add("OfficePhoneNumber",
                         new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.Work,
                                                                      new string[] {"phonelabel_1", "DefaultLabel1"}));
-                glb.Add("OfficeFAXPhoneNumber",
+                fields.Add("OfficeFAXPhoneNumber",
                         new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.WorkFax,
                                                                      new string[] {"phonelabel_3", "DefaultLabel2"}));
-                glb.Add("CellPhoneNumber", new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.Cell,
+                fields.Add("CellPhoneNumber", new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.Cell,
                                                                                         new string[]
                                                                                             {
                                                                                                 "phonelabel_5",
                                                                                                 "DefaultLabel3"
                                                                                             }));
-                glb.Add("PhoneNumber_6", new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.Pager,
+                fields.Add("PhoneNumber_6", new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.Pager,
                                                                                       new string[]
                                                                                           {
                                                                                               "phonelabel_6",
                                                                                               "DefaultLabel4"
                                                                                           }));
-                glb.Add("PhoneNumber", new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.Home,
+                fields.Add("PhoneNumber", new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.Home,
                                                                                     new string[]
                                                                                         {
                                                                                             "phonelabel_2",
                                                                                             "DefaultLabel5"
                                                                                         }));
-                glb.Add("HomeFAXPhoneNumber",
+                fields.Add("HomeFAXPhoneNumber",
                         new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.HomeFax,
                                                                      new string[] {"phonelabel_4", "DefaultLabel6a"}));
-                glb.Add("PersPager", new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.Cell,
+                fields.Add("PersPager", new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.Cell,
                                                                                   new string[]
                                                                                       {"PersPagerLabel", "DefaultLabel7"}));
-                glb.Add("PhoneNumber_8,AssistantPhone", new KeyValuePair<PhoneTypes.Types, string[]>(
+                fields.Add("PhoneNumber_8,AssistantPhone", new KeyValuePair<PhoneTypes.Types, string[]>(
                                                             PhoneTypes.Types.Other,
                                                             new string[] {"DefaultLabel8"}));
-                glb.Add("PhoneNumber_9",
+                fields.Add("PhoneNumber_9",
                         new KeyValuePair<PhoneTypes.Types, string[]>(PhoneTypes.Types.Work,
                                                                      new string[] {"DefaultLabel9"}));
-                glb.Add("PhoneNumber_10,Home2Phone", new KeyValuePair<PhoneTypes.Types, string[]>(
+                fields.Add("PhoneNumber_10,Home2Phone", new KeyValuePair<PhoneTypes.Types, string[]>(
                                                          PhoneTypes.Types.Home,
                                                          new string[] {"DefaultLabel10"}));
-                return glb;
+                return fields;
             }
         }
 
@@ -159,18 +159,18 @@ namespace ValbeRix.Contacs
         /// </summary>
         private void FixFaxes()
         {
-            bool isMainPhone = false;
+            bool workFaxSeen = false;
             var news = new List<KeyValuePair<PhoneTypes.Types, string>>();
 
             foreach (var ph in _phones)
             {
-                var todo = ph.Key;
+                var phoneType = ph.Key;
                 if (ph.Key == PhoneTypes.Types.WorkFax)
                 {
-                    if (!isMainPhone) isMainPhone = true;
-                    else todo = PhoneTypes.Types.HomeFax;
+                    if (!workFaxSeen) workFaxSeen = true;
+                    else phoneType = PhoneTypes.Types.HomeFax;
 
-                    news.Add(new KeyValuePair<PhoneTypes.Types, string>(todo, ph.Value));
+                    news.Add(new KeyValuePair<PhoneTypes.Types, string>(phoneType, ph.Value));
                 }
                 else news.Add(ph);
             }

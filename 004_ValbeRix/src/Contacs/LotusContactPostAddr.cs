@@ -38,16 +38,16 @@ namespace ValbeRix.Contacs
                                      string zipFld, string stateFld, string cityFld, string streetaddressFld)
         {
             //Значения атрибутов в кодировке GoogleApi
-            string cond = StringUtils.FixStringBeforeGoogle(LotusHelper.GetItemValueString(_lotusDoc, countryFld)[0].Trim());
-            string zizi = StringUtils.FixStringBeforeGoogle(LotusHelper.GetItemValueString(_lotusDoc, zipFld)[0].Trim());
-            string stst = StringUtils.FixStringBeforeGoogle(LotusHelper.GetItemValueString(_lotusDoc, stateFld)[0].Trim());
+            string country = StringUtils.FixStringBeforeGoogle(LotusHelper.GetItemValueString(_lotusDoc, countryFld)[0].Trim());
+            string zip = StringUtils.FixStringBeforeGoogle(LotusHelper.GetItemValueString(_lotusDoc, zipFld)[0].Trim());
+            string state = StringUtils.FixStringBeforeGoogle(LotusHelper.GetItemValueString(_lotusDoc, stateFld)[0].Trim());
             string city = StringUtils.FixStringBeforeGoogle(LotusHelper.GetItemValueString(_lotusDoc, cityFld)[0].Trim());
-            string stradd = StringUtils.FixStringBeforeGoogle(LotusHelper.GetItemValueString(_lotusDoc, streetaddressFld)[0].Trim());
+            string street = StringUtils.FixStringBeforeGoogle(LotusHelper.GetItemValueString(_lotusDoc, streetaddressFld)[0].Trim());
 
             //Если все значения пусты, то не заполняем адрес
-            if (string.IsNullOrEmpty(cond) && string.IsNullOrEmpty(zizi) && string.IsNullOrEmpty(stst) && string.IsNullOrEmpty(city) && string.IsNullOrEmpty(stradd)) return;
+            if (string.IsNullOrEmpty(country) && string.IsNullOrEmpty(zip) && string.IsNullOrEmpty(state) && string.IsNullOrEmpty(city) && string.IsNullOrEmpty(street)) return;
 
-            _addrList.Add(new KeyValuePair<AddressType, Address>(addrType, new Address(cond, zizi, stst, city, stradd)));
+            _addrList.Add(new KeyValuePair<AddressType, Address>(addrType, new Address(country, zip, state, city, street)));
         }
     }
 }

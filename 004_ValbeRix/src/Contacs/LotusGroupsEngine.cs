@@ -157,7 +157,7 @@ namespace ValbeRix.Contacs
                         var findResult = FindExtraContact(fullName);
                         var doc = findResult.Key;
                         if (doc == null) continue;
-                        var googleSync = true;
+                        var canDisposeDoc = true;
 
                         var contactNeedUpdate = false;
                         if (_index.ContainsValue(doc.UniversalID))
@@ -174,9 +174,9 @@ namespace ValbeRix.Contacs
                         else contactNeedUpdate = true;
 
                         if (contactNeedUpdate && !_contactsEngine.SyncLotusContact(findResult.Key, findResult.Value, true))
-                            googleSync = false;
+                            canDisposeDoc = false;
 
-                        if (googleSync) doc.Dispose();
+                        if (canDisposeDoc) doc.Dispose();
                     }
                 }
             }
@@ -253,9 +253,9 @@ namespace ValbeRix.Contacs
             }
         }
 
-        internal NotesDatabase GetDbByGoogleContactId(string contactId)
+        internal NotesDatabase GetDbByReplicaId(string replicaId)
         {
-            return AllContactDbViews.ContainsKey(contactId) ? AllContactDbViews[contactId].Key : null;
+            return AllContactDbViews.ContainsKey(replicaId) ? AllContactDbViews[replicaId].Key : null;
         }
 
         private KeyValuePair<NotesDocument, string> FindExtraContact(string fullName)
@@ -305,17 +305,17 @@ namespace ValbeRix.Contacs
             // Collects the latest change time from every group edit below and is then stored as
             // the contact's sync time, so the next run does not see this run's own edits as
             // foreign changes.
-            var prevSyncTime = DateTime.MinValue;
+            var lastGroupChange = DateTime.MinValue;
             if (String.IsNullOrEmpty(fullName)) return;
 
             var tiedGroups = new Dictionary<string, string>();
             if (_settings.ContGroupType == ContactsGroupType.Groups || _settings.ContGroupType == ContactsGroupType.Both)
             {
-                var gn = new Dictionary<string, KeyValuePair<string, string>>();
+                var wantedGroups = new Dictionary<string, KeyValuePair<string, string>>();
                 foreach (var pair in groupNames)
                 {
                     var key = pair.Key.ToUpper();
-                    if (!gn.ContainsKey(key)) gn.Add(key, new KeyValuePair<string,string>(pair.Key,pair.Value));
+                    if (!wantedGroups.ContainsKey(key)) wantedGroups.Add(key, new KeyValuePair<string,string>(pair.Key,pair.Value));
                 }
                 var fullNameUpper = fullName.ToUpper();
                 foreach (var group in _groups)
@@ -323,11 +323,11 @@ namespace ValbeRix.Contacs
                     var groupNameUpper = group.Name.ToUpper();
                     // The match is case-insensitive. A group found among the wanted names gets the
                     // contact added; any other group that holds the contact loses it.
-                    if (gn.ContainsKey(groupNameUpper))
+                    if (wantedGroups.ContainsKey(groupNameUpper))
                     {
-                        if (!tiedGroups.ContainsKey(gn[groupNameUpper].Key)) tiedGroups.Add(gn[groupNameUpper].Key, gn[groupNameUpper].Value);
+                        if (!tiedGroups.ContainsKey(wantedGroups[groupNameUpper].Key)) tiedGroups.Add(wantedGroups[groupNameUpper].Key, wantedGroups[groupNameUpper].Value);
                         // add user to group if not exists
-                        if(!group.MembersUpper.Contains(fullNameUpper)) group.AddMembers(new List<string>{fullName}, ref prevSyncTime);
+                        if(!group.MembersUpper.Contains(fullNameUpper)) group.AddMembers(new List<string>{fullName}, ref lastGroupChange);
                         continue;
                     }
                     if (group.MembersUpper.Contains(fullNameUpper)) group.RemoveMember(fullName);
@@ -345,12 +345,12 @@ namespace ValbeRix.Contacs
             if (_settings.ContGroupType == ContactsGroupType.Groups || _settings.ContGroupType == ContactsGroupType.Both && moveAllToGroups)
             {
                 foreach (var lGroup in leftGroups) // create Lotus groups
-                    CreateLotusGroup(lGroup.Key, lGroup.Value, new List<string>{fullName}, ref prevSyncTime);
+                    CreateLotusGroup(lGroup.Key, lGroup.Value, new List<string>{fullName}, ref lastGroupChange);
             }
             else categs = new Dictionary<string, string>(leftGroups);
 
             if (!String.IsNullOrEmpty(unid) && _index.ContainsValue(unid))
-                _index.ReplaceLotusSyncTime(unid, prevSyncTime, true, true, GetLotusGroups(fullName, true));
+                _index.ReplaceLotusSyncTime(unid, lastGroupChange, true, true, GetLotusGroups(fullName, true));
         }
 
         private void CreateLotusGroup(string groupName, string groupId, List<string> userFullNames, ref DateTime updateTime)

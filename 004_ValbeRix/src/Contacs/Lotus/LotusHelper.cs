@@ -138,8 +138,8 @@ namespace ValbeRix.Contacs.Lotus
 			{
 				// Saving an empty index overwrites the stored pairing, so the next sync starts
 				// without any pairs.
-				ContactsIndex cp = new ContactsIndex();
-				cp.Save(db, settings, false);
+				ContactsIndex emptyIndex = new ContactsIndex();
+				emptyIndex.Save(db, settings, false);
 			}
 		}
 	}
