@@ -127,35 +127,35 @@ namespace ValbeRix.Tasks
                 string quote = "";
                 StringBuilder sb = new StringBuilder();
                 
-                string prev_char = "";
+                string cur_char = "";
 
                 while (cur_pos < _tagText.Length - 1)
                 {
                     cur_pos++;
-                    // cur_char takes the character before prev_char, so a quote right after a
+                    // prev_char takes the character before cur_char, so a quote right after a
                     // backslash is kept as text: value="a\"b" gives a\"b.
-                    string cur_char = prev_char;
-                    prev_char = _tagText.Substring(cur_pos, 1);
+                    string prev_char = cur_char;
+                    cur_char = _tagText.Substring(cur_pos, 1);
                     // Spaces before the value are skipped, an unquoted value ends at the next
                     // space, and an unclosed quote yields the rest of the tag.
                     if (quote == "")
                     {
-                        if (prev_char == "\"" || prev_char == "\'")
-                            quote = prev_char;
-                        else if (prev_char.Trim() != "")
+                        if (cur_char == "\"" || cur_char == "\'")
+                            quote = cur_char;
+                        else if (cur_char.Trim() != "")
                         {
                             quote = " ";
-                            sb.Append(prev_char);
+                            sb.Append(cur_char);
                         }
                     }
                     else
                     {
-                        if (prev_char == quote && cur_char != "\\")
+                        if (cur_char == quote && prev_char != "\\")
                         {
                             break;
                         }
                         
-                        sb.Append(prev_char);
+                        sb.Append(cur_char);
                     }
                 }
                 return sb.ToString();

@@ -233,7 +233,7 @@ namespace ValbeRix.Tasks
             // Tmp_LastModified.
             newDoc.ReplaceItemValue("Tmp_LastModified", _doc.LastModified);
 
-            List<DateTime> instDates2 = new List<DateTime>(instDatesArr);
+            List<DateTime> movedInstDates = new List<DateTime>(instDatesArr);
             List<DateTime> oldDueDates = new List<DateTime>();
             List<DateTime> oldStartDates = new List<DateTime>();
             List<DateTime> fullOldInstDates = new List<DateTime>(_times.InstDates);
@@ -243,7 +243,7 @@ namespace ValbeRix.Tasks
             List<DateTime> calculatedRemovedStartDates = new List<DateTime>();
             for (int i = 0; i < fullOldInstDates.Count; i++)
             {
-                if(instDates2.Contains(fullOldInstDates[i]))
+                if(movedInstDates.Contains(fullOldInstDates[i]))
                 {
                     // Due dates may be fewer than instance dates or hold MinValue; such entries
                     // are not carried over. Start dates align by position, as LotusTaskTimes
@@ -277,7 +277,7 @@ namespace ValbeRix.Tasks
             // CalendarDateTime mirrors StartDateTime.
             _doc.ReplaceItemValue("CalendarDateTime", SetTimeForDate(_times.StartDates).ToArray());
 
-            newDoc.ReplaceItemValue("RepeatInstanceDates", SetTimeForDate(instDates2).ToArray());
+            newDoc.ReplaceItemValue("RepeatInstanceDates", SetTimeForDate(movedInstDates).ToArray());
             if (oldDueDates.Count > 0 && oldDueDates[0] != DateTime.MinValue)
                 newDoc.ReplaceItemValue("DueDateTime", SetTimeForDate(oldDueDates).ToArray());
             else
@@ -295,7 +295,7 @@ namespace ValbeRix.Tasks
             foreach (GoogleTask gTask in allGoogleTasks)
             {
                 // Each Google task carries a single instance date at index 0.
-                if (instDates2.Contains(gTask.Times.InstDates[0]))
+                if (movedInstDates.Contains(gTask.Times.InstDates[0]))
                     gTasks.Add(gTask);
             }
             foreach (GoogleTask gTask in gTasks)

@@ -90,7 +90,7 @@ namespace ValbeRix.Tasks
       if (googleTasksIds == null)
         return;
 
-      var tasksHashs = new List<string>();
+      var matchingTaskIds = new List<string>();
       try
       {
         foreach (var googleTaskId in googleTasksIds)
@@ -101,11 +101,11 @@ namespace ValbeRix.Tasks
             // in index order.
             foreach (var pair in _index.GoogleIds)
               if (taskHash == pair.Value.TaskHash)
-                tasksHashs.Add(pair.Key);
+                matchingTaskIds.Add(pair.Key);
           }
 
         // Try to find Lotus categories and copy it to the new doc
-        foreach (var taskId in tasksHashs)
+        foreach (var taskId in matchingTaskIds)
         {
           var mainUnid = _index.GetMainUnidByTaskId(taskId);
           var instDate = _index.GetInstDateByGoogleId(taskId);

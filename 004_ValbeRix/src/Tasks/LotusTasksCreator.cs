@@ -75,7 +75,7 @@ namespace ValbeRix.Tasks
       }
       acceptor.StartDates = CorrectStartDates(lotusInstDates, acceptor.DueDates);
 
-      var res = (BaseTask) acceptor.Parent;
+      var task = (BaseTask) acceptor.Parent;
       // All dates get the time 12:01. For example, a due date of 5 March becomes 5 March 12:01.
       var timeOffset = new TimeSpan (12, 1, 0);
 
@@ -130,7 +130,7 @@ namespace ValbeRix.Tasks
             calendarDate = acceptor.DueDates[0];
         }
         if (calendarDate == DateTime.MinValue)
-          calendarDate = res.ModifiedTime.Date + timeOffset;
+          calendarDate = task.ModifiedTime.Date + timeOffset;
         _lotusDoc.ReplaceItemValue("CalendarDateTime", calendarDate);
       }
       else
@@ -199,10 +199,10 @@ namespace ValbeRix.Tasks
 
       if (!acceptor.Completed)
       {
-        var res = (BaseTask) acceptor.Parent;
+        var task = (BaseTask) acceptor.Parent;
 
-        var startDate = TasksLotusHelper.GetMinDate (res.Times.StartDates).Date;
-        var endDate = TasksLotusHelper.GetMaxDate (res.Times.DueDates).Date;
+        var startDate = TasksLotusHelper.GetMinDate (task.Times.StartDates).Date;
+        var endDate = TasksLotusHelper.GetMaxDate (task.Times.DueDates).Date;
 
         // Only states 0, 1, 2 and 9 are worked out again from today against the start and due
         // days. Other values stay as they are.

@@ -72,7 +72,7 @@ namespace ValbeRix.Tasks
             using (var mailDb = GetMailDatabase(_settings))
             {
                 _lotusDb = mailDb;
-                var tcManagerBeginTime = DateTime.MinValue;
+                var googleBeginTime = DateTime.MinValue;
                 var dbCreated = DateTime.MinValue;
                 var beginSyncTime = DateTime.Now;
                 var synchronizationFinishedSuccessfully = true;
@@ -87,8 +87,8 @@ namespace ValbeRix.Tasks
                     }
 
 
-                    TimeZoneHelper.Init(_initiator, new CalendarService(_initiator), null, _settings, out tcManagerBeginTime);
-                    tcManagerBeginTime = TimeZoneHelper.ConvertZone(tcManagerBeginTime, "UTC");
+                    TimeZoneHelper.Init(_initiator, new CalendarService(_initiator), null, _settings, out googleBeginTime);
+                    googleBeginTime = TimeZoneHelper.ConvertZone(googleBeginTime, "UTC");
 
                     beginSyncTime = DateTime.Now;
 
@@ -109,7 +109,7 @@ namespace ValbeRix.Tasks
                     // refreshes the index lock so that a parallel sync does not remove it.
                     CheckCancellationAndLockIndex();
 
-                    _taskApi = new GoogleTasksApi(_settings, _initiator, beginSyncTime, tcManagerBeginTime);
+                    _taskApi = new GoogleTasksApi(_settings, _initiator, beginSyncTime, googleBeginTime);
 
                     CheckCancellationAndLockIndex();
 
@@ -163,7 +163,7 @@ namespace ValbeRix.Tasks
                 // A null-conditional call, because an early failure can leave the index
                 // unconstructed.
                 _index?.Save(_settings, mailDb, dbCreated,
-                                 tcManagerBeginTime, DateTime.Now - beginSyncTime, synchronizationFinishedSuccessfully);
+                                 googleBeginTime, DateTime.Now - beginSyncTime, synchronizationFinishedSuccessfully);
 
                 _log.InfoFormat(Lang.Log_TasksEngineResInfo, _infoTasks.GetSummary());
                 _updateFunc?.Invoke(OperationType.SyncTasks, 1, null, null, _infoTasks, null);
@@ -219,11 +219,11 @@ namespace ValbeRix.Tasks
             var md5Code = new MD5Tmp.MD5 { Value = encodedString };
             byte[] hash = md5Code.FingerPrintAsByte;
 
-            string crmId = "";
+            string hexHash = "";
             for (int index = 0; index < hash.Length; index++)
-                crmId += hash[index].ToString("X");
+                hexHash += hash[index].ToString("X");
 
-            return crmId;
+            return hexHash;
         }
 
         private void ProcessLotusTasks(NotesDatabase lotusDb)
@@ -574,21 +574,21 @@ namespace ValbeRix.Tasks
                     else // mainDoc is processed, but does it have all responses? Let's check it
                     {
                         List<string> googleIds = _index.GetGoogleTaskIdsByMainUnid(mainDocUnid);
-                        var isAllFound = false;
+                        var isAnyMissing = false;
 
                         foreach (string googleId in googleIds)
                         {
                             if (!_allGoogleTasks.ContainsKey(googleId))
                             {
-                                // Despite its name, this flag is true when at least one indexed
-                                // online task is missing online. In that case, or when none is
-                                // indexed, the document is re-synced.
-                                isAllFound = true;
+                                // This flag is true when at least one indexed online task is
+                                // missing online. In that case, or when none is indexed, the
+                                // document is re-synced.
+                                isAnyMissing = true;
                                 break;
                             }
                         }
 
-                        if ((isAllFound || googleIds.Count <= 0))
+                        if ((isAnyMissing || googleIds.Count <= 0))
                         {
                             _sync.SyncGoogleTask(mainDocUnid, mainDoc);
                         }

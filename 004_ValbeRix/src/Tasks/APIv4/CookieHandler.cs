@@ -63,13 +63,13 @@ namespace ValbeRix.Tasks.APIv4 {
 			CookieCollection cookieCollection = new CookieCollection();
 			Hashtable table = (Hashtable)cookieJar.GetType().InvokeMember("m_domainTable",
 			                                                              BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField, null, cookieJar, new object[] { });
-			foreach (object pathList in table.Keys) {
-				string domain = (string)pathList;
+			foreach (object domainKey in table.Keys) {
+				string domain = (string)domainKey;
 				// Domain keys can begin with a dot for domain-wide cookies; the dot is dropped so
 				// it can be built into a request URI.
 				if (domain[0] == '.') domain = domain.Substring(1);
-				SortedList lstCookieCol = (SortedList)table[pathList].GetType().
-					InvokeMember("m_list", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField, null, table[pathList], new object[] { });
+				SortedList lstCookieCol = (SortedList)table[domainKey].GetType().
+					InvokeMember("m_list", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField, null, table[domainKey], new object[] { });
 				foreach (string cookieDictKey in lstCookieCol.Keys) {
 					// Queried over https so cookies marked Secure are also returned.
 					string reqUrl = "https://" + domain + cookieDictKey;
