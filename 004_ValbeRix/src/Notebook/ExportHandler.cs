@@ -96,15 +96,15 @@ namespace ValbeRix.Notebook
             }
 
             wasException = null;
-            NotesDXLImporter impor = NotesSession.Current.CreateDXLImporter();
-            impor.ReplaceDbProperties = false;
-            impor.ReplicaRequiredForReplaceOrUpdate = false;
-            impor.DesignImportOption = DXLIMPORTOPTION.DXLIMPORTOPTION_REPLACE_ELSE_CREATE;
-            impor.ACLImportOption = DXLIMPORTOPTION.DXLIMPORTOPTION_IGNORE;
-            impor.DocumentImportOption = DXLIMPORTOPTION.DXLIMPORTOPTION_IGNORE;
+            NotesDXLImporter importer = NotesSession.Current.CreateDXLImporter();
+            importer.ReplaceDbProperties = false;
+            importer.ReplicaRequiredForReplaceOrUpdate = false;
+            importer.DesignImportOption = DXLIMPORTOPTION.DXLIMPORTOPTION_REPLACE_ELSE_CREATE;
+            importer.ACLImportOption = DXLIMPORTOPTION.DXLIMPORTOPTION_IGNORE;
+            importer.DocumentImportOption = DXLIMPORTOPTION.DXLIMPORTOPTION_IGNORE;
             try
             {
-                impor.Import(dxlAgent, db);
+                importer.Import(dxlAgent, db);
             }
             catch (Exception ex)
             {
@@ -168,10 +168,10 @@ namespace ValbeRix.Notebook
                         // quote would break this formula.
                         coll.SelectionFormula = "$TITLE=\"" + agentName + "\"";
                         coll.BuildCollection();
-                        string unid = coll.GetFirstNoteId();
-                        if (string.IsNullOrEmpty(unid))
+                        string noteId = coll.GetFirstNoteId();
+                        if (string.IsNullOrEmpty(noteId))
                             throw new AldemexException("Can't find agent to copy: " + agentName, "");
-                        NotesDocument sourceAgent = agentDb.GetDocumentByID(unid);
+                        NotesDocument sourceAgent = agentDb.GetDocumentByID(noteId);
                         if (sourceAgent == null) throw new AldemexException("Can't find source agent", "");
                         NotesDocument destAgent = sourceAgent.CopyToDatabase(db);
                         if (destAgent == null) throw new AldemexException("Can't copy agent to target DB", "");

@@ -316,13 +316,13 @@ namespace ValbeRix.Notebook
         /// </summary>
         internal List<FolderCategory> GetLotusCategories(IList<ParentReference> parentFolders)
         {
-            var midLst = new List<FolderCategory>();
+            var categories = new List<FolderCategory>();
             foreach (var parentFolder in parentFolders)
             {
                 if (MainSubFoldersById.ContainsKey(parentFolder.Id))
-                    midLst.AddRange(MainSubFoldersById[parentFolder.Id].GetLotusCategories());
+                    categories.AddRange(MainSubFoldersById[parentFolder.Id].GetLotusCategories());
             }
-            return midLst;
+            return categories;
         }
 
         public bool IsInMainFolders(List<string> parentFolders)

@@ -39,27 +39,27 @@ namespace ValbeRix.Notebook
             // type the server actually returned.
             _contentType = _settings.NbContentAsHtml ? "text/html" : "text/plain";
 
-            string str;
+            string url;
             // An export link for the requested type is preferred; a document with no export link
             // and no download URL is left with no content at all.
             if ((_doc.ExportLinks != null) && _doc.ExportLinks.ContainsKey(_contentType))
-                str = _doc.ExportLinks[_contentType];
+                url = _doc.ExportLinks[_contentType];
             else if (!string.IsNullOrWhiteSpace(_doc.DownloadUrl))
-                str = _doc.DownloadUrl;
+                url = _doc.DownloadUrl;
             else
                 return;
 
             // Blocks on the async call, so the sync thread waits for the whole download.
-            var request = _driveService.HttpClient.GetAsync(str).Result;
-            if (!request.IsSuccessStatusCode)
+            var response = _driveService.HttpClient.GetAsync(url).Result;
+            if (!response.IsSuccessStatusCode)
                 throw new Exception(String.Concat("Can't read document content (", _doc.Id, "). Status: ",
-                                                  request.StatusCode, " ", request.ReasonPhrase));
+                                                  response.StatusCode, " ", response.ReasonPhrase));
 
             // Whether to parse HTML is decided from the response header rather than from the
             // setting, because a download URL may return a different type than was asked for.
-            _contentType = request.Content.Headers.ContentType.MediaType;
+            _contentType = response.Content.Headers.ContentType.MediaType;
 
-            var content = request.Content.ReadAsStringAsync().Result;
+            var content = response.Content.ReadAsStringAsync().Result;
             if (_contentType.ToLower().Contains("html"))
                 _content = ParseHtmlToMime(content, out _images);
             else
@@ -102,15 +102,15 @@ namespace ValbeRix.Notebook
                     isStyle = curChunk.oType == HTMLchunkType.OpenTag;
                 // True for the body tag itself; the tag is not written, so the output holds only
                 // the body's inner markup.
-                bool isBodyPrev = curChunk.sTag == "body";
-                if (isBodyPrev)
+                bool isBodyTag = curChunk.sTag == "body";
+                if (isBodyTag)
                     isBody = curChunk.oType == HTMLchunkType.OpenTag;
                 // Text inside a style element is treated as a stylesheet and fills the class table
                 // used by later tags.
                 if (isStyle && curChunk.oType == HTMLchunkType.Text)
                     ParserOneStyleSheet(curChunk.oHTML, classes);
 
-                if (!isBodyPrev && isBody)
+                if (!isBodyTag && isBody)
                 {
                     if (curChunk.oType == HTMLchunkType.OpenTag)
                     {
@@ -189,8 +189,8 @@ namespace ValbeRix.Notebook
 
         private static void WriteText(string txt, MemoryStream stream)
         {
-            byte[] nFr = Encoding.UTF8.GetBytes(txt);
-            stream.Write(nFr, 0, nFr.Length);
+            byte[] bytes = Encoding.UTF8.GetBytes(txt);
+            stream.Write(bytes, 0, bytes.Length);
         }
 
         /// <summary>
@@ -203,8 +203,8 @@ namespace ValbeRix.Notebook
             bool isDefinition = false;
 
             int i = -1;
-            string clses = string.Empty;
-            string stls = string.Empty;
+            string selector = string.Empty;
+            string declarations = string.Empty;
 
             // i starts at -1 and is incremented before use, so every index from 0 to Length-1 is
             // visited.
@@ -216,20 +216,20 @@ namespace ValbeRix.Notebook
                     isDefinition = false;
                     // A group selector such as "h1, h2" is stored as one key and never matches a
                     // single tag name.
-                    clses = clses.Trim().ToLower();
-                    if (!classes.ContainsKey(clses))
-                        classes.Add(clses, new List<string> { stls });
+                    selector = selector.Trim().ToLower();
+                    if (!classes.ContainsKey(selector))
+                        classes.Add(selector, new List<string> { declarations });
                     else
                     {
-                        List<string> oldStyles = classes[clses];
-                        oldStyles.Add(stls);
+                        List<string> oldStyles = classes[selector];
+                        oldStyles.Add(declarations);
                         // Remove and then Add re-inserts the same list; a repeated selector keeps
                         // every body it was given.
-                        classes.Remove(clses);
-                        classes.Add(clses, oldStyles);
+                        classes.Remove(selector);
+                        classes.Add(selector, oldStyles);
                     }
-                    clses = string.Empty;
-                    stls = string.Empty;
+                    selector = string.Empty;
+                    declarations = string.Empty;
                     continue;
                 }
                 if (cur == "{")
@@ -242,10 +242,10 @@ namespace ValbeRix.Notebook
                     // Newlines are dropped from selectors so that "\r\np" still yields the key
                     // "p".
                     if ((cur != "\n") && (cur != "\r"))
-                        clses += cur;
+                        selector += cur;
                     continue;
                 }
-                stls += cur;
+                declarations += cur;
             }
         }
 

@@ -39,11 +39,11 @@ namespace ValbeRix.Notebook
                 else if (oldStore[fld.Folder.Id] != fld.Category)
                     notify = true;
 
-                DateTime updt = doc.ModifiedDate.HasValue ? doc.ModifiedDate.Value : DateTime.MinValue;
+                DateTime docModified = doc.ModifiedDate.HasValue ? doc.ModifiedDate.Value : DateTime.MinValue;
                 // A folder that was added or renamed since the last run pushes the document's
                 // modified date forward to that folder's update time, so the category change
                 // counts as an edit.
-                if (notify && fld.Updated > updt)
+                if (notify && fld.Updated > docModified)
                     doc.ModifiedDate = fld.Updated;
             }
 

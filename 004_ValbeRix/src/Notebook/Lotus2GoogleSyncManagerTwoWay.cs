@@ -13,20 +13,20 @@ namespace ValbeRix.Notebook
         {
             BaseNbEntry newEntry, oldEntry;
 
-            DateTime lot = _index.SyncTimes.ContainsKey(DocType.Lotus) ? _index.SyncTimes[DocType.Lotus].Value : DateTime.MinValue;
-            DateTime goo = _index.SyncTimes.ContainsKey(DocType.Google) ? _index.SyncTimes[DocType.Google].Value : DateTime.MinValue;
+            DateTime lotusSyncTime = _index.SyncTimes.ContainsKey(DocType.Lotus) ? _index.SyncTimes[DocType.Lotus].Value : DateTime.MinValue;
+            DateTime googleSyncTime = _index.SyncTimes.ContainsKey(DocType.Google) ? _index.SyncTimes[DocType.Google].Value : DateTime.MinValue;
 
             DateTime srcRecent, destRecent;
 
             if (src.DocType == DocType.Lotus)
             {
-                srcRecent = lot;
-                destRecent = goo;
+                srcRecent = lotusSyncTime;
+                destRecent = googleSyncTime;
             }
             else
             {
-                srcRecent = goo;
-                destRecent = lot;
+                srcRecent = googleSyncTime;
+                destRecent = lotusSyncTime;
             }
 
             if (dest.ModifiedTime > destRecent && src.ModifiedTime < srcRecent) // dest is modified

@@ -20,7 +20,7 @@ namespace ValbeRix.Notebook
         {
             // MIME conversion is turned off so the MIME parts can be read raw; the finally block
             // restores the previous session value even when an exception is thrown.
-            bool cMime = NotesSession.Current.ConvertMime;
+            bool oldConvertMime = NotesSession.Current.ConvertMime;
             NotesSession.Current.ConvertMime = false;
             try
             {
@@ -153,16 +153,16 @@ namespace ValbeRix.Notebook
             }
             finally
             {
-                NotesSession.Current.ConvertMime = cMime;
+                NotesSession.Current.ConvertMime = oldConvertMime;
             }
         }
 
         /// <summary>
         /// Keeps only text chunks and drops all tags; entities are not decoded here.
         /// </summary>
-        static private string ConvertHtmlToPlain(string contentPrev)
+        static private string ConvertHtmlToPlain(string html)
         {
-            var parserMain = new HTMLparser(contentPrev);
+            var parserMain = new HTMLparser(html);
             HTMLchunk curChunk;
             var documentStream = new MemoryStream();
 
@@ -179,8 +179,8 @@ namespace ValbeRix.Notebook
 
         static private void WriteText(string txt, MemoryStream stream)
         {
-            byte[] nFr = Encoding.UTF8.GetBytes(txt);
-            stream.Write(nFr, 0, nFr.Length);
+            byte[] bytes = Encoding.UTF8.GetBytes(txt);
+            stream.Write(bytes, 0, bytes.Length);
         }
 
         /// <summary>

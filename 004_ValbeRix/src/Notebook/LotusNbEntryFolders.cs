@@ -17,9 +17,9 @@ namespace ValbeRix.Notebook
             {
                 foreach (string strcategory in categories)
                 {
-                    string[] colt = strcategory.Split('\\');
+                    string[] parts = strcategory.Split('\\');
                     var lst = new List<string>();
-                    foreach (string t in colt)
+                    foreach (string t in parts)
                     {
                         string st = t.Trim();
                         if (!string.IsNullOrEmpty(st))

@@ -130,13 +130,13 @@ namespace ValbeRix.Notebook
                 using (NotesMimeHeader contentType = mime.CreateHeader("Content-type"))
                 {
                     contentType.SetHeaderValAndParams("multipart/related; boundary=\"" + bound + "\"");
-                    NotesStream streamB =
+                    NotesStream bodyStream =
                         NotesSession.Current.CreateStream();
-                    streamB.WriteText(acceptor.Content, EOL_TYPE.EOL_NONE);
-                    streamB.Position = 0;
-                    bodyMime.SetContentFromText(streamB, acceptor.ContentType + "; charset=UTF-8", MIME_ENCODING.ENC_NONE);
+                    bodyStream.WriteText(acceptor.Content, EOL_TYPE.EOL_NONE);
+                    bodyStream.Position = 0;
+                    bodyMime.SetContentFromText(bodyStream, acceptor.ContentType + "; charset=UTF-8", MIME_ENCODING.ENC_NONE);
 
-                    streamB.Close();
+                    bodyStream.Close();
                 }
 
                 bodyMime.Dispose();
@@ -144,24 +144,24 @@ namespace ValbeRix.Notebook
                 foreach (KeyValuePair<string, Image> pair in acceptor.Images)
                 {
                     NotesMimeEntity childMime = mime.CreateChildEntity(null);
-                    var stream2 = new System.IO.MemoryStream();
-                    pair.Value.Save(stream2, pair.Value.RawFormat);
+                    var imageStream = new System.IO.MemoryStream();
+                    pair.Value.Save(imageStream, pair.Value.RawFormat);
                     // The image format is sniffed from the saved bytes, with jpg and image/jpeg
                     // used when it can't be told.
-                    string extension = "." + (LotusHelper.GetImageFormat(stream2, false, false) ?? "jpg");
+                    string extension = "." + (LotusHelper.GetImageFormat(imageStream, false, false) ?? "jpg");
                     string name = "Image." + pair.Key + extension;
-                    NotesStream streamTxt = NotesSession.Current.CreateStream();
-                    streamTxt.Position = 0;
-                    streamTxt.Write(stream2.ToArray());
-                    childMime.SetContentFromBytes(streamTxt, (LotusHelper.GetImageFormat(stream2, false, true) ?? "image/jpeg") + ";name=\"" + name + "\"",
+                    NotesStream imageNotesStream = NotesSession.Current.CreateStream();
+                    imageNotesStream.Position = 0;
+                    imageNotesStream.Write(imageStream.ToArray());
+                    childMime.SetContentFromBytes(imageNotesStream, (LotusHelper.GetImageFormat(imageStream, false, true) ?? "image/jpeg") + ";name=\"" + name + "\"",
                                                   MIME_ENCODING.ENC_IDENTITY_BINARY);
-                    streamTxt.Close();
+                    imageNotesStream.Close();
                     NotesMimeHeader cid = childMime.CreateHeader("Content-ID");
                     // Angle brackets make the ID match the cid: references in the HTML body.
                     cid.SetHeaderVal("<" + pair.Key + ">");
 
-                    NotesMimeHeader fileName = childMime.CreateHeader("Content-Disposition");
-                    fileName.SetHeaderValAndParams("inline; filename=\"" + name + "\"");
+                    NotesMimeHeader dispositionHeader = childMime.CreateHeader("Content-Disposition");
+                    dispositionHeader.SetHeaderValAndParams("inline; filename=\"" + name + "\"");
                 }
 
                 mime.Preamble = "This is a multipart message in MIME format.\r\n";

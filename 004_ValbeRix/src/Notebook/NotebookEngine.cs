@@ -63,11 +63,11 @@ namespace ValbeRix.Notebook
                 _log.DebugFormat(Lang.Log_NbEngLnDb, localNbDb.Server, localNbDb.FilePath);
                 var dtStartSync = DateTime.Now;
 
-                DateTime dtStartLotus, dtStartGoogleTemp;
-                TimeZoneHelper.Init(_initiator, new global::Google.Apis.Calendar.v3.CalendarService(_initiator), null, _settings, out dtStartGoogleTemp);
+                DateTime dtStartLotus, dtStartGoogle;
+                TimeZoneHelper.Init(_initiator, new global::Google.Apis.Calendar.v3.CalendarService(_initiator), null, _settings, out dtStartGoogle);
                 // The Google start time is converted to local time here and back to UTC in
                 // SetSyncTime, so it is stored the same way as the Lotus time.
-                dtStartGoogleTemp = dtStartGoogleTemp.ToLocalTime();
+                dtStartGoogle = dtStartGoogle.ToLocalTime();
 
                 _index = new NotebookIndex(localNbDb, _settings, _isWholeSyncNoteEntries, _isStartedManually, _resetLockedIndex);
                 CheckCancellationAndLockIndex();
@@ -104,7 +104,7 @@ namespace ValbeRix.Notebook
 
                     if (_updateFunc != null) _updateFunc(OperationType.NotebookSync, 0.95f, null, null, null, _infoDocs);
 
-                    SetSyncTime(dtStartSync, dtStartLotus, dtStartGoogleTemp);
+                    SetSyncTime(dtStartSync, dtStartLotus, dtStartGoogle);
                 }
                 catch (Exception ex)
                 {

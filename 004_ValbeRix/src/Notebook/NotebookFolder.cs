@@ -114,9 +114,9 @@ namespace ValbeRix.Notebook
                 // если имя Category Lots (foldersArr[subCatNum]) совпадает с именем подпапки (возможно, составным типа "cat1\\cat2\\")
                 if (!CompareFolder(folder.Value.Title, ref foldersArr, subCatNum)) continue;
                 // то ищем соответствия подпапок папки с именем Notebook (folder - имя папки соответствующией подкатегории Category Lots) по подкатегориям Category Lots
-                var tmpRes = folder.Value.GetFolder(ref foldersArr, subCatNum + 1);
-                if (tmpRes != null)
-                    childList.AddRange(tmpRes);
+                var childChains = folder.Value.GetFolder(ref foldersArr, subCatNum + 1);
+                if (childChains != null)
+                    childList.AddRange(childChains);
             }
 
             // если ничего не нашлось
@@ -142,21 +142,21 @@ namespace ValbeRix.Notebook
         /// </summary>
         private static bool CompareFolder(string googleFolder, ref string[] lotuFoldersArr, int subCatNum)
         {
-            var curCanFoldersCount = googleFolder.Split(new[] { "\\" }, StringSplitOptions.None).Length;
-            if (subCatNum + curCanFoldersCount > lotuFoldersArr.Length) return false;
-            var curGooFoldersArr = new List<string>();
-            for (var i = subCatNum; i < subCatNum + curCanFoldersCount; i++)
-                curGooFoldersArr.Add(lotuFoldersArr[i]);
-            if (string.Compare(googleFolder, string.Join("\\", curGooFoldersArr.ToArray()), true) != 0) return false;
-            if (curCanFoldersCount > 1)
+            var titleLevels = googleFolder.Split(new[] { "\\" }, StringSplitOptions.None).Length;
+            if (subCatNum + titleLevels > lotuFoldersArr.Length) return false;
+            var matchedSegments = new List<string>();
+            for (var i = subCatNum; i < subCatNum + titleLevels; i++)
+                matchedSegments.Add(lotuFoldersArr[i]);
+            if (string.Compare(googleFolder, string.Join("\\", matchedSegments.ToArray()), true) != 0) return false;
+            if (titleLevels > 1)
             {
-                var tmpList = new List<string>();
+                var mergedSegments = new List<string>();
                 for (var i = 0; i < subCatNum; i++)
-                    tmpList.Add(lotuFoldersArr[i]);
-                tmpList.Add(googleFolder);
-                for (var i = subCatNum + curCanFoldersCount; i < lotuFoldersArr.Length; i++)
-                    tmpList.Add(lotuFoldersArr[i]);
-                lotuFoldersArr = tmpList.ToArray();
+                    mergedSegments.Add(lotuFoldersArr[i]);
+                mergedSegments.Add(googleFolder);
+                for (var i = subCatNum + titleLevels; i < lotuFoldersArr.Length; i++)
+                    mergedSegments.Add(lotuFoldersArr[i]);
+                lotuFoldersArr = mergedSegments.ToArray();
             }
             return true;
         }
@@ -223,11 +223,11 @@ namespace ValbeRix.Notebook
         public List<FolderCategory> GetLotusCategories()
         {
             var res = new List<FolderCategory>();
-            var tmpRes = new List<FolderCategory>();
+            var parentCategories = new List<FolderCategory>();
             foreach (var parent in _parentFolders)
-                tmpRes.AddRange(parent.Value.GetLotusCategories());
+                parentCategories.AddRange(parent.Value.GetLotusCategories());
             var curUpdate = _folder.ModifiedDate.HasValue ? _folder.ModifiedDate.Value : DateTime.MinValue;
-            foreach (var category in tmpRes)
+            foreach (var category in parentCategories)
             {
                 res.Add(new FolderCategory(this, category.Category + "\\" + _title, category.Updated > curUpdate ? category.Updated : curUpdate));
             }
