@@ -775,7 +775,7 @@ _batchContactsType[unid].LotusGroups : null);
                 using (var retStream = _contReq.GetPhoto(contact))
 				{
 					if (retStream != null)
-						LotusHelper.CopyStreamData(retStream, out res, (NotesStream)null);
+						LotusHelper.CopyStreamData(retStream, out res, null);
 				}
             } catch (Exception ex)
             {

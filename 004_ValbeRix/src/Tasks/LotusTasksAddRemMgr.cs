@@ -60,7 +60,7 @@ namespace ValbeRix.Tasks
           newLotusDoc.MakeResponse (googleTask.MainDoc);
           unidToAdd = googleTask.MainDoc.UniversalID;
         }
-        var lotusCreator = new LotusTasksCreator((NotesDocument)newLotusDoc, _index, _settings, true, googleTask.MainDoc, _mailDb);
+        var lotusCreator = new LotusTasksCreator(newLotusDoc, _index, _settings, true, googleTask.MainDoc, _mailDb);
         googleTask.Accept(lotusCreator);
 
         // The form is computed before temporary fields are stripped and before the save, so the
