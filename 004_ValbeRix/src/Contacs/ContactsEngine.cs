@@ -202,8 +202,7 @@ namespace ValbeRix.Contacs
 
         public static ContactsRequest CreateContactRequest(Settings settings, BaseClientService.Initializer initiator)
         {
-            var contactsRequest = GoogleAuthHelper.GetContactsRequest(settings, initiator);
-            return contactsRequest;
+            return GoogleAuthHelper.GetContactsRequest(settings, initiator);
         }
 
         /// <summary>The People API service of the signed-in account (the contacts restorer).</summary>
@@ -263,8 +262,7 @@ namespace ValbeRix.Contacs
                 debugger += "Notes Db. ";
                 // The groups engine of the run is made later; the overwrite needs it now.
                 LotusGroupsEngine = new LotusGroupsEngine(_database, _lotusDocuments, _main, this, _index, _settings);
-                var keyValuePair = LotusGroupsEngine.LocalContDb;
-                var notesView = keyValuePair.Value;
+                var notesView = LotusGroupsEngine.LocalContDb.Value;
                 if (notesView == null)
                 {
                     throw new AldemexException(Lang.Log_ContEngWrongDbView, string.Empty);
@@ -506,8 +504,7 @@ namespace ValbeRix.Contacs
                 debugger += "Reats. ";
                 if (!_index.ContainsKey(contact.Id))
                 {
-                    LotusGroupsEngine lotusHelper = LotusGroupsEngine;
-                    Dictionary<NotesDatabase, NotesView> notesDatabases = lotusHelper.GetContactAllViews();
+                    Dictionary<NotesDatabase, NotesView> notesDatabases = LotusGroupsEngine.GetContactAllViews();
                     Dictionary<string, string> lotusUnids = Google.GoogleHelper.GetLotusUnids(contact, "LotusContactUnid", notesDatabases);
                     debugger += "Update. ";
                     foreach (KeyValuePair<string, string> item in lotusUnids)

@@ -108,8 +108,7 @@ namespace ValbeRix.Contacs
 				foreach (KeyValuePair<string, string> pair in setting.ContCategsSyst)
 				{
 					// This comparison is case-sensitive, unlike GetGoogleSystGroupNameById.
-					bool b = feed.EndsWith(pair.Key);
-					if (b)
+					if (feed.EndsWith(pair.Key))
 					{
 						ret.Add(pair.Key);
 						break;

@@ -1050,9 +1050,7 @@ namespace ValbeRix.Contacs
       {
          // Returns the stored link when one exists, otherwise the id itself, including null or
          // empty.
-         var baseId = !string.IsNullOrEmpty(id) && this.googleLinks.ContainsKey(id) ? this.googleLinks[id] : id;
-
-         return baseId;
+         return !string.IsNullOrEmpty(id) && this.googleLinks.ContainsKey(id) ? this.googleLinks[id] : id;
       }
 
       #endregion

@@ -219,8 +219,7 @@ namespace ValbeRix.Contacs
 		{
 			XmlSerializer ser = new XmlSerializer(typeof(ContactsSerializer<T>));
 			ContactsSerializer<T> cs = (ContactsSerializer<T>)ser.Deserialize(textReader);
-			T dictionary = cs.index;
-			return dictionary;
+			return cs.index;
 		}
 	}
 }

@@ -67,7 +67,6 @@ namespace ValbeRix.Contacs
                         {
                             string itemname = fldName[nameIndex];
                             anyNameLeft = true;
-                            var todo = fld;
 
                             todebug += "#4";
                             var vals = LotusHelper.GetItemValue<string>(_lotusDoc, itemname, false);
@@ -93,7 +92,7 @@ namespace ValbeRix.Contacs
                                                 if (String.Compare(dEmail.Value, val, true) == 0) found = true;
                                             if (!found)
                                             {
-                                                _emails.Add(new KeyValuePair<EmailTypes.Types, string>(todo.Value.FldType,
+                                                _emails.Add(new KeyValuePair<EmailTypes.Types, string>(fld.Value.FldType,
                                                                                                        val));
                                             }
 

@@ -42,8 +42,7 @@ namespace ValbeRix.Notebook
             _mainFolderTitle = _settings.NbGoogleFolderName;
             try
             {
-                var query = _driveService.Files;
-                var driveListReq = query.List();
+                var driveListReq = _driveService.Files.List();
                 driveListReq.Q = "mimeType='" + FolderMimeType + "' and trashed!=true";
                 string nextPageToken = null;
                 // Pages through the folder list until no next page token is returned; the 100 ms

@@ -60,8 +60,7 @@ namespace ValbeRix.Notebook {
 		/// document that later steps use.
 		/// </summary>
 		public override void Update() {
-			var gFolders = new GoogleNotebookCreator(_googleDoc, _foldersEngine);
-			Accept(gFolders);
+			Accept(new GoogleNotebookCreator(_googleDoc, _foldersEngine));
 			_driveService.Files.Update(_googleDoc, _googleDoc.Id).ExecuteAsync().Wait();
 
 			if (CanUpdateContent()) {
@@ -83,8 +82,7 @@ namespace ValbeRix.Notebook {
 		}
 
 		private bool CanUpdateContent() {
-			bool ret = true;
-			return ret;
+			return true;
 		}
 
 		private bool _isEditableSet = false;

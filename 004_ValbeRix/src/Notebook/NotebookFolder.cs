@@ -207,8 +207,7 @@ namespace ValbeRix.Notebook
                     var request = _driveService.Parents.Insert(parent, doc.Id);
                 request.ExecuteAsync().Wait();
                 var getFileRequest = _driveService.Files.Get(doc.Id);
-                var resDoc = getFileRequest.ExecuteAsync().Result;
-                return resDoc;
+                return getFileRequest.ExecuteAsync().Result;
             }
             catch (Exception)
             {

@@ -193,8 +193,7 @@ namespace ValbeRix.Tasks
             foreach (var group in _settings.TskGoogleGroups2)
             {
                 CheckCancellationAndLockIndex();
-                var list = _taskApi.GetTasksForOneGroup(group.Key);
-                lists.Add(list);
+                lists.Add(_taskApi.GetTasksForOneGroup(group.Key));
             }
 
             foreach (var list in lists)
@@ -515,8 +514,7 @@ namespace ValbeRix.Tasks
             if (mailDb == null)
             {
                 var mailServer = settings.IsLocalDb ? "" : settings.LotusServer;
-                string stringError = string.Format(Lang.Log_TasksEngineCantOpenLotusDb, mailServer, settings.LotusDatabase);
-                throw new Exception(stringError);
+                throw new Exception(string.Format(Lang.Log_TasksEngineCantOpenLotusDb, mailServer, settings.LotusDatabase));
             }
             return mailDb;
         }

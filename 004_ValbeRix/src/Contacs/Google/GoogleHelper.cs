@@ -93,10 +93,8 @@ namespace ValbeRix.Contacs.Google
             List<ExtendedProperty> props = new List<ExtendedProperty>();
             foreach (ExtendedProperty ep in googleContact.ExtendedProperties)
             {
-                ExtendedProperty prop = ep as ExtendedProperty;
-
-                if (prop != null && prop.Name == propName)
-                    props.Add(prop);
+                if (ep != null && ep.Name == propName)
+                    props.Add(ep);
             }
             foreach (ExtendedProperty p in props)
                 googleContact.ExtendedProperties.Remove(p);

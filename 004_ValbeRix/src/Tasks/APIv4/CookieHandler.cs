@@ -51,8 +51,7 @@ namespace ValbeRix.Tasks.APIv4 {
 		public static CookieContainer LoadCookies(string username) {
 			// Returns an empty container, so every connector begins a session without earlier
 			// cookies.
-			CookieContainer cookieContainer = new CookieContainer();
-			return cookieContainer;
+			return new CookieContainer();
 		}
 
 		/// <summary>
