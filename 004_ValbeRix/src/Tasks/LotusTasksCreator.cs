@@ -208,10 +208,10 @@ namespace ValbeRix.Tasks
         // days. Other values stay as they are.
         switch (dueState) // Fix possible mistakes
         {
-          case 9: // Some invalid predefined value
-          case 0:
-          case 1:
-          case 2:
+          case (int) DueState.Completed: // Some invalid predefined value
+          case (int) DueState.WillHappen:
+          case (int) DueState.Happening:
+          case (int) DueState.Happened:
             if (DateTime.Today < startDate)
               dueState = (int) DueState.WillHappen;
             else if (DateTime.Today > endDate)
