@@ -42,8 +42,7 @@ namespace ValbeRix.Notebook
             _mainFolderTitle = _settings.NbGoogleFolderName;
             try
             {
-                var query = _driveService.Files;
-                var driveListReq = query.List();
+                var driveListReq = _driveService.Files.List();
                 driveListReq.Q = "mimeType='" + FolderMimeType + "' and trashed!=true";
                 string nextPageToken = null;
                 // Pages through the folder list until no next page token is returned; the 100 ms
@@ -316,13 +315,13 @@ namespace ValbeRix.Notebook
         /// </summary>
         internal List<FolderCategory> GetLotusCategories(IList<ParentReference> parentFolders)
         {
-            var midLst = new List<FolderCategory>();
+            var categories = new List<FolderCategory>();
             foreach (var parentFolder in parentFolders)
             {
                 if (MainSubFoldersById.ContainsKey(parentFolder.Id))
-                    midLst.AddRange(MainSubFoldersById[parentFolder.Id].GetLotusCategories());
+                    categories.AddRange(MainSubFoldersById[parentFolder.Id].GetLotusCategories());
             }
-            return midLst;
+            return categories;
         }
 
         public bool IsInMainFolders(List<string> parentFolders)

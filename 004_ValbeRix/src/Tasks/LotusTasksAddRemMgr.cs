@@ -60,7 +60,7 @@ namespace ValbeRix.Tasks
           newLotusDoc.MakeResponse (googleTask.MainDoc);
           unidToAdd = googleTask.MainDoc.UniversalID;
         }
-        var lotusCreator = new LotusTasksCreator((NotesDocument)newLotusDoc, _index, _settings, true, googleTask.MainDoc, _mailDb);
+        var lotusCreator = new LotusTasksCreator(newLotusDoc, _index, _settings, true, googleTask.MainDoc, _mailDb);
         googleTask.Accept(lotusCreator);
 
         // The form is computed before temporary fields are stripped and before the save, so the
@@ -90,7 +90,7 @@ namespace ValbeRix.Tasks
       if (googleTasksIds == null)
         return;
 
-      var tasksHashs = new List<string>();
+      var matchingTaskIds = new List<string>();
       try
       {
         foreach (var googleTaskId in googleTasksIds)
@@ -101,11 +101,11 @@ namespace ValbeRix.Tasks
             // in index order.
             foreach (var pair in _index.GoogleIds)
               if (taskHash == pair.Value.TaskHash)
-                tasksHashs.Add(pair.Key);
+                matchingTaskIds.Add(pair.Key);
           }
 
         // Try to find Lotus categories and copy it to the new doc
-        foreach (var taskId in tasksHashs)
+        foreach (var taskId in matchingTaskIds)
         {
           var mainUnid = _index.GetMainUnidByTaskId(taskId);
           var instDate = _index.GetInstDateByGoogleId(taskId);
