@@ -521,14 +521,14 @@ namespace ValbeRix.Calendar
             else
             {
                 dbg += "~5";
-                NotesDateTime hhhh = null;
+                NotesDateTime searchStart = null;
                 // The search start time is converted to UTC and given to Notes as a NotesDateTime.
                 // The 0 passed to Search means no limit on the number of documents.
                 DateTime utcMinLotusSyncTime = TimeZoneHelper.ConvertZone(minLotusSyncTime, "UTC", null, true, "Min time");
                 try
                 {
-                    hhhh = NotesSession.Current.CreateDateTime(utcMinLotusSyncTime.ToString());
-                    hhhh.LSLocalTime = utcMinLotusSyncTime;
+                    searchStart = NotesSession.Current.CreateDateTime(utcMinLotusSyncTime.ToString());
+                    searchStart.LSLocalTime = utcMinLotusSyncTime;
                 }
                 catch (Exception ex)
                 {
@@ -538,16 +538,16 @@ namespace ValbeRix.Calendar
                 }
                 dbg += "~6";
                 // Go through all entries in the search
-                using (NotesDocumentCollection ablldocc = lotusDb.Search("Form=\"Appointment\" | Form=\"Notice\" | @IsAvailable(CalendarDateTime)", hhhh, 0))
+                using (NotesDocumentCollection foundDocs = lotusDb.Search("Form=\"Appointment\" | Form=\"Notice\" | @IsAvailable(CalendarDateTime)", searchStart, 0))
                 {
                     dbg += "~7";
-                    allActions = ablldocc.Count;
+                    allActions = foundDocs.Count;
                     // The date object is disposed as soon as the search has returned, because the
                     // collection does not use it.
-                    hhhh.Dispose();
+                    searchStart.Dispose();
                     int docInd = 1;
                     NotesDocument tmpDoc;
-                    NotesDocument doc = ablldocc.GetFirstDocument();
+                    NotesDocument doc = foundDocs.GetFirstDocument();
                     while (doc != null)
                     {
                         if (updateFunc != null)
@@ -566,7 +566,7 @@ namespace ValbeRix.Calendar
                         dbg += "~9";
                         // docInd is passed by reference so the helper can track its position in
                         // the collection.
-                        doc = LotusHelper.GetNextDocument(ablldocc, doc, ref docInd);
+                        doc = LotusHelper.GetNextDocument(foundDocs, doc, ref docInd);
                         dbg += "~9_1 " + (doc == null ? "null" : doc.UniversalID);
                         if (tmpDoc != null)
                             tmpDoc.Dispose();
@@ -580,11 +580,11 @@ namespace ValbeRix.Calendar
             // Go through all Lotus documents, which were recently changed or modified after last sync with Google
             foreach (string oneUnid in lotusAdditUnids)
             {
-                NotesDocument xdoc = lotusDb.GetDocumentByUNID(oneUnid);
-                if (xdoc != null && xdoc.IsValid && !xdoc.IsDeleted && xdoc.Items(false) != null)
+                NotesDocument additDoc = lotusDb.GetDocumentByUNID(oneUnid);
+                if (additDoc != null && additDoc.IsValid && !additDoc.IsDeleted && additDoc.Items(false) != null)
                 {
-                    if (!_lotusInitDocs.AddDoc(xdoc, _index, true))
-                        xdoc.Dispose();
+                    if (!_lotusInitDocs.AddDoc(additDoc, _index, true))
+                        additDoc.Dispose();
                 }
             }
             dbg += "~11";
@@ -1165,7 +1165,7 @@ namespace ValbeRix.Calendar
         /// </summary>
         private bool DeleteResponses(NotesDatabase lotusDb, string mainUnid, string mainId)
         {
-            bool allResponsesDeleted = false;
+            bool relatedEventFound = false;
             bool canDelete = false;
             NotesDocumentCollection unidCol = null;
 
@@ -1193,7 +1193,7 @@ namespace ValbeRix.Calendar
                         lotDoc.HasItem("CalendarDateTime"))
                     {
                         // Some related events exist. Can't delete them
-                        allResponsesDeleted = true;
+                        relatedEventFound = true;
                         tmpDoc.Dispose();
                         break;
                     }
@@ -1203,7 +1203,7 @@ namespace ValbeRix.Calendar
                     tmpDoc.Dispose();
                 }
             }
-            if (!allResponsesDeleted)
+            if (!relatedEventFound)
                 canDelete = true;
             return canDelete;
         }
@@ -1399,9 +1399,9 @@ namespace ValbeRix.Calendar
             // Swap dates, just in the case
             if (dateMin > dateMax)
             {
-                var tmpCPEV = dateMax;
+                var oldMax = dateMax;
                 dateMax = dateMin;
-                dateMin = tmpCPEV;
+                dateMin = oldMax;
             }
 
             DateTime dateLimitedFromDate = DateTime.Now;
