@@ -205,20 +205,19 @@ namespace ValbeRix {
             List<string> delUnids = new List<string>();
             try {
                 debug += "#1";
-                // The loop variable is a Notes doc group despite its name. The key is the Notes
-                // UNID, which is the value side of the index.
-                foreach (var googleEvents in lotusDocs.MainDocs) {
+                // The key is the Notes UNID, which is the value side of the index.
+                foreach (var lotusEvents in lotusDocs.MainDocs) {
                     if (_parent.IsStopped) throw new CancelException();
 
                     var googleId = String.Empty;
                     debug += "#2";
-                    if (!index.ContainsValue(googleEvents.Key)) {
+                    if (!index.ContainsValue(lotusEvents.Key)) {
                         debug += "#3";
                         List<Domino.NotesDocument> lstLotusEvent = new List<Domino.NotesDocument>();
-                        if (googleEvents.Value.MainDoc != null)
-                            lstLotusEvent.Add(googleEvents.Value.MainDoc);
+                        if (lotusEvents.Value.MainDoc != null)
+                            lstLotusEvent.Add(lotusEvents.Value.MainDoc);
                         debug += "#4";
-                        foreach (var evn in googleEvents.Value.ChildsList)
+                        foreach (var evn in lotusEvents.Value.ChildsList)
                             if (evn != null)
                                 lstLotusEvent.Add(evn);
 
@@ -239,37 +238,37 @@ namespace ValbeRix {
                             // paired to a live Notes appointment.
                             if (_mainDocs.ContainsKey(googleId) && !index.ContainsKey(googleId))
                                 if (_mainDocs[googleId].MainEntry != null && !_mainDocs[googleId].IsCanceled)
-                                    index.Add(googleId, googleEvents.Key, _mainDocs[googleId].MainEntry.CalId, null);
+                                    index.Add(googleId, lotusEvents.Key, _mainDocs[googleId].MainEntry.CalId, null);
                         }
                     }
 
                     debug += "#8";
-                    if (index.ContainsValue(googleEvents.Key)) {
+                    if (index.ContainsValue(lotusEvents.Key)) {
                         debug += "#9";
-                        var garbage = index.GetKeyByValue(googleEvents.Key);
+                        var pairedGoogleId = index.GetKeyByValue(lotusEvents.Key);
                         debug += "#10";
                         bool _hasKey;
                         lock (_mainDocs) {
-                            _hasKey = _mainDocs.ContainsKey(garbage);
+                            _hasKey = _mainDocs.ContainsKey(pairedGoogleId);
                         }
                         if (!_hasKey) {
                             debug += "#11";
-                            var calid = index.GetCalendByKey(garbage, true, true);
+                            var calid = index.GetCalendByKey(pairedGoogleId, true, true);
                             BaseCalendarOne cal = _googleCalendars.GetCalById(calid);
                             debug += "#12";
                             // Free/busy-only calendars cannot return event details, so those Notes
                             // docs are dropped from the sync instead of fetched.
                             if (cal != null && cal.AccessLevel == Calendar.Google.Utils.GoogleCalendarHelper.CalendarAccessRole.freeBusyReader)
-                                delUnids.Add(googleEvents.Key);
+                                delUnids.Add(lotusEvents.Key);
                             else {
                                 debug += "#13";
-                                var curEvents = GetDocByMainId(garbage) ?? new GoogleDocOne(calid, garbage);
+                                var curEvents = GetDocByMainId(pairedGoogleId) ?? new GoogleDocOne(calid, pairedGoogleId);
                                 debug += "#14";
-                                var recEvents = index.GetExceptionsByMainId(garbage);
+                                var recEvents = index.GetExceptionsByMainId(pairedGoogleId);
                                 curEvents.AddExceptionIds(recEvents);
                                 lock (_mainDocs) {
-                                    if (!_mainDocs.ContainsKey(garbage))
-                                        _mainDocs.Add(garbage, curEvents);
+                                    if (!_mainDocs.ContainsKey(pairedGoogleId))
+                                        _mainDocs.Add(pairedGoogleId, curEvents);
                                 }
                                 debug += "#15";
                             }
@@ -426,57 +425,56 @@ namespace ValbeRix {
                 }
 
                 debug += "#20";
-                foreach (var curDocIdp in _mainDocs)
+                foreach (var curDocKeyPair in _mainDocs)
                 {
                     debug += "#21";
                     List<KeyValuePair<string, string>> badExceptions = new List<KeyValuePair<string, string>>();
                     if (_parent.IsStopped) throw new CancelException();
-                    bool equalRecurrRule = false;
-                    if (curDocIdp.Value.MainEntry != null && curDocIdp.Value.MainEntry.Entry != null)
+                    bool recurrRuleChanged = false;
+                    if (curDocKeyPair.Value.MainEntry != null && curDocKeyPair.Value.MainEntry.Entry != null)
                     {
                         debug += "#22";
-                        if (_parent.Index.RecurrRules.ContainsKey(curDocIdp.Key))
+                        if (_parent.Index.RecurrRules.ContainsKey(curDocKeyPair.Key))
                         {
                             debug += "#23";
                             BaseDocumentRecurrence googleRule = null;
                             try
                             {
-                                googleRule = new GoogleDocumentRecurrence(null, curDocIdp.Value.MainEntry.Entry);
+                                googleRule = new GoogleDocumentRecurrence(null, curDocKeyPair.Value.MainEntry.Entry);
                             }
                             catch (Exception e)
                             {
-                                _log.WarnFormat(Lang.Log_AslCantParseGoogleEvent, curDocIdp.Key, e.Message);
+                                _log.WarnFormat(Lang.Log_AslCantParseGoogleEvent, curDocKeyPair.Key, e.Message);
                             }
-                            var indexRecurRule = _parent.Index.RecurrRules[curDocIdp.Key];
+                            var indexRecurRule = _parent.Index.RecurrRules[curDocKeyPair.Key];
                             // The flag is set when the stored rule differs from the current Google
-                            // rule, despite its name. It triggers the cancelled-exception check
-                            // below.
+                            // rule. It triggers the cancelled-exception check below.
                             if (googleRule != null && googleRule.ToString() != indexRecurRule && !String.IsNullOrEmpty(indexRecurRule))
-                                equalRecurrRule = true;
+                                recurrRuleChanged = true;
                         }
                     }
                     debug += "#24";
-                    foreach (var exceptiony in curDocIdp.Value.Exceptions) {
+                    foreach (var exception in curDocKeyPair.Value.Exceptions) {
                         debug += "#25";
                         // An exception still without a body after both fetches is dropped from the
                         // doc and from the index.
-                        if (exceptiony.Value.Entry == null)
-                            badExceptions.Add(exceptiony.Key);
+                        if (exception.Value.Entry == null)
+                            badExceptions.Add(exception.Key);
                         else
-                            if (equalRecurrRule && _parent.Index.ExceptionsIds.ContainsKey(curDocIdp.Key)) {
+                            if (recurrRuleChanged && _parent.Index.ExceptionsIds.ContainsKey(curDocKeyPair.Key)) {
                                 debug += "#26";
-                                foreach (var val in _parent.Index.ExceptionsIds[curDocIdp.Key]) {
+                                foreach (var val in _parent.Index.ExceptionsIds[curDocKeyPair.Key]) {
                                     debug += "#27";
-                                    if (val.Key.Key == exceptiony.Key.Key && val.Value.IsCanceled) {
+                                    if (val.Key.Key == exception.Key.Key && val.Value.IsCanceled) {
                                         string id = "";
                                         try {
                                             // Entry.Id may throw or be empty. Either case is
                                             // treated as a missing exception.
-                                            id = exceptiony.Value.Entry.Id;
+                                            id = exception.Value.Entry.Id;
                                         }
                                         catch { }
                                         if (String.IsNullOrEmpty(id)) 
-                                            badExceptions.Add(exceptiony.Key);
+                                            badExceptions.Add(exception.Key);
                                         break;
                                     }
                                 }
@@ -485,8 +483,8 @@ namespace ValbeRix {
                     debug += "#28";
                     foreach (var badException in badExceptions) {
                         debug += "#29";
-                        curDocIdp.Value.DelExceptionById(badException);
-                        _parent.Index.RemoveException(curDocIdp.Key, badException.Value, badException.Key);
+                        curDocKeyPair.Value.DelExceptionById(badException);
+                        _parent.Index.RemoveException(curDocKeyPair.Key, badException.Value, badException.Key);
                     }
                 }
             } catch (Exception e) {
@@ -524,7 +522,7 @@ namespace ValbeRix {
                     if (index.ContainsKey(unprDocIndItem.Key) || _mainDocs.ContainsKey(unprDocIndItem.Key))
                         badEvents.Add(unprDocIndItem.Key);
                     else {
-                        DateTime cur = unprDocIndItem.Value.Key;
+                        DateTime minT = unprDocIndItem.Value.Key;
                         DateTime maxT = unprDocIndItem.Value.Value;
                         var exceps = unprDocsIndex.GetExceptionsByMainId(unprDocIndItem.Key);
                         if (exceps != null)
@@ -535,14 +533,14 @@ namespace ValbeRix {
                                 {
                                     // Example: a series stored as Jan 1 to Jan 31, with a live
                                     // exception moved to Feb 10, is checked as Jan 1 to Feb 10.
-                                    if (item.Value.StartTime < cur)
-                                        cur = item.Value.StartTime;
+                                    if (item.Value.StartTime < minT)
+                                        minT = item.Value.StartTime;
                                     if (item.Value.StartTime > maxT)
                                         maxT = item.Value.StartTime;
                                 }
                             }
                         }
-                        if (_parent.CheckEventDates(cur, maxT)) {
+                        if (_parent.CheckEventDates(minT, maxT)) {
                             string calId = unprDocsIndex.GetCalendByKey(unprDocIndItem.Key, false, true);
                             GoogleDocOne newDoc = GetDocByMainId(unprDocIndItem.Key);
                             if (newDoc == null)
