@@ -27,55 +27,55 @@ namespace ValbeRix
 
         public override void Sync(BaseDocument dest, BaseDocument src)
         {
-            DateTime currMain = 
+            DateTime destLotusFinishSyncT = 
                 _calendars.GetCalById(dest.Calendars.MainCalendarId).SyncTimeLotusFinish; 
 
-            DateTime newMain = 
+            DateTime destGoogleFinishSyncT = 
                 _calendars.GetCalById(dest.Calendars.MainCalendarId).SyncTimeGoogleFinish; 
 
-            DateTime oldChild = 
+            DateTime srcLotusFinishSyncT = 
                 _calendars.GetCalById(src.Calendars.MainCalendarId).SyncTimeLotusFinish; 
 
-            DateTime newChild = 
+            DateTime srcGoogleFinishSyncT = 
                 _calendars.GetCalById(src.Calendars.MainCalendarId).SyncTimeGoogleFinish; 
 
             // Each side's modification time is compared with the matching sync finish time, read
             // from the calendars of the Lotus and the Google document.
-            DateTime oldT, newT;
+            DateTime srcFinishSyncT, destFinishSyncT;
             if (src.DocType == DocType.Lotus)
             {
-                oldT = oldChild;
-                newT = newMain;
+                srcFinishSyncT = srcLotusFinishSyncT;
+                destFinishSyncT = destGoogleFinishSyncT;
             }
             else
             {
-                oldT = newChild;
-                newT = currMain;
+                srcFinishSyncT = srcGoogleFinishSyncT;
+                destFinishSyncT = destLotusFinishSyncT;
             }
 
 
-            BaseDocument endDocChild, endDocMain;
+            BaseDocument destDoc, sourceDoc;
             
             // Direction is reversed only when the source is older than its sync mark and the
             // destination newer than its mark; otherwise the destination wins.
-            if ((src.ModifiedTime < oldT) 
-                && (dest.ModifiedTime > newT))
+            if ((src.ModifiedTime < srcFinishSyncT) 
+                && (dest.ModifiedTime > destFinishSyncT))
             {
                 // A calendar move handled here ends the sync of this pair.
                 if (ChangeGoogleCalendar(dest, src)) return;
 
-                endDocChild = src;
-                endDocMain = dest;
+                destDoc = src;
+                sourceDoc = dest;
 
             }
             else
             {
-                endDocChild = dest;
-                endDocMain = src;
+                destDoc = dest;
+                sourceDoc = src;
             }
 
-            _policy = new BaseUpdatePolicy(endDocChild);
-            base.Sync(endDocChild, endDocMain);
+            _policy = new BaseUpdatePolicy(destDoc);
+            base.Sync(destDoc, sourceDoc);
         }
     }
 }

@@ -30,23 +30,23 @@ namespace ValbeRix
             DateTime srcLotusFinishSyncT = _calendars.GetCalById(src.Calendars.MainCalendarId).SyncTimeLotusFinish;
             DateTime srcGoogleFinishSyncT = _calendars.GetCalById(src.Calendars.MainCalendarId).SyncTimeGoogleFinish;
 
-            DateTime pgrFinishSyncT;
-            DateTime lotsFinishSyncT;
+            DateTime srcFinishSyncT;
+            DateTime destFinishSyncT;
 
             if (src.DocType == DocType.Lotus)
             {
-                pgrFinishSyncT = srcLotusFinishSyncT;
-                lotsFinishSyncT = destGoogleFinishSyncT;
+                srcFinishSyncT = srcLotusFinishSyncT;
+                destFinishSyncT = destGoogleFinishSyncT;
             }
             else
             {
-                pgrFinishSyncT = srcGoogleFinishSyncT;
-                lotsFinishSyncT = destLotusFinishSyncT;
+                srcFinishSyncT = srcGoogleFinishSyncT;
+                destFinishSyncT = destLotusFinishSyncT;
 
             }
 
-            if (dest.ModifiedTime < lotsFinishSyncT
-                && src.ModifiedTime > pgrFinishSyncT)
+            if (dest.ModifiedTime < destFinishSyncT
+                && src.ModifiedTime > srcFinishSyncT)
             {
                 sourceDoc = src;
                 destDoc = dest;
