@@ -360,10 +360,10 @@ namespace ValbeRix
                 }
                 else
                 {
-                    var timeZone = TimeZoneHelper.ConvertZone(_timeStart, _mainDoc.EventTimeZone, null, false, "Start");
-                    _currEntry.Start = GoogleCalendarHelper.SetEventTime(_currEntry.Start, timeZone, acceptor.AllDay, _mainDoc.EventTimeZone);
-                    timeZone = TimeZoneHelper.ConvertZone(_timeEnd, _mainDoc.EventTimeZone, null, false, "End");
-                    _currEntry.End = GoogleCalendarHelper.SetEventTime(_currEntry.End, timeZone, acceptor.AllDay, _mainDoc.EventTimeZone);
+                    var localTime = TimeZoneHelper.ConvertZone(_timeStart, _mainDoc.EventTimeZone, null, false, "Start");
+                    _currEntry.Start = GoogleCalendarHelper.SetEventTime(_currEntry.Start, localTime, acceptor.AllDay, _mainDoc.EventTimeZone);
+                    localTime = TimeZoneHelper.ConvertZone(_timeEnd, _mainDoc.EventTimeZone, null, false, "End");
+                    _currEntry.End = GoogleCalendarHelper.SetEventTime(_currEntry.End, localTime, acceptor.AllDay, _mainDoc.EventTimeZone);
                 }
                 
             }
@@ -400,37 +400,37 @@ namespace ValbeRix
                 if (!_currEntry.Start.DateTime.HasValue) allDay = true;
                 if (acceptor.CustomDates.Count <= 0)
                 {
-                    var feelBuild = new StringBuilder();
-                    feelBuild.Append("RRULE:FREQ=");
+                    var ruleBuild = new StringBuilder();
+                    ruleBuild.Append("RRULE:FREQ=");
                     switch (acceptor.Unit)
                     {
                         case RepeatUnit.Day: 
-                            feelBuild.Append("DAILY"); break;
+                            ruleBuild.Append("DAILY"); break;
                         // A custom repeat without custom dates is written as a daily rule. Its
                         // occurrences then line up with the day offsets used in the child-domain
                         // visitor.
                         case RepeatUnit.Custom: 
-                            feelBuild.Append("DAILY"); break;
+                            ruleBuild.Append("DAILY"); break;
                         case RepeatUnit.Week:
-                            feelBuild.Append("WEEKLY;BYDAY=");
+                            ruleBuild.Append("WEEKLY;BYDAY=");
                             for (var i = 0; i < acceptor.WeeksDays.Count; i++)
                             {
-                                feelBuild.Append(GetWeekDayName(acceptor.WeeksDays[i].DayOfWeek));
-                                if (i < acceptor.WeeksDays.Count - 1) feelBuild.Append(",");
+                                ruleBuild.Append(GetWeekDayName(acceptor.WeeksDays[i].DayOfWeek));
+                                if (i < acceptor.WeeksDays.Count - 1) ruleBuild.Append(",");
                             }
                             break;
                         case RepeatUnit.Month:
-                            feelBuild.Append("MONTHLY");
+                            ruleBuild.Append("MONTHLY");
                             if(acceptor.WeeksDays.Count > 0)
                             {
-                                feelBuild.Append(";BYDAY=");
+                                ruleBuild.Append(";BYDAY=");
                                 for (var i = 0; i < acceptor.WeeksDays.Count; i++)
                                 {
                                     // The week number is put before the day code, e.g. 2 and
                                     // Tuesday give "2TU" for the second Tuesday of the month.
-                                    feelBuild.Append(acceptor.WeeksDays[i].WeekNumber.ToString());
-                                    feelBuild.Append(GetWeekDayName(acceptor.WeeksDays[i].DayOfWeek));
-                                    if (i < acceptor.WeeksDays.Count - 1) feelBuild.Append(",");
+                                    ruleBuild.Append(acceptor.WeeksDays[i].WeekNumber.ToString());
+                                    ruleBuild.Append(GetWeekDayName(acceptor.WeeksDays[i].DayOfWeek));
+                                    if (i < acceptor.WeeksDays.Count - 1) ruleBuild.Append(",");
                                 }
                             }
                             else
@@ -438,33 +438,33 @@ namespace ValbeRix
                                 // With no week days set, the days of the month are listed, e.g.
                                 // "BYMONTHDAY=1,15". An empty list leaves "BYMONTHDAY=" with no
                                 // values.
-                                feelBuild.Append(";BYMONTHDAY=");
+                                ruleBuild.Append(";BYMONTHDAY=");
                                 for (var i = 0; i < acceptor.DaysOfMonth.Count; i++)
                                 {
-                                    feelBuild.Append(acceptor.DaysOfMonth[i].ToString());
-                                    if (i < acceptor.DaysOfMonth.Count - 1) feelBuild.Append(",");
+                                    ruleBuild.Append(acceptor.DaysOfMonth[i].ToString());
+                                    if (i < acceptor.DaysOfMonth.Count - 1) ruleBuild.Append(",");
                                 }
                             }
                             break;
                         case RepeatUnit.Year: 
-                            feelBuild.Append("YEARLY");  break;
+                            ruleBuild.Append("YEARLY");  break;
                     }
-                    feelBuild.Append(";INTERVAL="); feelBuild.Append(acceptor.Interval.ToString());
+                    ruleBuild.Append(";INTERVAL="); ruleBuild.Append(acceptor.Interval.ToString());
                     // DateTime.MinValue means no end date, so no UNTIL is written.
                     if (acceptor.UntilTime != DateTime.MinValue)
                     {
-                        feelBuild.Append(";UNTIL=");
+                        ruleBuild.Append(";UNTIL=");
                         // UNTIL follows the form of the start: a plain date for all-day events, or
                         // a UTC time with a Z suffix for timed ones.
-                        if (allDay) feelBuild.Append(acceptor.UntilTime.ToString("yyyyMMdd"));
+                        if (allDay) ruleBuild.Append(acceptor.UntilTime.ToString("yyyyMMdd"));
                         else
                         {
-                            var gMt = TimeZoneHelper.ConvertZone(
+                            var untilUtc = TimeZoneHelper.ConvertZone(
                                 acceptor.UntilTime, acceptor.RecurTimeZone, "UTC", false, "Until");
-                            feelBuild.Append(gMt.ToString("yyyyMMdd'T'HHmmss'Z'"));
+                            ruleBuild.Append(untilUtc.ToString("yyyyMMdd'T'HHmmss'Z'"));
                         }
                     }
-                    recurrence.Add(feelBuild.ToString());
+                    recurrence.Add(ruleBuild.ToString());
                 }
                 else
                 {
@@ -480,13 +480,13 @@ namespace ValbeRix
                     }
                     else
                     {
-                        var strBuild = new List<string>();
+                        var dateTexts = new List<string>();
                         foreach(var date in acceptor.CustomDates)
                         {
                             var gDate = allDay ? date.Key.ToString("yyyyMMdd") : date.Key.ToString("yyyyMMdd'T'HHmmss");
-                            strBuild.Add(gDate);
+                            dateTexts.Add(gDate);
                         }
-                        recurrence.Add(string.Format("RDATE;{0}:{1}", allDay ? "VALUE=DATE" : "TZID=" + _mainDoc.EventTimeZone, string.Join(",", strBuild.ToArray())));
+                        recurrence.Add(string.Format("RDATE;{0}:{1}", allDay ? "VALUE=DATE" : "TZID=" + _mainDoc.EventTimeZone, string.Join(",", dateTexts.ToArray())));
                     }
                 }
                 _currEntry.Recurrence = recurrence;
@@ -536,10 +536,10 @@ namespace ValbeRix
             // An empty override list is set to null, and default reminders are used only when
             // there are no overrides.
             if (_currEntry.Reminders == null) return;
-            var empty = _currEntry.Reminders;
-            if(empty.Overrides != null && !(empty.Overrides.Count > 0))
-                empty.Overrides = null;
-            empty.UseDefault = !(empty.Overrides != null);
+            var reminders = _currEntry.Reminders;
+            if(reminders.Overrides != null && !(reminders.Overrides.Count > 0))
+                reminders.Overrides = null;
+            reminders.UseDefault = !(reminders.Overrides != null);
         }
 
         public override void Visit(BaseDocumentNotification acceptor)
@@ -566,7 +566,7 @@ namespace ValbeRix
                 }
             if (acceptor.Minutes >= 0)
             {
-                var prevMin = acceptor.Minutes;
+                var minutes = acceptor.Minutes;
                 if (_currEntry.Reminders.Overrides == null)
                     _currEntry.Reminders.Overrides = new List<EventReminder>();
                 EventReminder popup;
@@ -577,8 +577,8 @@ namespace ValbeRix
                     // zero, e.g. 720 becomes 360 and 120 becomes 0.
                     if(doc != null && doc.Times != null && doc.Times.AllDay)
                     {
-                        prevMin -= (int) new TimeSpan(6, 0, 0).TotalMinutes;
-                        if (prevMin <= 0) prevMin = 0;
+                        minutes -= (int) new TimeSpan(6, 0, 0).TotalMinutes;
+                        if (minutes <= 0) minutes = 0;
                     }
                 }
                 if (!(popupNots.Count > 0))
@@ -592,7 +592,7 @@ namespace ValbeRix
                     _currEntry.Reminders.Overrides.Add(popup);
                 }else
                     popup = popupNots[0];
-                popup.Minutes = prevMin;
+                popup.Minutes = minutes;
                 // An SMS reminder is added only when none exists yet, with the same minutes as the
                 // popup. An existing SMS reminder keeps its minutes.
                 if (_settings.UseSms && !(smsNots.Count > 0))
@@ -603,7 +603,7 @@ namespace ValbeRix
                                 {
                                     Method =
                                         GoogleHelper.GetEnumAttribute(GoogleCalendarHelper.EventReminderMethod.sms),
-                                    Minutes = prevMin
+                                    Minutes = minutes
                                 });
                 }
             }
