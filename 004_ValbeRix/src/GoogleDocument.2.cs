@@ -181,13 +181,13 @@ namespace ValbeRix
                 if (startTime.TimeOfDay == times.StartTime.TimeOfDay)
                     return startTime;//startTime is OK
 
-                var test1 = TimeZoneHelper.ConvertZone(startTime, null, eventTimeZone, false, timeDescr + " 1");
-                if (test1.TimeOfDay == times.StartTime.TimeOfDay)
+                var fromLocal = TimeZoneHelper.ConvertZone(startTime, null, eventTimeZone, false, timeDescr + " 1");
+                if (fromLocal.TimeOfDay == times.StartTime.TimeOfDay)
                     return startTime;//startTime is OK
 
-                var test2 = TimeZoneHelper.ConvertZone(startTime, "UTC", eventTimeZone, false, timeDescr + " 2");
+                var fromUtc = TimeZoneHelper.ConvertZone(startTime, "UTC", eventTimeZone, false, timeDescr + " 2");
                 DateTime fixedStartTime = DateTime.MinValue;
-                if (test2.TimeOfDay == times.StartTime.TimeOfDay)
+                if (fromUtc.TimeOfDay == times.StartTime.TimeOfDay)
                 {
                     fixedStartTime = TimeZoneHelper.ConvertZone(startTime, "UTC", null, false, timeDescr + " 3");
                     return fixedStartTime;//fixedStartTime is OK
@@ -200,10 +200,10 @@ namespace ValbeRix
         private static bool CompareTimes(string tz1, DateTime dt1, string tz2, DateTime dt2)
         {
             
-            DateTime test1 = TimeZoneHelper.ConvertZone(dt1, tz1, "UTC", false, "1");
-            DateTime test2 = TimeZoneHelper.ConvertZone(dt2, tz2, "UTC", false, "2");
+            DateTime utc1 = TimeZoneHelper.ConvertZone(dt1, tz1, "UTC", false, "1");
+            DateTime utc2 = TimeZoneHelper.ConvertZone(dt2, tz2, "UTC", false, "2");
 
-            return (test1.TimeOfDay == test2.TimeOfDay);
+            return (utc1.TimeOfDay == utc2.TimeOfDay);
         }
 
 
