@@ -32,13 +32,13 @@ namespace ValbeRix
             // uses the attendee item names; one without it uses the mail-style
             // SendTo/CopyTo/BlindCopyTo names. The same flag later decides whether the Enter*
             // items are written too.
-            var algin = _doc.HasItem("PostedDate");
+            var hasPostedDate = _doc.HasItem("PostedDate");
 
             // Index i in fldsNames matches index i in inetFldsNames, so required, optional and FYI
             // attendees each pair with their internet address item. Keep both arrays in the same
             // order.
-            var fldsNames = algin ? new[] { "RequiredAttendees", "OptionalAttendees", "FYIAttendees" } : new[] { "SendTo", "CopyTo", "BlindCopyTo" };
-            var inetFldsNames = algin ? new[] { "INetRequiredNames", "INetOptionalNames", "INetFYINames" } : new[] { "InetSendTo", "InetCopyTo", "InetBlindCopyTo" };
+            var fldsNames = hasPostedDate ? new[] { "RequiredAttendees", "OptionalAttendees", "FYIAttendees" } : new[] { "SendTo", "CopyTo", "BlindCopyTo" };
+            var inetFldsNames = hasPostedDate ? new[] { "INetRequiredNames", "INetOptionalNames", "INetFYINames" } : new[] { "InetSendTo", "InetCopyTo", "InetBlindCopyTo" };
 
             var lists = new Dictionary<string, Dictionary<string, BaseParticipant>>(); // key - fld, val - users
             var parts = new Dictionary<string, KeyValuePair<string, string>>(); // key - email, val - lists
@@ -221,11 +221,11 @@ namespace ValbeRix
 
                     if (doc != null)
                     {
-                        var oldNode = LotusHelper.GetItemValue<string>(doc, "NoticeType", false);
+                        var oldNoticeType = LotusHelper.GetItemValue<string>(doc, "NoticeType", false);
                         // The existing reply is kept unless the user's state is Declined, Accepted
                         // or Tentative. A decline does not overwrite a "C" or "R" that is already
                         // there. A missing item counts as "A".
-                        var noticeType = oldNode == null || oldNode.Count < 1 ? "A" : oldNode[0];
+                        var noticeType = oldNoticeType == null || oldNoticeType.Count < 1 ? "A" : oldNoticeType[0];
                         if (gu.Value.NoticeType == NoticeType.Declined && noticeType != "C" && noticeType != "R")
                             noticeType = "R";
                         else if (gu.Value.NoticeType == NoticeType.Accepted)
@@ -296,13 +296,13 @@ namespace ValbeRix
                 if (outVals.ContainsKey(fld) && outVals[fld].Count > 0)
                 {
                     ReplaceEmails(_doc, fld, outVals[fld].ToArray());
-                    if (!algin)
+                    if (!hasPostedDate)
                         _doc.ReplaceItemValue("Enter" + fld, outVals[fld].ToArray());
                 }
                 else    
                 {
                     _doc.RemoveItem(fld);
-                    if (!algin)
+                    if (!hasPostedDate)
                         _doc.RemoveItem("Enter" + fld);
                 }
             }
@@ -557,7 +557,7 @@ namespace ValbeRix
 
             DateTime startTime, endTime;
             string appType;
-            bool appTypeNotAllDay;
+            bool appTypeAllDay;
             BaseDocument parent;
             bool hasAttendees;
             bool hasPeriod;
@@ -585,7 +585,7 @@ namespace ValbeRix
             appType = LotusHelper.GetItemValue(_doc, "AppointmentType").ToString();
             // Read before the type is changed below. Types "1" and "2" count as all-day, so a
             // mismatch with acceptor.AllDay starts the type switch.
-            appTypeNotAllDay = appType == "1" || appType == "2";
+            appTypeAllDay = appType == "1" || appType == "2";
 
             parent = acceptor.Parent as BaseDocument;
 
@@ -608,11 +608,11 @@ namespace ValbeRix
             // $IconSwitcher, OrgTable and _ViewIcon under the suffix of the side being left. It
             // then restores the values saved for the target side when there are any, so switching
             // back returns the earlier values.
-            if (appTypeNotAllDay != acceptor.AllDay || appType == "")
+            if (appTypeAllDay != acceptor.AllDay || appType == "")
             {
                 // not all day
-                var appPrevNotAll = "_prevNotAll";
-                var appPrevAll = "_prevAll";
+                var restoreSuffix = "_prevNotAll";
+                var saveSuffix = "_prevAll";
 
                 // Because of operator precedence, "0" + "" is only the false branch, so the result
                 // is "3" or "0".
@@ -623,8 +623,8 @@ namespace ValbeRix
                 
                 if (acceptor.AllDay) // all day
                 {
-                    appPrevNotAll = "_prevAll";
-                    appPrevAll = "_prevNotAll";
+                    restoreSuffix = "_prevAll";
+                    saveSuffix = "_prevNotAll";
                     
                     // A yearly all-day event becomes type "1" with the Anniversary icon. Any other
                     // all-day event becomes type "2", AllDayEvent.
@@ -653,12 +653,12 @@ namespace ValbeRix
                 
                 if (!_isNewDoc)
                 {
-                    prevApp = LotusHelper.GetItemValue(_doc, "AppointmentType" + appPrevNotAll).ToString();
+                    prevApp = LotusHelper.GetItemValue(_doc, "AppointmentType" + restoreSuffix).ToString();
                     
                     if (prevApp != "")
                         realApp = prevApp;
                     
-                    LotusHelper.ReplaceItemValue(_doc, "AppointmentType" + appPrevAll, LotusHelper.GetItemValue(_doc, "AppointmentType"));
+                    LotusHelper.ReplaceItemValue(_doc, "AppointmentType" + saveSuffix, LotusHelper.GetItemValue(_doc, "AppointmentType"));
                 }
 
                 LotusHelper.ReplaceItemValue(_doc, "AppointmentType", realApp);
@@ -671,33 +671,33 @@ namespace ValbeRix
                 
                 if (!_isNewDoc)
                 {
-                    prevApp = LotusHelper.GetItemValue(_doc, "$IconSwitcher" + appPrevNotAll).ToString();
+                    prevApp = LotusHelper.GetItemValue(_doc, "$IconSwitcher" + restoreSuffix).ToString();
                     if (prevApp != "")
                         iconMeeting = prevApp;
 
-                    LotusHelper.ReplaceItemValue(_doc, "$IconSwitcher" + appPrevAll, LotusHelper.GetItemValue(_doc, "$IconSwitcher"));
+                    LotusHelper.ReplaceItemValue(_doc, "$IconSwitcher" + saveSuffix, LotusHelper.GetItemValue(_doc, "$IconSwitcher"));
                 }
 
                 LotusHelper.ReplaceItemValue(_doc, "$IconSwitcher", iconMeeting);
                 
                 if (!_isNewDoc)
                 {
-                    prevApp = LotusHelper.GetItemValue(_doc, "OrgTable" + appPrevNotAll).ToString();
+                    prevApp = LotusHelper.GetItemValue(_doc, "OrgTable" + restoreSuffix).ToString();
                     if (prevApp != "")
                         orgMeeting = prevApp;
 
-                    LotusHelper.ReplaceItemValue(_doc, "OrgTable" + appPrevAll, LotusHelper.GetItemValue(_doc, "OrgTable"));
+                    LotusHelper.ReplaceItemValue(_doc, "OrgTable" + saveSuffix, LotusHelper.GetItemValue(_doc, "OrgTable"));
                 }
 
                 LotusHelper.ReplaceItemValue(_doc, "OrgTable", orgMeeting);
                 
                 if (!_isNewDoc)
                 {
-                    prevApp = LotusHelper.GetItemValue(_doc, "_ViewIcon" + appPrevNotAll).ToString();
+                    prevApp = LotusHelper.GetItemValue(_doc, "_ViewIcon" + restoreSuffix).ToString();
                     if (prevApp != "")
                         viewMeeting = Convert.ToInt16(prevApp);
 
-                    LotusHelper.ReplaceItemValue(_doc, "_ViewIcon" + appPrevAll, LotusHelper.GetItemValue(_doc, "_ViewIcon"));
+                    LotusHelper.ReplaceItemValue(_doc, "_ViewIcon" + saveSuffix, LotusHelper.GetItemValue(_doc, "_ViewIcon"));
                 }
 
                 LotusHelper.ReplaceItemValue(_doc, "_ViewIcon", viewMeeting);
