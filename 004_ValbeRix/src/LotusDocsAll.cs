@@ -275,16 +275,16 @@ namespace ValbeRix {
             Dictionary<String, LotusDocOne> newMainDocs = new Dictionary<String, LotusDocOne>();
             foreach (KeyValuePair<String, LotusDocOne> kv in _mainDocs) {
                 if (_parent.IsStopped) throw new CancelException();
-                bool allCanceled = false;
+                bool hasCalendarDateTime = false;
                 // An event is kept when its main doc or any response has CalendarDateTime. Events
                 // with none of them go to InvalidMainUnids for deletion.
-                if (kv.Value.MainDoc != null && kv.Value.MainDoc.HasItem("CalendarDateTime")) allCanceled = true;
+                if (kv.Value.MainDoc != null && kv.Value.MainDoc.HasItem("CalendarDateTime")) hasCalendarDateTime = true;
                 if (kv.Value.ChildsList != null) {
                     foreach (NotesDocument cdoc in kv.Value.ChildsList) {
-                        if (cdoc.HasItem("CalendarDateTime")) allCanceled = true;
+                        if (cdoc.HasItem("CalendarDateTime")) hasCalendarDateTime = true;
                     }
                 }
-                if (allCanceled) {
+                if (hasCalendarDateTime) {
                     // Kept events are still dropped when their unid is among the fixed yearly
                     // events, but they are not marked invalid.
                     if (!_parent._fixedYearlyEvents.ContainsValue(kv.Key)) newMainDocs.Add(kv.Key, kv.Value);

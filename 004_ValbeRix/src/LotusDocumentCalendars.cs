@@ -26,13 +26,13 @@ namespace ValbeRix
 
 			foreach (string fieldName in fieldsList)
 			{
-				var urlsArray = LotusHelper.GetItemValueArr(child, fieldName);
-				foreach (string url in  urlsArray)
+				var calNames = LotusHelper.GetItemValueArr(child, fieldName);
+				foreach (string calName in  calNames)
 				{
-					if (string.IsNullOrEmpty(url)) continue;
+					if (string.IsNullOrEmpty(calName)) continue;
 					// The first non-empty value that matches a known calendar wins, and both loops
 					// stop there.
-					calOne = googleCalendars.ConatainsCalendarName(url);
+					calOne = googleCalendars.ConatainsCalendarName(calName);
 					if (calOne != null)
 					{
 						break;

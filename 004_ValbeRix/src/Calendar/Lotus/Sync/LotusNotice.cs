@@ -98,10 +98,10 @@ namespace ValbeRix.Calendar.Lotus.Sync
                 // busy priority "2" is reported as Tentative.
                 if (isDbOwner)
                 {
-                    var value1 = LotusHelper.GetItemValue<string>(doc, "BookFreeTime", false);
-                    var value2 = LotusHelper.GetItemValue<string>(doc, "$BusyPriority", false);
-                    if (value1 != null && value1.Count >= 1 && value1[0] == "1" &&
-                        value2 != null && value2.Count >= 1 && value2[0] == "2")
+                    var bookFreeTime = LotusHelper.GetItemValue<string>(doc, "BookFreeTime", false);
+                    var busyPriority = LotusHelper.GetItemValue<string>(doc, "$BusyPriority", false);
+                    if (bookFreeTime != null && bookFreeTime.Count >= 1 && bookFreeTime[0] == "1" &&
+                        busyPriority != null && busyPriority.Count >= 1 && busyPriority[0] == "2")
                         res = NoticeType.Tentative;
                     else
                         res = NoticeType.Accepted;
