@@ -363,9 +363,9 @@ namespace ValbeRix
             {
                 case 0: return "No";
                 case 1: return "Depositor";
-                case 2: return "Reader";
-                case 3: return "Author";
-                case 4: return "Editor";
+                case AccessReader: return "Reader";
+                case AccessAuthor: return "Author";
+                case AccessEditor: return "Editor";
                 case 5: return "Designer";
                 case 6: return "Manager";
                 default: return level.ToString(CultureInfo.InvariantCulture);
