@@ -218,14 +218,13 @@ namespace ValbeRix
                     }
             foreach (var domainException in childOneDomainsException)
             {
-                // The exception's own times for that instance are used. The casts assume that
-                // added and updated dates always have times here.
+                // The exception's own times for that instance are used.
                 var timesException = domainException.Value.ChildTimes.GetDateByInstance(domainException.Key);
                 var date = new KeyValuePair<DateTime, string>(domainException.Key, domainException.Value.Calendars.MainCalendarId);
                 if (added.Contains(date))
                     addRem.SyncGoogleException(_mainDoc, null, domainException.Value,
                                           domainException.Value.Calendars.MainCalendarId,
-                                          domainException.Key, (DateTime)timesException.Key, (DateTime)timesException.Value);
+                                          domainException.Key, timesException.Key, timesException.Value);
                 else if (updated.Contains(date))
                 {
                     // Updated dates always come from childOneDomainsPrev with a sub domain under
@@ -234,7 +233,7 @@ namespace ValbeRix
                         SubDomains[domainException.Value.Calendars.MainCalendarId].GetTiedDocByInstDate(domainException.Key).TiedObject;
                     addRem.SyncGoogleException(_mainDoc, entryPrev, domainException.Value,
                                           domainException.Value.Calendars.MainCalendarId,
-                                          domainException.Key, (DateTime)timesException.Key, (DateTime)timesException.Value);
+                                          domainException.Key, timesException.Key, timesException.Value);
                 }
             }
             // Any date already handled in one of the four lists is skipped below. Each remaining

@@ -62,7 +62,7 @@ namespace ValbeRix
                 // Only dates read from the main document are converted into the event time zone.
                 // Dates taken from children are used as they are.
                 if (repeatDates != null)
-                    repeatDates = TimeZoneHelper.ConvertZoneList(repeatDates, (string)null, eventTimeZone, true, "repeatDates");
+                    repeatDates = TimeZoneHelper.ConvertZoneList(repeatDates, null, eventTimeZone, true, "repeatDates");
                 else
                 {// если в основном документе не указаны даты повторения - берем их из дочернего
                     // When several children have instance dates, the last one wins.
