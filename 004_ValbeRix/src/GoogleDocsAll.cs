@@ -122,9 +122,7 @@ namespace ValbeRix {
         private GoogleDocOne GetDocByMainId(String mainID) {
             lock (_mainDocs) {
                 foreach (KeyValuePair<string, GoogleDocOne> keyValuePair in _mainDocs) {
-                    var id = keyValuePair.Key;
-                    var doc = keyValuePair.Value;
-                    if (id == mainID) return doc;
+                    if (keyValuePair.Key == mainID) return keyValuePair.Value;
                 }
             }
             return null;
@@ -264,8 +262,7 @@ namespace ValbeRix {
                                 debug += "#13";
                                 var curEvents = GetDocByMainId(pairedGoogleId) ?? new GoogleDocOne(calid, pairedGoogleId);
                                 debug += "#14";
-                                var recEvents = index.GetExceptionsByMainId(pairedGoogleId);
-                                curEvents.AddExceptionIds(recEvents);
+                                curEvents.AddExceptionIds(index.GetExceptionsByMainId(pairedGoogleId));
                                 lock (_mainDocs) {
                                     if (!_mainDocs.ContainsKey(pairedGoogleId))
                                         _mainDocs.Add(pairedGoogleId, curEvents);
@@ -302,8 +299,7 @@ namespace ValbeRix {
                     string key = keyValuePair.Key;
                     GoogleDocOne curDoc = keyValuePair.Value;
                     if (index.ContainsKey(key)) {
-                        Dictionary<KeyValuePair<string, string>, IndexException> indexEx = index.GetExceptionsByMainId(key);
-                        curDoc.AddExceptionIds(indexEx);
+                        curDoc.AddExceptionIds(index.GetExceptionsByMainId(key));
                     }
                 }
             }
@@ -545,8 +541,7 @@ namespace ValbeRix {
                             GoogleDocOne newDoc = GetDocByMainId(unprDocIndItem.Key);
                             if (newDoc == null)
                                 newDoc = new GoogleDocOne(calId, unprDocIndItem.Key);
-                            var exceptions = unprDocsIndex.GetExceptionsByMainId(unprDocIndItem.Key);
-                            newDoc.AddExceptionIds(exceptions);
+                            newDoc.AddExceptionIds(unprDocsIndex.GetExceptionsByMainId(unprDocIndItem.Key));
 
                             if (!_mainDocs.ContainsKey(unprDocIndItem.Key))
                                 _mainDocs.Add(unprDocIndItem.Key, newDoc);

@@ -59,13 +59,11 @@ namespace ValbeRix.Domino
         {
             if (null != _it8)
             {
-                NotesEmbeddedObject emboj = new NotesEmbeddedObject(((Domino8.NotesRichTextItem)_it8).EmbedObject(isAttach ? Domino8.EMBED_TYPE.EMBED_ATTACHMENT : Domino8.EMBED_TYPE.EMBED_OBJECT, className, fileName, dispName));
-                return emboj;
+                return new NotesEmbeddedObject(((Domino8.NotesRichTextItem)_it8).EmbedObject(isAttach ? Domino8.EMBED_TYPE.EMBED_ATTACHMENT : Domino8.EMBED_TYPE.EMBED_OBJECT, className, fileName, dispName));
             }
             else if (null != _it6)
             {
-                NotesEmbeddedObject emboj = new NotesEmbeddedObject(((Domino6.NotesRichTextItem)_it6).EmbedObject(isAttach ? Domino6.EMBED_TYPE.EMBED_ATTACHMENT : Domino6.EMBED_TYPE.EMBED_OBJECT, className, fileName, dispName));
-                return emboj;
+                return new NotesEmbeddedObject(((Domino6.NotesRichTextItem)_it6).EmbedObject(isAttach ? Domino6.EMBED_TYPE.EMBED_ATTACHMENT : Domino6.EMBED_TYPE.EMBED_OBJECT, className, fileName, dispName));
             }
             else
                 throw new ArgumentNullException();
