@@ -41,11 +41,6 @@ namespace ValbeRix
         /// </summary>
         public bool IsStopped { get; private set; }
 
-        public bool byt
-        {
-            get { return IsStopped; }
-        }
-
         public void Stop()
         {
             IsStopped = true;

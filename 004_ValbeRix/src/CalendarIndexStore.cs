@@ -49,7 +49,7 @@ namespace ValbeRix
                         {
                             using (NotesItem item = doc.GetFirstItem(textItem))
                             using (var reader = new ItemReader(item))
-                                text = reader.apm();
+                                text = reader.ReadText();
                         }
                         if (!string.IsNullOrEmpty(text))
                             fromNotes = XElement.Parse(text);

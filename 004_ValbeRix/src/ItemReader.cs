@@ -21,7 +21,7 @@ namespace ValbeRix
         /// <summary>
         /// The item's text.
         /// </summary>
-        public string apm()
+        public string ReadText()
         {
             if (null == _item)
                 throw new ObjectDisposedException("ItemReader");

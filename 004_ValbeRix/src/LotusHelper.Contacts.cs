@@ -39,7 +39,7 @@ namespace ValbeRix
         /// Saves a document the sync keeps for itself (the contacts index profile document). The
         /// index argument is not used by this caller (it passes null).
         /// </summary>
-        internal static void cou(NotesDocument doc, bool force, BaseIndex index)
+        internal static void SaveIndexDoc(NotesDocument doc, bool force, BaseIndex index)
         {
             doc.Save(force, false, true);
         }
@@ -61,7 +61,7 @@ namespace ValbeRix
         /// The value SaveGoogleIdToLotus stored in the item (GoogleId or GoogleIdNoid) for the
         /// settings' Google account; "" when there is none.
         /// </summary>
-        internal static string cpr(Settings settings, NotesDocument doc, string item)
+        internal static string GetGoogleIdFromLotus(Settings settings, NotesDocument doc, string item)
         {
             string prefix = settings.GoogleAccount + AccountSeparator;
             List<string> values = GetItemValue<string>(doc, item, false);

@@ -14,7 +14,7 @@ namespace ValbeRix
         /// <summary>
         /// True when both times are the same to the second.
         /// </summary>
-        public static bool ajb(DateTime a, DateTime b)
+        public static bool SameToTheSecond(DateTime a, DateTime b)
         {
             return Math.Abs((a - b).TotalSeconds) < 1.0;
         }
@@ -22,11 +22,6 @@ namespace ValbeRix
         /// <summary>
         /// A hash of the text that can stand in a file name.
         /// </summary>
-        public static string czg(string text, bool upperCase)
-        {
-            return GetHashStr(text, upperCase);
-        }
-
         public static string GetHashStr(string text, bool upperCase)
         {
             return new MD5Tmp.MD5 { Value = text ?? "" }.FingerPrint(upperCase);

@@ -409,7 +409,7 @@ namespace ValbeRix.Contacs
             // third failure the raw response is logged and the exception is rethrown.
             for (var attempt = 0; attempt < 3; attempt++)
             {
-                if (_main.byt)
+                if (_main.IsStopped)
                 {
                     throw new CancelException();
                 }
@@ -456,10 +456,10 @@ namespace ValbeRix.Contacs
                     // A contact counts as changed in either of two cases. The first is when it was
                     // updated more than 1 second after the last recorded end. The second is when
                     // it falls inside the window and its time differs from the one stored for this
-                    // contact, using the ajb comparison. For example, with end 10:00:00, an update
+                    // contact, using the SameToTheSecond comparison. For example, with end 10:00:00, an update
                     // at 10:00:01 counts as changed only through the per-contact check, while one
                     // at 10:00:02 always counts.
-                    if (item.Updated > googleSyncEnd.AddSeconds(1.0) || (item.Updated >= googleSyncStart && !StringUtils.ajb(item.Updated, lastSyncTime)))
+                    if (item.Updated > googleSyncEnd.AddSeconds(1.0) || (item.Updated >= googleSyncStart && !StringUtils.SameToTheSecond(item.Updated, lastSyncTime)))
                     {
                         AddUnprocessedContact(item);
                     }
@@ -628,7 +628,7 @@ namespace ValbeRix.Contacs
                             {
                                 modifiedTime = notesDocument.LastModified;
                             }
-                            if (modifiedTime > syncEnd.AddSeconds(1.0) || (modifiedTime >= syncStart && !StringUtils.ajb(modifiedTime, lastSyncTime)))
+                            if (modifiedTime > syncEnd.AddSeconds(1.0) || (modifiedTime >= syncStart && !StringUtils.SameToTheSecond(modifiedTime, lastSyncTime)))
                             {
                                 debugger += "Changed. ";
                                 changed.Add(new KeyValuePair<NotesDocument, string>(notesDocument, LotusGroupsEngine.LocalContDb.Key.ReplicaID));
@@ -872,8 +872,8 @@ namespace ValbeRix.Contacs
                 var googleIds = LotusHelper.GetItemValue<string>(document, "GoogleId", false) ?? new List<string>();
                 if (googleIds.Count > 0 && googleIds[0] == document.UniversalID)
                 {
-                    var storedSelfUri = LotusHelper.cpr(this._settings, document, "GoogleIdNoid");
-                    var storedGoogleId = LotusHelper.cpr(this._settings, document, "GoogleId");
+                    var storedSelfUri = LotusHelper.GetGoogleIdFromLotus(this._settings, document, "GoogleIdNoid");
+                    var storedGoogleId = LotusHelper.GetGoogleIdFromLotus(this._settings, document, "GoogleId");
                     if (!string.IsNullOrEmpty(storedSelfUri) && !string.IsNullOrEmpty(storedGoogleId))
                     {
                         var contact = this._batch.GetContact(storedGoogleId);

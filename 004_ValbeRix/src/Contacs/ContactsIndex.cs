@@ -384,7 +384,7 @@ namespace ValbeRix.Contacs
                      var tempObject = new ItemReader(item);
                      try
                      {
-                        indexAsXml = tempObject.apm();
+                        indexAsXml = tempObject.ReadText();
                      }
                      finally
                      {
@@ -775,7 +775,7 @@ namespace ValbeRix.Contacs
 
                idx.ReplaceItemValue(Names.TrialStartedAtLNContacts, settings.TrialStartedAtLNContacts);
 
-               LotusHelper.cou(idx, true, null);
+               LotusHelper.SaveIndexDoc(idx, true, null);
             }
             finally
             {
@@ -869,7 +869,7 @@ namespace ValbeRix.Contacs
       {
          // The file name depends on the Google account and the database, so each pairing gets its
          // own cache file.
-         return Path.Combine(Settings.GetDataFolder(), Names.ContactsIndexFile + StringUtils.czg(settings.GoogleAccount + db.ReplicaID, true) + Names.ContactsIndexFileExt);
+         return Path.Combine(Settings.GetDataFolder(), Names.ContactsIndexFile + StringUtils.GetHashStr(settings.GoogleAccount + db.ReplicaID, true) + Names.ContactsIndexFileExt);
       }
 
       /// <summary>

@@ -392,7 +392,7 @@ namespace ValbeRix.Tasks
                 if (idx.HasItem(IndexText))
                     using (NotesItem item = idx.GetFirstItem(IndexText))
                     using (var reader = new ItemReader(item))
-                        text = reader.apm();
+                        text = reader.ReadText();
                 List<DateTime> dates = LotusHelper.GetDatesField(idx, IndexDate);
                 if (dates != null)
                     date = dates[0];
