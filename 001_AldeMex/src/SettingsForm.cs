@@ -616,22 +616,6 @@ namespace AldeMex
                 settings = PrepareSettings(settings);
             // A null here means GetFormDataToSettings refused the input, and the caller gets null
             // instead of a half-filled object.
-            if (settings == null)
-                return null;
-            // These three values are written after the shared gathering step on both paths, so
-            // they overwrite whatever that step put into the same properties. The password is
-            // trimmed, so a value of only spaces is stored as an empty string.
-            MethodInvoker readConnectionFields = delegate
-            {
-                settings.UseSsl = cbSsl.Checked;
-                settings.LotusAuthByEtoken = cbLotusAuthEtoken.Checked;
-                settings.LotusPasswd = txtLotusPasswd.Text.Trim();
-            };
-            if (InvokeRequired)
-                Invoke(readConnectionFields);
-            else
-                readConnectionFields();
-            
             return settings;
         }
         /// <summary>
@@ -641,7 +625,15 @@ namespace AldeMex
         /// </summary>
         private Settings PrepareSettings(Settings settings)
         {
-            return (GetFormDataToSettings(settings) ? settings : null);
+            if (!GetFormDataToSettings(settings))
+                return null;
+            // These three values are written after the shared gathering step, so they overwrite
+            // whatever that step put into the same properties. The password is trimmed, so a value
+            // of only spaces is stored as an empty string.
+            settings.UseSsl = cbSsl.Checked;
+            settings.LotusAuthByEtoken = cbLotusAuthEtoken.Checked;
+            settings.LotusPasswd = txtLotusPasswd.Text.Trim();
+            return settings;
         }
         /// <summary>
         /// Thin wrapper around GoogleCalendars.CreateGoogleCalendars that passes null as the second
