@@ -80,9 +80,11 @@ namespace AldeMex.Tests
 
             var good = Backup(Path.Combine(_backups, Account), "contacts_" + Account + "_2026-12-01T10-00-00.json", @"[
  {""resourceName"":""people/c1"",""metadata"":{""sources"":[{""type"":""CONTACT"",""id"":""1""}]},""names"":[{""metadata"":{""primary"":true},""displayName"":""Ann Lee"",""givenName"":""Ann"",""familyName"":""Lee""}]},
+ {""resourceName"":""people/c0"",""emailAddresses"":[{""value"":""nameless@example.net""}]},
  {""resourceName"":""people/c2"",""names"":[{""displayName"":""Bob Stone"",""givenName"":""Bob"",""familyName"":""Stone""}]},
  {""resourceName"":""people/c3"",""names"":[{""displayName"":""Cid Moss"",""givenName"":""Cid"",""familyName"":""Moss""}],""organizations"":[{""name"":""Acme""}]},
- {""resourceName"":""people/c4"",""names"":[{""displayName"":""Dee Park"",""givenName"":""Dee"",""familyName"":""Park""}],""emailAddresses"":[{""value"":""dee@example.net""}]}]");
+ {""resourceName"":""people/c4"",""names"":[{""displayName"":""Dee Park"",""givenName"":""Dee"",""familyName"":""Park""}],""emailAddresses"":[{""value"":""dee@example.net""}]},
+ {""resourceName"":""people/c5"",""names"":[{""displayName"":""Dee Park""}],""emailAddresses"":[{""value"":""dee@example.org""}]}]");
             var broken = Backup(_backups, "broken_" + Account + "_2026-11-01T09-00-00.json", "not json {");
 
             var files = Restorer.GetBackupFiles();
@@ -94,22 +96,22 @@ namespace AldeMex.Tests
             {
                 var restorer = new Restorer(form);
                 restorer.ChangeContacts(good);
-                Assert.Equal(new[] { "Ann Lee:False", "Bob Stone:False", "Cid Moss:True", "Dee Park:True" },
+                Assert.Equal(new[] { "Ann Lee:False", "Bob Stone:False", "Cid Moss:True", "Dee Park:True", "Dee Park:True" },
                     restorer.GridContacts.Select(c => c.ContactColumn + ":" + c.CbColumn).OrderBy(s => s));
                 missing = restorer.GridContacts.Where(c => c.CbColumn).Select(c => c.Path).ToList();
                 var steps = 0;
                 Assert.True(restorer.RestoreContacts(missing, false, x => { steps += x; return true; }));
-                Assert.Equal(2, steps);
+                Assert.Equal(3, steps);
             }
 
             var request = People().People.Connections.List("people/me");
             request.PersonFields = "names,emailAddresses,organizations";
             var people = request.Execute().Connections;
             Assert.Equal("Acme", people.Single(p => p.Names?[0].DisplayName == "Cid Moss").Organizations.Single().Name);
-            Assert.Equal("dee@example.net", people.Single(p => p.Names?[0].DisplayName == "Dee Park").EmailAddresses.Single().Value);
-            Assert.Equal(5, people.Count);
+            Assert.Equal(new[] { "dee@example.net", "dee@example.org" }, people.Where(p => p.Names?[0].DisplayName == "Dee Park").Select(p => p.EmailAddresses.Single().Value).OrderBy(v => v));
+            Assert.Equal(6, people.Count);
 
-            // The next start finds all four in the account; a backup that can't be read lists nothing.
+            // The next start finds all five in the account; a backup that can't be read lists nothing.
             Assert.All(Grid(good), c => Assert.False(c.CbColumn));
             Assert.Empty(Grid(broken));
         }

@@ -143,19 +143,21 @@ namespace IxleVio
                 if (contacts == null)
                     return new List<Person>();
 
-                // Contacts are keyed by their first display name, so a later contact with the same
-                // name is dropped from the by-name dictionary and cannot be restored. A contact
-                // with null or empty Names throws here and ends the loop, leaving the rest
-                // unindexed.
+                // Contacts are keyed by their position, so two contacts with the same name stay
+                // apart. A contact with null or empty Names can be neither shown nor restored, so
+                // it is skipped.
                 foreach (var cont in contacts)
                 {
+                    if (cont.Names == null || cont.Names.Count == 0)
+                        continue;
+                    var path = contactsDictByPath.Count.ToString();
                     if (!contactsDict.ContainsKey(cont))
                     {
-                        contactsDict.Add(cont, cont.Names[0].DisplayName);
+                        contactsDict.Add(cont, path);
                     }
-                    if (!contactsDictByPath.ContainsKey(cont.Names[0].DisplayName))
+                    if (!contactsDictByPath.ContainsKey(path))
                     {
-                        contactsDictByPath.Add(cont.Names[0].DisplayName, cont);
+                        contactsDictByPath.Add(path, cont);
                     }
                 }
             }
