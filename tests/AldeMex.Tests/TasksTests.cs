@@ -219,10 +219,14 @@ namespace AldeMex.Tests
             AddGoogleTask("Google edits me", "first notes");
             AddGoogleTask("Google completes me");
             AddGoogleTask("Google deletes me");
+            File.WriteAllText(Path.Combine(_home, "GoogleData", "jane.doe@example.com", "tasks", "work.json"), "{\"id\":\"work\",\"title\":\"Work\"}");
+            _settings.TskGoogleGroupChecked2.Add("work");
             Assert.Equal(AldeMexMain.Status.Ok, Sync());
             Assert.Equal(Summary(3, 0, 0, 3, 0, 0), _lastResult);
             Assert.Equal(6, ToDos().Count);
             WaitPastSyncMargin();
+            // A second checked list whose window starts later doesn't hide the Notes changes.
+            _settings.TskGoogleGroups2["work"].LotusTimeStart = DateTime.Now.AddDays(1);
 
             ChangeToDo(edited, d => LotusHelper.ReplaceItemValue(d, "Subject", "Notes edited me"));
             ChangeToDo(completed, d => { LotusHelper.ReplaceItemValue(d, "DueState", (int)DueState.Completed); LotusHelper.ReplaceItemValue(d, "CompletedDateTime", DateTime.Now); });

@@ -490,8 +490,8 @@ namespace ValbeRix.Tasks
         }
 
         /// <summary>
-        /// Returns the latest non-empty start among the checked lists, or MinValue when none has
-        /// one. For example, starts of March 1 and May 1 give May 1.
+        /// Returns the earliest non-empty start among the checked lists, or MinValue when none has
+        /// one. For example, starts of March 1 and May 1 give March 1.
         /// </summary>
         private DateTime GetMinimumCalTime()
         {
@@ -501,7 +501,7 @@ namespace ValbeRix.Tasks
             {
                 if (!_settings.TskGoogleGroupChecked2.Contains(googleGroup.Value.GroupId)) continue;
 
-                if (googleGroup.Value.LotusTimeStart != DateTime.MinValue && minTime < googleGroup.Value.LotusTimeStart)
+                if (googleGroup.Value.LotusTimeStart != DateTime.MinValue && (minTime == DateTime.MinValue || googleGroup.Value.LotusTimeStart < minTime))
                     minTime = googleGroup.Value.LotusTimeStart;
             }
 
