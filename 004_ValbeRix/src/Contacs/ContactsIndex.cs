@@ -562,11 +562,10 @@ namespace ValbeRix.Contacs
          string replicaId,
          Dictionary<string, string> lotusGroups)
       {
-         // Removing an existing id here leaves its old unid in unidsIndex, still pointing at this
-         // id.
+         // An existing id is removed together with its old unid in unidsIndex.
          if (this.ContainsKey(id))
          {
-            this.Remove(id);
+            this.RemoveId(id);
          }
 
          if (this.unidsIndex.ContainsKey(unid))
