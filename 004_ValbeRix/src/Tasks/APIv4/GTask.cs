@@ -60,8 +60,7 @@ namespace ValbeRix.Tasks.APIv4 {
 		}
 
 		/// <summary>
-		/// Errors are logged and swallowed, so callers see no failure and Id stays unchanged after
-		/// a failed create.
+		/// Errors are logged and passed on to the caller, so a failed change is not taken as done.
 		/// </summary>
 		private void Change(string changeAction) {
 			try {
@@ -111,6 +110,7 @@ namespace ValbeRix.Tasks.APIv4 {
 				}
 			} catch (Exception ex) {
 				_log.WarnFormat("Error in GTask.Change: {0}. Debug: {1}", ex.Message, _debugInfo);
+				throw;
 			}
 		}
 
