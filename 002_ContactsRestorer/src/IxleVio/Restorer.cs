@@ -155,10 +155,7 @@ namespace IxleVio
                     {
                         contactsDict.Add(cont, path);
                     }
-                    if (!contactsDictByPath.ContainsKey(path))
-                    {
-                        contactsDictByPath.Add(path, cont);
-                    }
+                    contactsDictByPath.Add(path, cont);
                 }
             }
             catch
