@@ -563,10 +563,7 @@ namespace ValbeRix.Contacs
          Dictionary<string, string> lotusGroups)
       {
          // An existing id is removed together with its old unid in unidsIndex.
-         if (this.ContainsKey(id))
-         {
-            this.RemoveId(id);
-         }
+         this.RemoveId(id);
 
          if (this.unidsIndex.ContainsKey(unid))
          {
